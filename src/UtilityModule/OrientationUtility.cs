@@ -1,0 +1,93 @@
+using UnityEngine;
+
+namespace UtilityModule
+{
+    /// <summary>
+    /// 横竖屏切换模块
+    /// </summary>
+    internal class OrientationUtility : UtilityModule, IOrientationUtility, IInternalOrientationUtility
+    {
+        IOrientationHelper m_orientationHelper;
+
+        UtilityModuleAction m_UtilityModuleAction;
+
+        bool m_isPortriait;
+
+
+        bool m_Change;
+        /// <summary>
+        /// 操作是否完成,false 表示正在进行中
+        /// </summary>
+        bool m_Success;
+
+        /// <summary>
+        /// At start, the current screen shape is taken as the orientation.
+        /// </summary>
+        internal override void Start()
+        {
+            m_isPortriait = Screen.width < Screen.height;
+            m_Change = false;
+        }
+
+        internal override void Update()
+        {
+            base.Update();
+            // A switch counts as done only once Screen reports the requested shape. On a square
+            // screen neither test is true, so it never completes.
+            if (m_Change)
+            {
+                if ((m_isPortriait && Screen.width < Screen.height) ||
+                (!m_isPortriait && Screen.width > Screen.height))
+                {
+                    m_Change = false;
+                    // The helper change and the callback run once per request, because m_Change is
+                    // cleared first.
+                    m_orientationHelper.ApplyChange();
+                    m_Success = true;
+                    m_UtilityModuleAction?.Invoke();
+                }
+            }
+        }
+
+        public override void Destroy()
+        {
+            m_orientationHelper = null;
+            m_isPortriait = true;
+            m_Change = false;
+        }
+
+        public void SetOrientationHelper(IOrientationHelper orientationHelper)
+        {
+            m_orientationHelper = orientationHelper;
+        }
+
+        public bool Success => m_Success;
+        /// <summary>
+        /// 当前设备是否是竖屏
+        /// </summary>
+        public bool isPortriait => m_isPortriait;
+
+        public void SetPortriait(bool isPortriait)
+        {
+            m_isPortriait = isPortriait;
+        }
+
+        /// <summary>
+        /// Asking for the orientation the screen already has skips closing views and rotating. It
+        /// still completes on the next Update and calls back.
+        /// </summary>
+        public void SwtichOrientation(bool isPortriait, UtilityModuleAction UtilityModuleAction, bool isCloseAllView = true)
+        {
+            if (m_isPortriait != isPortriait)
+            {
+                // Views are closed before rotating only when the orientation really changes.
+                if (isCloseAllView) { m_orientationHelper.ClossAllView(); }
+                m_isPortriait = isPortriait;
+                Screen.orientation = isPortriait ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeLeft;
+            }
+            m_Change = true;
+            m_UtilityModuleAction = UtilityModuleAction;
+        }
+    }
+
+}

@@ -1,0 +1,179 @@
+using FairyGUI;
+using System.Collections.Generic;
+using System.Linq;
+using UtilityModule;
+
+namespace melnera
+{
+    /// <summary>
+    /// Star history window that loads records a page at a time as the user pulls up, keeping every
+    /// page fetched so far in m_ContentLstSum.
+    /// </summary>
+    public class StarWindowController : WindowControllerBase
+    {
+        private GGroup group;
+        private GButton ui_CloseBtn;
+        private GList ui_ContentLst;
+        private List<StarInfo> m_ContentLstSum = new List<StarInfo>();
+        private List<StarInfo> m_ContentLst;
+        private IWebRequestUtility webRequest;
+        /// <summary>
+        /// Page size sent with each request.
+        /// </summary>
+        readonly int curNums = 3;
+        private int m_curentPage;
+        private bool m_requestIng;
+        private UIListRefresh m_UIListRefresh;
+
+        private CSStarInfo m_cSStarInfo;
+
+        public override void OnInit(object userData)
+        {
+            base.OnInit(userData);
+            group = View.GetChild("GroupStar").asGroup;
+            group.visible = false;
+            ui_CloseBtn = View.GetChild("CloseBtn").asButton;
+            ui_ContentLst = View.GetChild("ContentLst").asList;
+            ui_ContentLst.itemRenderer = RenderListItem;
+            // A virtual list renders only the visible rows, so RenderListItem reads by index from
+            // m_ContentLstSum.
+            ui_ContentLst.SetVirtual();
+
+            webRequest = GameEntry.webRequest;
+
+            SendMessage();
+        }
+        private void OnPullDownToRefresh()
+        {
+
+        }
+        protected override void AddEventListener()
+        {
+            base.AddEventListener();
+            ui_ContentLst.scrollPane.onPullUpRelease.Add(OnPullUpToRefresh);
+            ui_CloseBtn.onClick.Add(CloseStarBtn);
+            webRequest.RegisterWebRequest(WebUrlDefine.StarInfo, RegistRequestStuInfo);
+        }
+        protected override void RemoveEventListener()
+        {
+            base.RemoveEventListener();
+            ui_ContentLst.scrollPane.onPullUpRelease.Remove(OnPullUpToRefresh);
+
+            ui_CloseBtn.onClick.Remove(CloseStarBtn);
+            webRequest.UnRegisterWebRequest(WebUrlDefine.StarInfo);
+        }
+
+        public void CloseStarBtn()
+        {
+            GameEntry.FairyGUI.CloseWindow(WindowId.StarWindow);
+
+        }
+        private void OnPullUpToRefresh()
+        {
+            SendMessage();
+
+            m_UIListRefresh = ui_ContentLst.scrollPane.footer as UIListRefresh;
+            ui_ContentLst.scrollPane.LockFooter(m_UIListRefresh.sourceHeight);
+            m_UIListRefresh.SetIsRefresh(true);
+        }
+        private void SendMessage()
+        {
+
+            // Only one request is in flight at a time; the flag is cleared only on a successful
+            // reply, so after a failure no further page is ever requested.
+            if (m_requestIng)
+            {
+                return;
+            }
+            m_requestIng = true;
+
+
+            // The request body is built once and reused, and only the page number changes between
+            // calls.
+            if (m_cSStarInfo == null)
+            {
+                m_cSStarInfo = new CSStarInfo();
+                m_cSStarInfo.size = curNums;
+                m_cSStarInfo.stuId = GameEntry.DataService.GetDataService<RoleDataService>().loginData.identityId;
+            }
+
+
+            m_cSStarInfo.page = m_curentPage;
+
+
+
+
+            webRequest.PostJson(WebUrlDefine.StarInfo, m_cSStarInfo);
+
+
+            // The page counter moves on when the request is sent, so pages go 0, 1, 2 in order of
+            // pulls.
+            m_curentPage = m_curentPage + 1;
+        }
+        private void RegistRequestStuInfo(bool success, ResponseInfo responseInfo, string responseId)
+        {
+            if (success)
+            {
+                SCStarInfo listdata = responseInfo.ToData<SCStarInfo>();
+                // Each page is sorted newest first on its own and then appended, so order holds
+                // within a page but is not re-sorted across pages.
+                m_ContentLst = listdata.content.OrderByDescending(x => x.createdTime).ToList();
+                if (m_ContentLst.Count != 0)
+                {
+                    group.visible = false;
+                    m_ContentLstSum.AddRange(m_ContentLst);
+                    ui_ContentLst.numItems = m_ContentLstSum.Count;
+                }
+                else
+                {
+                    // The empty-state group shows only when the very first page is empty; an empty
+                    // later page leaves the loaded rows in place.
+                    if (m_ContentLstSum.Count == 0)
+                    {
+                        group.visible = true;
+                        ui_ContentLst.numItems = 0;
+                    }
+                }
+
+                m_requestIng = false;
+
+                // The footer exists only after a pull-up, so the first load skips the unlock and
+                // scroll.
+                if (m_UIListRefresh != null)
+                {
+                    ui_ContentLst.scrollPane.LockFooter(0);
+                    m_UIListRefresh.SetIsRefresh(false);
+                    // Scrolls to the last row so newly appended records come into view.
+                    ui_ContentLst.ScrollToView(ui_ContentLst.numItems - 1);
+                }
+            }
+        }
+        private void RenderListItem(int index, GObject obj)
+        {
+            var dataSource = m_ContentLstSum[index];
+
+            GComponent item = obj as GComponent;
+            GTextField yearTxt = item.GetChild("yearTxt").asTextField;
+            GTextField hourTxt = item.GetChild("hourTxt").asTextField;
+            GTextField contentTxt = item.GetChild("Content").asTextField;
+            GTextField starTxt = item.GetChild("starTxt").asTextField;
+            GTextField pointTxt = item.GetChild("pointTxt").asTextField;
+            var dataTime = DateTimeUtility.ConvertMillisecondsToDateTime(dataSource.createdTime);
+
+
+            // Month, day, minute and second are padded to two digits, so 5 becomes "05"; the hour
+            // is not padded.
+            yearTxt.SetVar("year", dataTime.Year.ToString())
+                        .SetVar("month", dataTime.Month > 9 ? dataTime.Month.ToString() : "0" + dataTime.Month.ToString())
+                        .SetVar("day", dataTime.Day > 9 ? dataTime.Day.ToString() : "0" + dataTime.Day.ToString()).FlushVars();
+            hourTxt.SetVar("hour", dataTime.Hour.ToString())
+                .SetVar("minter", dataTime.Minute > 9 ? dataTime.Minute.ToString() : "0" + dataTime.Minute.ToString())
+                .SetVar("second", dataTime.Second > 9 ? dataTime.Second.ToString() : "0" + dataTime.Second.ToString()).FlushVars();
+            contentTxt.text = dataSource.content;
+            starTxt.text = "+" + dataSource.stars;
+            pointTxt.visible = false;
+        }
+
+
+    }
+}

@@ -1,0 +1,443 @@
+using System.Collections.Generic;
+using UnityEngine;
+using FairyGUI;
+using UtilityModule;
+using UnityEngine.UI;
+namespace melnera
+{
+    /// <summary>
+    /// Camera tile for one room member, either the local user or a classmate, with voice and video
+    /// toggles and a star/rank badge.
+    /// </summary>
+    public class UILiveStream : GComponent
+    {
+        /// <summary>
+        /// The numeric order matters: SetLiveStaus writes the enum value straight into LiveCtr as
+        /// its page index.
+        /// </summary>
+        public enum LiveStaus {OffLine,Live,Masking,NoPicture }
+
+        public enum Self { Self,Other}
+
+        public const string URL = "ui://CommonPackage/LiveStreaming";
+
+        GLoader ui_WebCam, ui_NativeCam;
+
+        GTextField ui_StarNum;
+
+        Controller m_LiveCtr ,m_SelfCtr,m_RankCtr,m_isShow,m_isMe;
+
+        GButton m_voiceBtn, m_vidioBtn, m_openBtn;
+
+        public string userId
+        { get { return this.m_userId; } }
+
+        string m_userId;
+        string m_roomId;
+
+        int m_buffer;
+
+        int m_LiveSwitchIndex;
+
+        int m_LiveVidionIndex;
+
+        LiveStaus m_LiveStaus;
+
+        Self m_Self;
+
+        /// <summary>
+        /// Not read or written by any shown code.
+        /// </summary>
+        Dictionary<string, Self> dictionary = new Dictionary<string, Self>();
+
+        Rect m_webCameRect;
+
+        NTexture m_NTexture;
+        NTexture m_NativeTexture;
+
+        public override void ConstructFromXML(FairyGUI.Utils.XML cxml)
+        {
+            base.ConstructFromXML(cxml);
+            this.ui_WebCam = GetChildByPath("WebCam.WebCam").asLoader;
+            this.ui_NativeCam = GetChildByPath("NativeCam.NativeCam").asLoader;
+            this.ui_StarNum = GetChild("StarNum").asTextField;
+            m_voiceBtn = GetChild("voiceBtn").asButton;
+            m_vidioBtn = GetChild("vidioBtn").asButton;
+            m_openBtn = GetChild("openBtn").asButton;
+            m_isMe = GetController("isMe");
+            m_isShow = GetController("isSow");
+            m_RankCtr = GetController("RankCtr");
+            m_LiveCtr = GetController("LiveCtr");
+            m_SelfCtr = GetController("Self");
+            m_LiveSwitchIndex = 0;
+            m_LiveVidionIndex = 0;
+            m_LiveStaus = LiveStaus.OffLine;
+            this.ui_WebCam.SetPivot(0.5f, 0.5f);
+            this.ui_NativeCam.SetPivot(0.5f, 0.5f);
+            // Captured from the loader size at construction, so later resizing of the loader does
+            // not update it.
+            this.m_webCameRect = new Rect(0f, 0f, this.ui_WebCam.width, this.ui_WebCam.height);
+            this.m_userId = string.Empty;
+            this.SetStar(0, 0);
+            // NotSet means the member-change and texture callbacks leave the voice listening state
+            // untouched until a button sets it.
+            m_CurListenOtherVoice  = ListenOtherVoice.NotSet;
+
+            // Resetting i restarts the auto-hide countdown kept by OnTimeRepeat.
+            m_openBtn.onClick.Add(() =>
+            {
+                i = 0;
+                m_isShow.selectedIndex = 1;
+            });
+
+            m_voiceBtn.onClick.Add(() =>
+            {
+                i = 0;
+                // Each click flips between muted and listening; LiveVidionIndex 1 marks the
+                // classmate as muted so a member-join event will not overwrite the listening
+                // state.
+                Bvoice = !Bvoice;
+
+                if (Bvoice)
+                {
+                    m_CurListenOtherVoice = ListenOtherVoice.NotListen;
+                    GameEntry.youMe.SetListenOtherVoice(m_userId, false);
+                    m_voiceBtn.asCom.GetController("c1").selectedIndex = 1;
+                    m_voiceBtn.asCom.GetController("content").selectedIndex = 1;
+                    m_LiveVidionIndex = 1;
+                }
+                else
+                {
+                    m_CurListenOtherVoice = ListenOtherVoice.Listen;
+                    GameEntry.youMe.SetListenOtherVoice(m_userId, true);
+                    m_voiceBtn.asCom.GetController("c1").selectedIndex = 0;
+                    m_voiceBtn.asCom.GetController("content").selectedIndex = 0;
+                    m_LiveVidionIndex = 0;
+                }
+                
+                m_isShow.selectedIndex = 0;
+            });
+
+            m_vidioBtn.onClick.Add(() =>
+            {
+                i = 0;
+                // Only the turning-off path is handled here; turning back on is done by the n31
+                // button, which flips Bvidio again.
+                Bvidio = !Bvidio;
+                if (Bvidio)
+                {
+                    GameEntry.youMe.SetListenOtherVoice(m_userId, false);//不监听声音
+                    m_voiceBtn.asCom.GetController("c1").selectedIndex = 1;
+                    m_voiceBtn.asCom.GetController("content").selectedIndex = 1;
+                    m_LiveSwitchIndex = 1;
+                    m_LiveVidionIndex = 1;
+
+                    this.SetLiveStaus(LiveStaus.Masking);
+                    GetController("isVidio").selectedIndex = 1;
+                    m_SelfCtr.SetSelectedIndex(0);
+
+                    // The second argument tells the voice service whether the paused stream is the
+                    // local one.
+                    GameEntry.youMe.PauseVideoRender(m_userId, m_Self == Self.Self);
+
+                }
+                m_isShow.selectedIndex = 0;
+            });
+
+            GetChild("n31").asButton.onClick.Add(() =>
+            {
+                GameEntry.youMe.SetListenOtherVoice(m_userId, true);
+                m_voiceBtn.asCom.GetController("c1").selectedIndex = 0;
+                m_voiceBtn.asCom.GetController("content").selectedIndex = 0;
+                m_LiveSwitchIndex = 0;
+                m_LiveVidionIndex = 0;
+                // Flips rather than clears Bvidio, so it stays in step only if this button is
+                // reached after the video-off path.
+                Bvidio = !Bvidio;
+                m_SelfCtr.SetSelectedIndex(1);
+                this.SetLiveStaus(LiveStaus.Live);
+                GameEntry.youMe.ResumeVideoRender(m_userId, m_Self == Self.Self);
+                GetController("isVidio").selectedIndex = 0;
+            });
+
+            // Ticks once a second forever (repeat 0); removed in Dispose.
+            Timers.inst.Add(1, 0, OnTimeRepeat);
+
+            GameEntry.youMe.BindApplicationPase(OnApplicationPause);
+            
+        }
+
+        /// <summary>
+        /// Hides the button panel after more than 3 ticks, so about 4 seconds after the last button
+        /// press.
+        /// </summary>
+        void OnTimeRepeat(object o)
+        {
+            i++;
+            if (i > 3)
+            {
+                m_isShow.selectedIndex = 0;
+            }
+        }
+
+        public void SetRotation(float f)
+        {
+            // Landscape needs the opposite sign to keep the stream upright, e.g. 90 in portrait
+            // becomes -90.
+            this.ui_WebCam.rotation = GameEntry.orientation.isPortriait ? f : -f;
+        }
+
+        public void SetStar(int starNum, int rank)
+        {
+            this.ui_StarNum.text = starNum.ToString();
+            m_RankCtr.SetSelectedIndex(rank);
+        }
+
+        bool isShow;
+
+        /// <summary>
+        /// The local camera preview uses the loader's size and a fixed 30 fps; the callback can
+        /// fire many times, reusing one NTexture.
+        /// </summary>
+        public void StartWebCam()
+        {
+            int width = (int)this.ui_WebCam.width;
+            int height = (int)this.ui_WebCam.height;
+            int iFps = 30;
+            GameEntry.webCam.InitWebCam(width, height, iFps);
+            GameEntry.webCam.StartWebCam(delegate (WebCamTexture texture, string devcieName)
+            {
+                isShow = true;
+                if (m_LiveStaus != LiveStaus.Live)
+                {
+                    SetLiveStaus(LiveStaus.Live);
+                }
+
+                if (this.m_NativeTexture == null)
+                {
+                    this.m_NativeTexture = new NTexture(texture);
+                }
+                else
+                {
+                    this.m_NativeTexture.Reload(texture);
+                }
+                this.ui_NativeCam.texture = this.m_NativeTexture;
+            });
+        }
+
+        public void StopWebCam()
+        {
+            GameEntry.webCam.StopWebCam();
+        }
+
+        /// <summary>
+        /// Binds only once: a second call is ignored until Dispose clears m_userId.
+        /// </summary>
+        public void InitLiveStream(string userId, string roomId, Self self)
+        {
+            bool isEmpty = string.IsNullOrEmpty(m_userId);
+            if (isEmpty == false)
+            {
+                return;
+            }
+
+            this.m_userId = userId;
+
+            this.m_roomId = roomId;
+
+            // Frees the local preview texture only when it was live; the field keeps the disposed
+            // object.
+            bool isLige = (this.m_LiveStaus == LiveStaus.Live) && (this.m_NativeTexture != null);
+            if (isLige)
+            {
+                this.m_NativeTexture.Dispose();
+            }
+
+            m_Self = self;
+
+            bool isSelf = self == Self.Self;
+            // Only the local user joins the channel; a classmate's tile just subscribes to that
+            // user's events.
+            if (isSelf)
+            {
+                m_isMe.selectedIndex = 1;
+                JoinRoom(userId, roomId);
+                SetRotation(90f);
+            }
+            else
+            {
+                SetRotation(-90f);
+            }
+
+            // b true means the member is present: restore the chosen listening state and show
+            // NoPicture until frames arrive, unless muted by the voice button. False resets every
+            // toggle to its default.
+            GameEntry.youMe.ReceiveMemberChange(this.m_userId, delegate (bool b)
+            {
+                if (b)
+                {
+                    if(m_LiveVidionIndex == 0)
+                    {
+                        if (m_CurListenOtherVoice == ListenOtherVoice.Listen)
+                        {
+                            GameEntry.youMe.SetListenOtherVoice(m_userId, true);
+                        }
+                        else if(m_CurListenOtherVoice == ListenOtherVoice.NotListen)
+                        {
+                            GameEntry.youMe.SetListenOtherVoice(m_userId, false);
+                        }
+                        this.SetLiveStaus(LiveStaus.NoPicture);
+                    }
+                }
+                else
+                {
+                    this.SetLiveStaus(LiveStaus.OffLine);
+                    m_isShow.selectedIndex = 0;
+                    GetController("isVidio").selectedIndex = 0;
+                    m_SelfCtr.SetSelectedIndex(0);
+                    Bself = false;
+                    Bvidio = false;
+                    m_LiveSwitchIndex = 0;
+                    m_LiveVidionIndex = 0;
+                    m_voiceBtn.asCom.GetController("c1").selectedIndex = 0;
+                    m_voiceBtn.asCom.GetController("content").selectedIndex = 0;
+                }
+            });
+
+            // Bself makes the Self controller switch once, on the first frame received.
+            GameEntry.youMe.BindVideoTexture(this.m_userId, delegate (Texture2D texture2D)
+            {
+                if (!Bself)
+                {
+                    m_SelfCtr.SetSelectedIndex(isSelf ? 0 : 1);
+                }
+                Bself = true;
+
+                //需要判断当前是否是摄像头模式
+                if (m_LiveSwitchIndex == 0)
+                {
+                    // Frames are reused by reloading one NTexture rather than allocating a new one
+                    // per frame.
+                    if (this.m_NTexture == null)
+                    {
+                        this.m_NTexture = new NTexture(texture2D);
+                    }
+                    else
+                    {
+                        this.m_NTexture.Reload(texture2D);
+                    }
+                    this.ui_WebCam.texture = this.m_NTexture;
+                    // The first frame after going offline or NoPicture marks the tile Live and
+                    // reapplies the listening choice.
+                    if (this.m_LiveStaus != LiveStaus.Live)
+                    {
+                        this.SetLiveStaus(LiveStaus.Live);
+                        if(m_CurListenOtherVoice == ListenOtherVoice.Listen)
+                        {
+                            GameEntry.youMe.SetListenOtherVoice(m_userId, true);
+                        }
+                        else if (m_CurListenOtherVoice == ListenOtherVoice.NotListen)
+                        {
+                            GameEntry.youMe.SetListenOtherVoice(m_userId, false);
+                        }
+                    }
+                }
+            });
+        }
+
+        bool Bself = false;
+        bool Bvidio = false;
+        bool Bvoice = false;
+        /// <summary>
+        /// Seconds since the last button press, counted by OnTimeRepeat.
+        /// </summary>
+        int i = 0;
+
+        /// <summary>
+        /// Passes 240 and 320 as the video and audio limits to the voice service.
+        /// </summary>
+        private void JoinRoom(string userId, string roomId)
+        {
+            int maxVideo = 240;
+            int maxAudio = 320;
+            GameEntry.youMe.JoinChannel(userId, roomId, maxVideo, maxAudio);
+        }
+
+        void SetLiveStaus(LiveStaus liveStaus)
+        {
+            this.m_LiveStaus = liveStaus;
+            this.m_LiveCtr.SetSelectedIndex((int)liveStaus);
+        }
+
+        void OnLiveSwitchChange()
+        {
+        }
+
+        protected override void OnUpdate()
+        {
+            base.OnUpdate();
+
+        }
+
+        /// <summary>
+        /// Releases both textures and the timer, then unbinds the member callbacks before clearing
+        /// the id so StopCapture can still use it.
+        /// </summary>
+        public override void Dispose()
+        {
+            base.Dispose();
+            if (this.m_NTexture != null)
+            {
+                this.m_NTexture.Dispose();
+                this.m_NTexture = null;
+            }
+            if (this.m_NativeTexture != null)
+            {
+                this.m_NativeTexture.Dispose();
+                this.m_NativeTexture = null;
+            }
+
+            Timers.inst.Remove(OnTimeRepeat);
+
+            StopCapture();
+            m_userId = string.Empty;
+        }
+
+        /// <summary>
+        /// Resets all controllers to their default pages; unbinding needs m_userId, so it is
+        /// skipped for a tile that was never initialised.
+        /// </summary>
+        public void StopCapture()
+        {
+            SetLiveStaus(LiveStaus.OffLine);
+            m_SelfCtr.SetSelectedIndex(0);
+            GetController("isVidio").selectedIndex = 0;
+            m_isShow.selectedIndex = 0;
+            m_isMe.selectedIndex = 0;
+            if (!string.IsNullOrEmpty(m_userId))
+            {
+                GameEntry.youMe.UnBindVideoTexture(m_userId);
+                GameEntry.youMe.UnReceiveMemberChange(this.m_userId);
+            }
+
+            GameEntry.youMe.UnBindApplicationPase(this.OnApplicationPause);
+        }
+
+        private void OnApplicationPause(bool focus)
+        {
+        }
+
+        public static UISystemMessage CreateInstance()
+        {
+            return UIPackage.CreateObject("CommonPackage", "LiveStreaming") as UISystemMessage;
+        }
+        enum ListenOtherVoice
+        {
+            NotSet,
+            Listen,
+            NotListen
+        }
+
+        ListenOtherVoice m_CurListenOtherVoice;
+    }
+}
