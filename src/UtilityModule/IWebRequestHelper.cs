@@ -1,5 +1,4 @@
 using GameFramework;
-using GameFramework.WebRequestProxy;
 using UnityEngine;
 
 namespace UtilityModule

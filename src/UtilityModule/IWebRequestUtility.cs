@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using GameFramework;
-using GameFramework.WebRequestProxy;
 namespace UtilityModule
 {
     /// <summary>

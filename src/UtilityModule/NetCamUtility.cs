@@ -75,7 +75,7 @@ namespace UtilityModule
         Texture2D UpdateTextureRemote(byte[] videoPacketData)
         {
             // The bytes must be a serialized VideoPacket; the data field holds the encoded image.
-            var videoPacket = new VideoPacket(ToObjectVideoPacket(videoPacketData));
+            var videoPacket = ToObjectVideoPacket(videoPacketData);
             // LoadImage resizes the texture to the dimensions of the encoded image
             m_TextureRemote = new Texture2D(2, 2, TextureFormat.RGB24, false);
             m_TextureRemote.LoadImage(videoPacket.data);

@@ -37,5 +37,21 @@ namespace UtilityModule
             }
             return result;
         }
+
+        /// <summary>
+        /// 手机号登录参数
+        /// </summary>
+        public static object Pack(string phoneNumber, int identitier)
+        {
+            return new { phoneNumber, identitier };
+        }
+
+        /// <summary>
+        /// 学生id，填入url的{stuId}
+        /// </summary>
+        public static object Pack(int stuId)
+        {
+            return new { stuId };
+        }
     }
 }

@@ -45,6 +45,10 @@ namespace UtilityModule
         public static IInternalOrientationUtility orientation;
         public static IInternalYouMeUtility youMe;
         /// <summary>
+        /// 应用跳转
+        /// </summary>
+        public static IAppUtility app;
+        /// <summary>
         /// 启动Utility管理器
         /// </summary>
         public static void Start()
@@ -57,6 +61,7 @@ namespace UtilityModule
             webUrl = UtilityManagerHelper.GetInternalModule<IInternalWebUrlUtility>();
             orientation = UtilityManagerHelper.GetInternalModule<IInternalOrientationUtility>();
             youMe = UtilityManagerHelper.GetInternalModule<IInternalYouMeUtility>();
+            app = UtilityManagerHelper.GetModule<IAppUtility>();
             UtilityManagerHelper.Start();
         }
         /// <summary>

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using YouMe;
+using LitJson;
 
 namespace UtilityModuleRuntime
 {

@@ -40,19 +40,19 @@ namespace melnera
         private void OnLinkClick(EventContext context)
         {
             dRRichText = GameEntry.DataTable.GetDataTable<DRRichText>().GetDataRow(int.Parse(context.data.ToString()));
-            GameEntry.FairyGUI.CloseView(UIConst.UIViewDefine.AgreementWindow, true);
+            GameEntry.FairyGUI.CloseView(UIView.Agreement, true);
             string message = "";
             // Content matching AgreePrivacy opens the privacy document; any other link opens the
             // agreement.
             if (dRRichText.Content == GameEntry.BuiltinData.BuildInfo.AgreePrivacy)
             {
-                message = CommonUtility.StringBuilder(UIConst.UIViewDefine.AgreementWindow, ",", (int)DocumentType.Privacy);
+                message = CommonUtility.StringBuilder(UIView.Agreement, ",", (int)DocumentType.Privacy);
             }
             else
             {
-                message = CommonUtility.StringBuilder(UIConst.UIViewDefine.AgreementWindow, ",", (int)DocumentType.Agreement);
+                message = CommonUtility.StringBuilder(UIView.Agreement, ",", (int)DocumentType.Agreement);
             }
-            GameEntry.FairyGUI.OpenView(UIConst.UIViewDefine.PrivacyAgreementWindow, message, true);
+            GameEntry.FairyGUI.OpenView(UIView.HorizontalAgree, message, true);
         }
 
         protected override void RemoveEventListener()
@@ -66,7 +66,7 @@ namespace melnera
 
         private void OnCancelBtnClick()
         {
-            GameEntry.FairyGUI.OpenWindow(UIConst.UIViewDefine.AgreementWindowCencel, null, true);
+            GameEntry.FairyGUI.OpenWindow(UIView.NoAgree, null, true);
         }
         private void OnAgreeBtnClick()
         {

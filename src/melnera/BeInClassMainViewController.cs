@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityGameFramework.Runtime;
 using UtilityModule;
-using UtilityModule.Json;
+using static UtilityModule.Json;
 using melnera;
 using melnera.Voice;
 
@@ -619,7 +619,7 @@ namespace melnera
 
             PreLoadSound();
 
-            GameEntry.FairyGUI.GetView<LoadingViewController>((int)FormId.LoadingForm).ShowSimulatelLoading(2);
+            GameEntry.FairyGUI.GetView<LoadingViewController>((int)UIView.Loading).ShowSimulatelLoading(2);
         }
         protected override void AddEventListener()
         {
@@ -722,11 +722,11 @@ namespace melnera
             if (IsLessonEnd()|| m_CourseType == CourseType.Review)
             {
                 Close();
-                GameEntry.FairyGUI.OpenView((int)FormId.CourseDetailsForm, data);
+                GameEntry.FairyGUI.OpenView((int)UIView.CourseDetial, data);
             }
             else
             {
-                GameEntry.FairyGUI.OpenView((int)FormId.ExitLessonForm, data);
+                GameEntry.FairyGUI.OpenView((int)UIView.BeInClassQuitTip, data);
             }
         }
 
@@ -1520,7 +1520,7 @@ namespace melnera
             if (!GameEntry.Setting.GetBool("BeInClassGuide"))
             {
                 GameEntry.Setting.SetBool("BeInClassGuide", true);
-                GameEntry.FairyGUI.OpenView((int)FormId.BeInClassGuideForm);
+                GameEntry.FairyGUI.OpenView((int)UIView.BeInClassGuide);
             }
         }
 
@@ -2287,11 +2287,11 @@ namespace melnera
                 }
                 // When no one has any stars yet, everyone gets rank 0 instead of a numbered place.
                 rank = maxStar == 0 ? 0 : rank;
-                var self = videoDTOs[index].self == 1 ? UILiveStream.Self.Yes : UILiveStream.Self.No;
+                var self = videoDTOs[index].self == 1 ? UILiveStream.Self.Self : UILiveStream.Self.Other;
                 if (stuId != 0)
                 {
                     UILiveStream liveStream = null;
-                    if (self == UILiveStream.Self.Yes)
+                    if (self == UILiveStream.Self.Self)
                     {
                         // Slot 0 always belongs to the student themself.
                         liveStream = ui_LiveStreams[0];
@@ -2325,7 +2325,7 @@ namespace melnera
                 }              
                 // The student's own rank is stored so it can be shown on their own stream and used
                 // to choose the ending result: first place or not.
-                if (self == UILiveStream.Self.Yes)
+                if (self == UILiveStream.Self.Self)
                 {
                     m_CurOwnRank = rank;
                 }
@@ -2713,12 +2713,12 @@ namespace melnera
         private void OnNotReached(object o)
         {
             m_CurNetReachable = NetReachable.NotReached;
-            if (!GameEntry.FairyGUI.HasViewController((int)FormId.LoadingForm))
+            if (!GameEntry.FairyGUI.HasViewController((int)UIView.Loading))
             {
-                GameEntry.FairyGUI.OpenView((int)FormId.LoadingForm);
+                GameEntry.FairyGUI.OpenView((int)UIView.Loading);
             }
             GameEntry.FairyGUI.ShowLoading();
-            GameEntry.FairyGUI.GetView<LoadingViewController>((int)FormId.LoadingForm).SetTipState(string.Empty, 3);
+            GameEntry.FairyGUI.GetView<LoadingViewController>((int)UIView.Loading).SetTipState(string.Empty, 3);
 
             if (m_MediaTeacher != null && m_MediaTeacher.Control != null)
             {

@@ -44,8 +44,8 @@ namespace melnera
         private void CloseBeInClassView()
         {
             Close();
-            GameEntry.FairyGUI.CloseView(ViewId.BEINCLASS_VIEW);
-            GameEntry.FairyGUI.OpenView(ViewId.COURSE_DETIAL_VIEW, couseDetailType);
+            GameEntry.FairyGUI.CloseView(UIView.BeInClassMain);
+            GameEntry.FairyGUI.OpenView(UIView.CourseDetial, couseDetailType);
         }
 
 

@@ -41,9 +41,9 @@ namespace melnera
             {
                 int studentId = GameEntry.DataService.GetDataService<RoleDataService>().loginData.identityId;
                 GameEntry.webRequest.PostJson(WebUrlDefine.StartLesson, new { studentId = studentId, lessonId = courseData.lessonId, remark = string.Empty });
-                GameEntry.webRequest.SignLoading(WebUrlDefine.StartLesson, ViewId.BEINCLASS_VIEW);
+                GameEntry.webRequest.SignLoading(WebUrlDefine.StartLesson, UIView.BeInClassMain);
 
-                GameEntry.FairyGUI.GetView<LoadingViewController>(ViewId.LOADING_VIEW).SetCanReceiveLesson(true);
+                GameEntry.FairyGUI.GetView<LoadingViewController>(UIView.Loading).SetCanReceiveLesson(true);
                 
 
             }
@@ -105,9 +105,9 @@ namespace melnera
         private void TODO()
         {
             GameEntry.FairyGUI.CloseView(ViewId);
-            GameEntry.FairyGUI.CloseView(ViewId.COURSE_DETIAL_VIEW);
-            GameEntry.FairyGUI.CloseView(ViewId.UI_ROOT_VIEW);
-            GameEntry.FairyGUI.OpenView(ViewId.BEINCLASS_VIEW, m_data);
+            GameEntry.FairyGUI.CloseView(UIView.CourseDetial);
+            GameEntry.FairyGUI.CloseView(UIView.HomePage);
+            GameEntry.FairyGUI.OpenView(UIView.BeInClassMain, m_data);
         }
 
         public override void OnDestroy()

@@ -42,5 +42,10 @@ namespace melnera
         public string Agreement { get; set; }
         
         public string AgreePrivacy { get; set; }
+
+        /// <summary>
+        /// 语音评测地址，为空时使用WebUrlDefine中的地址
+        /// </summary>
+        public string VoiceRecognitionUrl { get; set; }
     }
 }

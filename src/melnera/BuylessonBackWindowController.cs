@@ -43,7 +43,7 @@ namespace melnera
 
         private void onCloseClick()
         {
-            GameEntry.FairyGUI.CloseWindow(ViewId.BUILESSON_BACK_WINDOW);
+            GameEntry.FairyGUI.CloseWindow(UIView.BuylessonBack);
         }
         /// <summary>
         /// 刷新
@@ -53,8 +53,8 @@ namespace melnera
             m_RoleDataService = GameEntry.DataService.GetDataService<RoleDataService>();
             // The request is sent before the window closes; handling the reply is left to whoever
             // listens for StudentInfo.
-            GameEntry.webRequest.Get(WebUrlDefine.StudentInfo, new { studentId = m_RoleDataService.loginData.identityId });
-            GameEntry.FairyGUI.CloseWindow(ViewId.BUILESSON_BACK_WINDOW);
+            GameEntry.webRequest.Get(WebUrlDefine.StudentInfo, new { stuId = m_RoleDataService.loginData.identityId });
+            GameEntry.FairyGUI.CloseWindow(UIView.BuylessonBack);
         }
 
     }

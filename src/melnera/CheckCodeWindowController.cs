@@ -71,7 +71,7 @@ namespace melnera
         /// </summary>
         private void RefrashTime()
         {
-            var loginWindow = GameEntry.FairyGUI.GetViewController(ViewId.LOGING_VIEW) as LoginViewController;
+            var loginWindow = GameEntry.FairyGUI.GetViewController(UIView.Login) as LoginViewController;
             if (loginWindow != null)
             {
                 loginWindow.RefrashTime();

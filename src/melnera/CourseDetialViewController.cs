@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using melnera.Protocol;
+using UtilityModule;
 namespace melnera
 {
     /// <summary>
@@ -86,8 +86,8 @@ namespace melnera
             // Stored so the class screens can reopen this view with the same data.
             GameEntry.DataService.GetDataService<BeInClassDataService>().courseDetialType= couseDetailType;
             int studentId = m_RoleDataService.loginData.identityId;
-            GameEntry.webRequest.Get(WebUrlDefine.CourseDetails, new { studentId, courseId });
-            GameEntry.webRequest.SignLoading(WebUrlDefine.CourseDetails, ViewId.COURSE_DETIAL_VIEW);
+            GameEntry.webRequest.Get(WebUrlDefine.CourseDetails, new { stuId = studentId, lessonId = courseId });
+            GameEntry.webRequest.SignLoading(WebUrlDefine.CourseDetails, UIView.CourseDetial);
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace melnera
             ui_StarItem.onClick.Add(() =>
             {
                 SoundExtension.PlaySound(GameEntry.Sound, 20200003, "UISound");
-                GameEntry.FairyGUI.OpenWindow(ViewId.COUPON_WINDOW);
+                GameEntry.FairyGUI.OpenWindow(UIView.Star);
             });
             ui_MedalItem.onClick.Add(() =>
             {
@@ -261,14 +261,14 @@ namespace melnera
                             //非旗舰机切换提示界面
                             if (!GameEntry.Setting.GetBool("DeviceProSwitch"))
                             {
-                                GameEntry.FairyGUI.OpenWindow(ViewId.DOCKING_NON_FLAGSHIP_WINDOW, new WindowParams()
+                                GameEntry.FairyGUI.OpenWindow(UIView.DevicePro, new WindowParams()
                                 {
                                     Params = value
                                 });
                             }
                             else
                             {
-                                GameEntry.FairyGUI.OpenView(ViewId.DOCKING_MACHINE_VIEW, value);
+                                GameEntry.FairyGUI.OpenView(UIView.BeInClassWelCome, value);
                             }
                         }
                         else //是回看
@@ -278,14 +278,14 @@ namespace melnera
                                 //非旗舰机切换提示界面
                                 if (!GameEntry.Setting.GetBool("DeviceProSwitch"))
                                 {
-                                    GameEntry.FairyGUI.OpenWindow(ViewId.DOCKING_NON_FLAGSHIP_WINDOW, new WindowParams()
+                                    GameEntry.FairyGUI.OpenWindow(UIView.DevicePro, new WindowParams()
                                     {
                                         Params = value
                                     });
                                 }
                                 else
                                 {
-                                    GameEntry.FairyGUI.OpenView(ViewId.DOCKING_MACHINE_VIEW, value);
+                                    GameEntry.FairyGUI.OpenView(UIView.BeInClassWelCome, value);
                                 }
                             }
                         }
@@ -321,14 +321,14 @@ namespace melnera
             BtnBcak.onClick.Add(() =>
             {
                 GameEntry.FairyGUI.CloseAllViews();
-                GameEntry.FairyGUI.OpenView(ViewId.COURSE_MENU_VIEW, couseDetailType.couseType);
+                GameEntry.FairyGUI.OpenView(UIView.HomePage, couseDetailType.couseType);
 
             });
         }
         private void OnTimeRepeat(object o)
         {
             int studentId = m_RoleDataService.loginData.identityId;
-            GameEntry.webRequest.Get(WebUrlDefine.CourseDetails, new { studentId, courseId });
+            GameEntry.webRequest.Get(WebUrlDefine.CourseDetails, new { stuId = studentId, lessonId = courseId });
         }
 
         private void setButValue()
@@ -345,10 +345,10 @@ namespace melnera
         private void DownloadImg(CourseDetailsData courseData)
         {
             // Both images count against the root view loading until they arrive.
-            GameEntry.webRequest.SignLoading(courseData.teaHeadUrl, ViewId.UI_ROOT_VIEW);
+            GameEntry.webRequest.SignLoading(courseData.teaHeadUrl, UIView.HomePage);
 
 
-            GameEntry.webRequest.SignLoading(courseData.lessonCoverImg, ViewId.UI_ROOT_VIEW);
+            GameEntry.webRequest.SignLoading(courseData.lessonCoverImg, UIView.HomePage);
             GameEntry.webRequest.DownLoadTexture(courseData.teaHeadUrl, (Texture2D texture) =>
             {
                 if (headImg != null)
@@ -392,7 +392,7 @@ namespace melnera
 
         private void OnStarItemClick()
         {
-            GameEntry.FairyGUI.OpenWindow(ViewId.COUPON_WINDOW);
+            GameEntry.FairyGUI.OpenWindow(UIView.Star);
         }
 
 

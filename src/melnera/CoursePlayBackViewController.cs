@@ -2,8 +2,6 @@ using UtilityModule;
 using FairyGUI;
 using System;
 using System.Collections.Generic;
-using NetModule;
-using YouMeSDK;
 using UnityEngine;
 
 namespace melnera

@@ -1,6 +1,4 @@
 using FairyGUI;
-using NetModule;
-using UserModule;
 
 namespace melnera
 {

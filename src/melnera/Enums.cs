@@ -69,4 +69,63 @@ namespace melnera
         Ending = 3,
         Default = 4,
     }
+
+    //场景编号（Scene 数据表的 Id）
+    public enum SceneEnum
+    {
+        /// <summary>
+        /// The launcher/logo scene is the first row of the Scene table. Not 0, which is
+        /// SceneComponent.CurrentSceneId before any scene is set.
+        /// </summary>
+        LogoScene = 1,
+    }
+
+    //场景加载界面类型（SceneLoading 界面的 userData）
+    public enum LoadingType
+    {
+        phoneLogin = 0,
+        usetTypeChoose = 1,
+        goOutStore = 2,
+        unity = 3,
+        secondChoose = 4,
+        gotoBuild = 5,
+        turnFirst = 6,
+    }
+
+    //协议文档类型：HorizontalAgree 界面 contentCtr 的页
+    public enum DocumentType
+    {
+        /// <summary>
+        /// Page 0 is the user agreement and page 1 the privacy policy, as Login passes "4,0" and "4,1".
+        /// </summary>
+        Agreement = 0,
+        Privacy = 1,
+    }
+
+    //关于我们里的协议类型：HorizontalAgree 界面 contentCtr 的页
+    public enum AboutUsType
+    {
+        UserAgreement = 0,
+        PrivacyProtocol = 1,
+    }
+
+    //登录身份（接口字段 identitier）
+    public enum CSIdentifier
+    {
+        IdentifierStudent = 1,
+    }
+
+    //界面分组名称：GRoot 下同名的分组组件
+    public enum EGroupName
+    {
+        Window,
+        System,
+    }
+
+    //声音优先级：数值越大越优先
+    public enum ESoundPriority
+    {
+        Last = 0,
+        High = 100,
+    }
 }

@@ -236,9 +236,9 @@ namespace melnera
                 return false;
             }
 
-            if (GameEntry.FairyGUI.HasViewController((int)EViewId.Loading))
+            if (GameEntry.FairyGUI.HasViewController((int)UIView.Loading))
             {
-                var loadingView = GetView<LoadingViewController>(GameEntry.FairyGUI, (int)EViewId.Loading);
+                var loadingView = GetView<LoadingViewController>(GameEntry.FairyGUI, (int)UIView.Loading);
                 if (loadingView.IsShow())
                 {
                     return false;
@@ -274,7 +274,7 @@ namespace melnera
         /// <summary>
         /// 提示框
         /// </summary>
-        public static IPromp OpenPromp(this UnityGameFramework.Runtime.FairyGUIComponent component, int viewId = (int)EViewId.Promp, PropmInfo propmInfo = null,
+        public static IPromp OpenPromp(this UnityGameFramework.Runtime.FairyGUIComponent component, int viewId = (int)UIView.Promp, PropmInfo propmInfo = null,
             GameFrameworkAction sureCallback = null, GameFrameworkAction cancelCallback = null)
         {
             // The window is opened first so that its controller exists when it is fetched below.
@@ -292,6 +292,30 @@ namespace melnera
         public static T GetView<T>(this UnityGameFramework.Runtime.FairyGUIComponent component,int viewId) where T:ViewControllerBase
         {
             return GameEntry.FairyGUI.GetViewController(viewId) as T;
+        }
+
+        /// <summary>
+        /// 显示加载界面：没有打开时先打开，再显示（开始超时计时）。
+        /// </summary>
+        public static void ShowLoading(this UnityGameFramework.Runtime.FairyGUIComponent component)
+        {
+            if (!component.HasViewController(UIView.Loading))
+            {
+                component.OpenView(UIView.Loading);
+            }
+            component.ShowView(UIView.Loading);
+        }
+
+        /// <summary>
+        /// 重新显示被隐藏的界面；界面没有打开时什么也不做。
+        /// </summary>
+        public static void ShowView(this UnityGameFramework.Runtime.FairyGUIComponent component, int viewId)
+        {
+            ViewControllerBase viewController = component.GetViewController(viewId) as ViewControllerBase;
+            if (viewController != null)
+            {
+                viewController.ShowView();
+            }
         }
     #endregion
     #region 网络图片加载

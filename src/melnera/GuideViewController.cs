@@ -1,9 +1,6 @@
 using UtilityModule;
 using FairyGUI;
-using Protocol;
 using System;
-using UserModule;
-using YouMeSDK;
 
 namespace melnera
 {

@@ -145,7 +145,7 @@ namespace melnera
 
             m_RoleDataService = GameEntry.DataService.GetDataService<RoleDataService>();
             webRequest = GameEntry.webRequest;
-            webRequest.Get<int>(WebUrlDefine.StudentInfo, m_RoleDataService.loginData.identityId);
+            webRequest.Get(WebUrlDefine.StudentInfo, UtilityExtension.Pack(m_RoleDataService.loginData.identityId));
 
             m_CourseInfoLst = new List<CourseInfo>();
             m_ReviewCourseLst = new List<CourseInfo>();
@@ -215,9 +215,9 @@ namespace melnera
                         // window or as a full view; DownloadImg makes the same choice.
                         bool isPro = GameEntry.Setting.GetBool("DeviceProSwitch");
                         if (!isPro)
-                            GameEntry.FairyGUI.OpenWindow((int)WindowId.CourseTips, new WindowParams { Params = userData });
+                            GameEntry.FairyGUI.OpenWindow((int)UIView.DevicePro, new WindowParams { Params = userData });
                         else
-                            GameEntry.FairyGUI.OpenView((int)ViewId.CourseTips, userData);
+                            GameEntry.FairyGUI.OpenView((int)UIView.BeInClassWelCome, userData);
                     }
                 }
             });
@@ -263,9 +263,9 @@ namespace melnera
                 bool isPro = GameEntry.Setting.GetBool("DeviceProSwitch");
                 Debug.Log("首页检测" + isPro);
                 if (!isPro)
-                    GameEntry.FairyGUI.OpenWindow((int)WindowId.CourseTips, new WindowParams { Params = userData });
+                    GameEntry.FairyGUI.OpenWindow((int)UIView.DevicePro, new WindowParams { Params = userData });
                 else
-                    GameEntry.FairyGUI.OpenView((int)ViewId.CourseTips, userData);
+                    GameEntry.FairyGUI.OpenView((int)UIView.BeInClassWelCome, userData);
             });
         }
 
@@ -299,7 +299,7 @@ namespace melnera
         private void BeginClassBtnClick()
         {
             bAction = true;
-            GameEntry.webRequest.Get(WebUrlDefine.CourseDetails, m_RoleDataService.loginData.identityId, lessonId);
+            GameEntry.webRequest.Get(WebUrlDefine.CourseDetails, new { stuId = m_RoleDataService.loginData.identityId, lessonId });
         }
 
         /// <summary>
@@ -499,7 +499,7 @@ namespace melnera
         private void OnStarItemClick()
         {
             GameEntry.Sound.PlaySound(20200003, "UISound", false, null, null);
-            GameEntry.FairyGUI.OpenWindow((int)WindowId.PlayStarRule);
+            GameEntry.FairyGUI.OpenWindow((int)UIView.Star);
         }
 
         private void onOpenCourseOrReview(int type)
@@ -555,8 +555,8 @@ namespace melnera
         /// </summary>
         private void RequestCourseLst()
         {
-            webRequest.Get<int>(WebUrlDefine.StudentInfo, m_RoleDataService.loginData.identityId);
-            webRequest.Get<int>(WebUrlDefine.CourseLst, m_RoleDataService.loginData.identityId);
+            webRequest.Get(WebUrlDefine.StudentInfo, UtilityExtension.Pack(m_RoleDataService.loginData.identityId));
+            webRequest.Get(WebUrlDefine.CourseLst, UtilityExtension.Pack(m_RoleDataService.loginData.identityId));
             GameEntry.webRequest.SignLoading(WebUrlDefine.StudentInfo, 8);
             GameEntry.webRequest.SignLoading(WebUrlDefine.CourseLst, 8);
         }
@@ -564,7 +564,7 @@ namespace melnera
         //复习课
         private void RequestReviewCourseLst()
         {
-            webRequest.Get<int>(WebUrlDefine.ReviewCourseLst, m_RoleDataService.loginData.identityId);
+            webRequest.Get(WebUrlDefine.ReviewCourseLst, UtilityExtension.Pack(m_RoleDataService.loginData.identityId));
             GameEntry.webRequest.SignLoading(WebUrlDefine.ReviewCourseLst, 8);
         }
 
@@ -856,7 +856,7 @@ namespace melnera
             {
                 return;
             }
-            GameEntry.FairyGUI.GetView<LoadingViewController>((int)ViewId.Loading).ShowSimulatelLoading(1);
+            GameEntry.FairyGUI.GetView<LoadingViewController>((int)UIView.Loading).ShowSimulatelLoading(1);
 
             int num = m_CurrCourseInfoLst.Count - ui_CourseLst.numItems;//每次剩余
             // n counts full pages of four and m the rest; with 6 left, this load adds 4 and the
@@ -889,7 +889,7 @@ namespace melnera
             {
                 return;
             }
-            GameEntry.FairyGUI.GetView<LoadingViewController>((int)ViewId.Loading).ShowSimulatelLoading(1);
+            GameEntry.FairyGUI.GetView<LoadingViewController>((int)UIView.Loading).ShowSimulatelLoading(1);
             int num = m_ReviewCourseLst.Count - ui_ReviewCourseLst.numItems;//每次剩余
             int n = num / 4;
             int m = num % 4;
@@ -1039,7 +1039,7 @@ namespace melnera
 
         private void OnSetBtnClick()
         {
-            GameEntry.FairyGUI.OpenView((int)ViewId.Setting);
+            GameEntry.FairyGUI.OpenView((int)UIView.Setting);
         }
 
         private void OnSignUpBtnClick()
@@ -1047,7 +1047,7 @@ namespace melnera
             if (sessonType == 1)
             {
                 GameEntry.app.OpenWeiXinRoutine(GameEntry.BuiltinData.BuildInfo.WeiXinRoutine);
-                GameEntry.FairyGUI.OpenWindow((int)WindowId.GoToWechat);
+                GameEntry.FairyGUI.OpenWindow((int)UIView.GoToWechat);
             }
             else if(sessonType == 2)
             {

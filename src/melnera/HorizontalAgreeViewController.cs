@@ -45,7 +45,7 @@ namespace melnera
         //返回
         void backOnclick()
         {
-            GameEntry.FairyGUI.CloseView(UIViewId.HorizontalAgree, true);
+            GameEntry.FairyGUI.CloseView(UIView.HorizontalAgree, true);
             if (!GameEntry.FairyGUI.HasViewController(openName))
             {
                 GameEntry.FairyGUI.OpenView(openName, null, true);

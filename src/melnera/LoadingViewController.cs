@@ -91,12 +91,12 @@ namespace melnera
                 {
                     GameEntry.webRequest.UpdateToken(string.Empty);
                     GameEntry.FairyGUI.CloseAllViews();
-                    GameEntry.FairyGUI.OpenView(UIViewId.LoginMain);
+                    GameEntry.FairyGUI.OpenView(UIView.Login);
                 });
             }
             else
             {
-                if (GameEntry.FairyGUI.HasViewController(UIViewId.KDTSClosePopup))
+                if (GameEntry.FairyGUI.HasViewController(UIView.KDTSClosePopup))
                 {
                     return;
                 }
@@ -106,11 +106,11 @@ namespace melnera
                     GameEntry.FairyGUI.CloseAllViews();
                     if (WebUrlDefine.StartLesson.Equals(m_CurWebDefineUrl))
                     {
-                        GameEntry.FairyGUI.OpenView(UIViewId.CourseInfo, GameEntry.DataService.GetDataService<BeInClassDataService>().courseDetialType);
+                        GameEntry.FairyGUI.OpenView(UIView.CourseDetial, GameEntry.DataService.GetDataService<BeInClassDataService>().courseDetialType);
                     }
                     else
                     {
-                        GameEntry.FairyGUI.OpenView(UIViewId.HomePage);
+                        GameEntry.FairyGUI.OpenView(UIView.HomePage);
                     }
                 });
             }
@@ -172,14 +172,14 @@ namespace melnera
 
                 if (string.IsNullOrEmpty(content.groupKey))
                 {
-                    GameEntry.FairyGUI.ShowView(UIViewId.KDTSSystemBroken);
+                    GameEntry.FairyGUI.ShowView(UIView.KDTSSystemBroken);
                 }
                 else
                 {
                     var myRecord = content.stuVideoDTOList.Find(o => o.self == 1);
 
                     //否则，UI已经打开了，直接把数据赋给界面就可以了
-                    var beInClass = GameEntry.FairyGUI.GetView<BeInClassMainViewController>((int)UIViewId.BeInClassMain);
+                    var beInClass = GameEntry.FairyGUI.GetView<BeInClassMainViewController>((int)UIView.BeInClassMain);
                     if (beInClass != null)
                     {
                         beInClass.SetDefaultStar(myRecord.stars);
@@ -277,7 +277,7 @@ namespace melnera
             // that popup.
             if (m_isShow)
             {
-                var isHasPopup = !GameEntry.FairyGUI.HasViewController(UIViewId.KDTSPopup);
+                var isHasPopup = !GameEntry.FairyGUI.HasViewController(UIView.KDTSPopup);
                 View.visible = isHasPopup;
             }
         }

@@ -75,15 +75,15 @@ namespace melnera
                 GameEntry.orientation.SwtichOrientation(false, () =>
                 {
                     Close();
-                    GameEntry.FairyGUI.OpenView(UIViewId.ScanCodeLogin);
+                    GameEntry.FairyGUI.OpenView(UIView.ScanCodeLogin);
                 });
             });
             //协议弹出窗
             if (!GameEntry.Setting.GetBool("Agreement", false))
             {
-                GameEntry.FairyGUI.OpenWindow(UIViewId.NoAgreeWindow);
+                GameEntry.FairyGUI.OpenWindow(UIView.NoAgree);
             }
-            GameEntry.FairyGUI.CloseView(UIViewId.KDTSSystemBroken, true);
+            GameEntry.FairyGUI.CloseView(UIView.KDTSSystemBroken, true);
         }
 
 
@@ -207,11 +207,11 @@ namespace melnera
                 //检测信息是否完善 头像 性别 昵称 没有就卡片页面
                 if (string.IsNullOrEmpty(data.nickName) || string.IsNullOrEmpty(data.headImgUrl) || string.IsNullOrEmpty(data.gender))
                 {
-                    GameEntry.FairyGUI.OpenWindow(UIViewId.RoleInfoEntry);
+                    GameEntry.FairyGUI.OpenWindow(UIView.RoleInfo);
                 }
                 else //完善 获取互动卡片
                 {
-                    GameEntry.webRequest.Get(WebUrlDefine.GetCardsInfo, new { data.identityId });
+                    GameEntry.webRequest.Get(WebUrlDefine.GetCardsInfo, UtilityExtension.Pack(data.identityId));
                 }
             }
         }
@@ -235,14 +235,14 @@ namespace melnera
         private void OnAgreementBtn()
         {
             string str = string.Concat(4, ",", 0);
-            GameEntry.FairyGUI.OpenView(UIViewId.HorizontalAgree, str);
+            GameEntry.FairyGUI.OpenView(UIView.HorizontalAgree, str);
         }
 
         private void OnAgreePrivacyBtn()
         {
             //水平文件悬浮层
             string str = string.Concat(4, ",", 1);
-            GameEntry.FairyGUI.OpenView(UIViewId.HorizontalAgree, str);
+            GameEntry.FairyGUI.OpenView(UIView.HorizontalAgree, str);
         }
 
         private void CheckPhoneRequest(bool success, ResponseInfo response, string responseId)
@@ -251,7 +251,7 @@ namespace melnera
             {
                 RefrashTime();
                 GameEntry.FairyGUI.ShowMessage("CheckPhoneSuccess");
-                GameEntry.FairyGUI.CloseView(UIViewId.CheckPhone, true);
+                GameEntry.FairyGUI.CloseView(UIView.CheckCode, true);
             }
         }
 
@@ -283,7 +283,7 @@ namespace melnera
         /// </summary>
         private void OnCheckTipClick()
         {
-            GameEntry.FairyGUI.OpenPromp(UIViewId.Promp_UI, new PropmInfo()
+            GameEntry.FairyGUI.OpenPromp(UIView.Promp, new PropmInfo()
             {
                 titleName = GameEntry.Localization.GetString("VerificationCodeNotReceived_Title"),
                 content = GameEntry.Localization.GetString("VerificationCodeNotReceived_Content"),

@@ -69,7 +69,7 @@ namespace melnera
                 // on them.
                 medalItem.onClick.Set(() =>
                 {
-                    GameEntry.FairyGUI.OpenWindow(UIViewId.UnLockMedalTip, new WindowParams { Params = medalInfo });
+                    GameEntry.FairyGUI.OpenWindow(UIView.MedalTip, new WindowParams { Params = medalInfo });
                 });
             }
         }

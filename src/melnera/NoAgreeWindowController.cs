@@ -48,7 +48,7 @@ namespace melnera
         private void OnAgreeBtnClick()
         {
             // Agreeing only closes the window. The "Agreement" setting is not written here.
-            GameEntry.FairyGUI.CloseWindow(UIViewId.NoAgreeWindow, true);
+            GameEntry.FairyGUI.CloseWindow(UIView.NoAgree, true);
         }
 
     }

@@ -118,7 +118,7 @@ namespace melnera
             {
                 // A saved profile leads straight to fetching the cards for the same identity, as
                 // the skip button does.
-                GameEntry.webRequest.Get(WebUrlDefine.GetCardsInfo, new { m_RoleDataService.loginData.identityId });
+                GameEntry.webRequest.Get(WebUrlDefine.GetCardsInfo, UtilityExtension.Pack(m_RoleDataService.loginData.identityId));
             }
         }
         private void OnBoyBtnClick()
@@ -157,7 +157,7 @@ namespace melnera
         /// </summary>
         private void OnIgnorBtnClick()
         {
-            GameEntry.webRequest.Get(WebUrlDefine.GetCardsInfo, new { m_RoleDataService.loginData.identityId });
+            GameEntry.webRequest.Get(WebUrlDefine.GetCardsInfo, UtilityExtension.Pack(m_RoleDataService.loginData.identityId));
         }
         private void OnGotoBtnClick()
         {

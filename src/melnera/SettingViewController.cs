@@ -85,15 +85,15 @@ namespace melnera
             Close();
             // Closing the settings view before the check lets HomeView open only when no
             // StudyWindow is open, which is the first entry into the game.
-            if (!GameEntry.FairyGUI.HasViewController(WindowId.StudyWindow))
+            if (!GameEntry.FairyGUI.HasViewController(UIView.HomePage))
             {
                 //如果游戏界面不存在，则是第一次进入游戏
-                GameEntry.FairyGUI.OpenView(ViewId.HomeView);
+                GameEntry.FairyGUI.OpenView(UIView.HomePage);
             }
         }
         private void OnAboutUsBtn()
         {
-            GameEntry.FairyGUI.OpenWindow(WindowId.AboutUsWindow);
+            GameEntry.FairyGUI.OpenWindow(UIView.AboutUS);
         }
         private void OnLoginBtn()
         {
@@ -104,14 +104,14 @@ namespace melnera
             {
                 //退出登录请求
                 GameEntry.webRequest.UpdateToken(string.Empty);
-                GameEntry.FairyGUI.OpenView(ViewId.LoginView);
+                GameEntry.FairyGUI.OpenView(UIView.Login);
             });
         }
         private void OnCheckBtn()
         {
             // An empty course record is passed together with the value 1 as the window parameters.
             CourseDetailsData courseDetails = new CourseDetailsData();
-            GameEntry.FairyGUI.OpenWindow(WindowId.VocabularyWindow, new WindowParams()
+            GameEntry.FairyGUI.OpenWindow(UIView.DevicePro, new WindowParams()
             {
                 Params = new object[] { courseDetails, 1 }
             });
@@ -132,17 +132,17 @@ namespace melnera
         }
         private void OnAgreementBtn()
         {
-            GameEntry.FairyGUI.CloseView(ViewId.AboutUsView);
+            GameEntry.FairyGUI.CloseView(UIView.Setting);
             //用户协议
-            string param = CommonUtility.StringBuilder(ViewId.AboutUsView, ",", (int)AboutUsType.UserAgreement);
-            GameEntry.FairyGUI.OpenView(ViewId.AboutUsWebView, param);
+            string param = CommonUtility.StringBuilder(UIView.Setting, ",", (int)AboutUsType.UserAgreement);
+            GameEntry.FairyGUI.OpenView(UIView.HorizontalAgree, param);
         }
         private void OnAgreePrivacyBtn()
         {
-            GameEntry.FairyGUI.CloseView(ViewId.AboutUsView);
+            GameEntry.FairyGUI.CloseView(UIView.Setting);
             //隐私协议
-            string param = CommonUtility.StringBuilder(ViewId.AboutUsView, ",", (int)AboutUsType.PrivacyProtocol);
-            GameEntry.FairyGUI.OpenView(ViewId.AboutUsWebView, param);
+            string param = CommonUtility.StringBuilder(UIView.Setting, ",", (int)AboutUsType.PrivacyProtocol);
+            GameEntry.FairyGUI.OpenView(UIView.HorizontalAgree, param);
         }
         private void OnMusicSlider()
         {

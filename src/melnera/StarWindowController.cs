@@ -65,7 +65,7 @@ namespace melnera
 
         public void CloseStarBtn()
         {
-            GameEntry.FairyGUI.CloseWindow(WindowId.StarWindow);
+            GameEntry.FairyGUI.CloseWindow(UIView.Star);
 
         }
         private void OnPullUpToRefresh()

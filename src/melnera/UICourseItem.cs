@@ -70,8 +70,8 @@ namespace melnera
 				var couseTypeEvent = new CourseDetialType();
 				couseTypeEvent.lessonId = m_CourseInfo.lessonId;
 				couseTypeEvent.couseType =courseType;
-				GameEntry.FairyGUI.CloseView((int) EViewId.HomePage);
-				GameEntry.FairyGUI.OpenView((int)EViewId.CourseDetail,couseTypeEvent);
+				GameEntry.FairyGUI.CloseView((int) UIView.HomePage);
+				GameEntry.FairyGUI.OpenView((int)UIView.CourseDetial,couseTypeEvent);
 			});
 
 
@@ -123,8 +123,8 @@ namespace melnera
 							var couseTypeEvent = new CourseDetialType();
 							couseTypeEvent.lessonId = m_CourseInfo.lessonId;
 							couseTypeEvent.couseType =courseType;
-							GameEntry.FairyGUI.CloseView((int) EViewId.HomePage);
-							GameEntry.FairyGUI.OpenView((int)EViewId.CourseDetail,couseTypeEvent);
+							GameEntry.FairyGUI.CloseView((int) UIView.HomePage);
+							GameEntry.FairyGUI.OpenView((int)UIView.CourseDetial,couseTypeEvent);
 						});
 					}
 					else
@@ -137,8 +137,8 @@ namespace melnera
 							var couseTypeEvent = new CourseDetialType();
 							couseTypeEvent.lessonId = m_CourseInfo.lessonId;
 							couseTypeEvent.couseType =courseType;
-							GameEntry.FairyGUI.CloseView((int) EViewId.HomePage);
-							GameEntry.FairyGUI.OpenView((int)EViewId.CourseDetail,couseTypeEvent);
+							GameEntry.FairyGUI.CloseView((int) UIView.HomePage);
+							GameEntry.FairyGUI.OpenView((int)UIView.CourseDetial,couseTypeEvent);
 						});
 					}
 				}
@@ -152,8 +152,8 @@ namespace melnera
 						var couseTypeEvent = new CourseDetialType();
 						couseTypeEvent.lessonId = m_CourseInfo.lessonId;
 						couseTypeEvent.couseType =courseType;
-						GameEntry.FairyGUI.CloseView((int) EViewId.HomePage);
-						GameEntry.FairyGUI.OpenView((int)EViewId.CourseDetail,couseTypeEvent);
+						GameEntry.FairyGUI.CloseView((int) UIView.HomePage);
+						GameEntry.FairyGUI.OpenView((int)UIView.CourseDetial,couseTypeEvent);
 					});
 				}
 

@@ -204,7 +204,7 @@ namespace melnera
             int width = (int)this.ui_WebCam.width;
             int height = (int)this.ui_WebCam.height;
             int iFps = 30;
-            GameEntry.webCam.InitWebCam(width, height, iFps);
+            GameEntry.webCam.InitWebCam(width, height, iFps, true);
             GameEntry.webCam.StartWebCam(delegate (WebCamTexture texture, string devcieName)
             {
                 isShow = true;

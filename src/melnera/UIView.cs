@@ -47,5 +47,13 @@ namespace melnera
         public const int AppBg = 30;
         public const int HorizontalAgree = 31;
         public const int SelectCourse = 32;
+
+        // 本程序没有的界面：关闭或查询它们什么也不做
+        public const int Awake = 20;
+        public const int KDTSSystemBroken = 33;
+        public const int KDTSPopup = 34;
+        public const int KDTSClosePopup = 35;
+        public const int ScanCodeLogin = 36;
+        public const int GoToWechat = 37;
     }
 }

@@ -39,7 +39,7 @@ namespace melnera
                 int stuId = GameEntry.DataService.GetDataService<RoleDataService>().loginData.identityId;
                 GameEntry.webRequest.PostJson(WebUrlDefine.StartLesson, new { stuId = stuId, lessonId = courseDetailsData.lessonId });
                 // Ties the start-lesson request to loading of GameView.
-                GameEntry.webRequest.SignLoading(WebUrlDefine.StartLesson, ViewId.GameView);
+                GameEntry.webRequest.SignLoading(WebUrlDefine.StartLesson, UIView.BeInClassMain);
             }
 
             GameEntry.webRequest.Show4GNetTip("CarrierDataNetworkTip");
@@ -93,9 +93,9 @@ namespace melnera
         {
             // Closes this view, the countdown and home views before opening the game view.
             GameEntry.FairyGUI.CloseView(ViewId, true);
-            GameEntry.FairyGUI.CloseView(ViewId.CountDownView, true);
-            GameEntry.FairyGUI.CloseView(ViewId.HomeView, true);
-            GameEntry.FairyGUI.OpenView(ViewId.GameView, o);
+            GameEntry.FairyGUI.CloseView(UIView.CourseDetial, true);
+            GameEntry.FairyGUI.CloseView(UIView.HomePage, true);
+            GameEntry.FairyGUI.OpenView(UIView.BeInClassMain, o);
         }
 
         public override void OnHide()

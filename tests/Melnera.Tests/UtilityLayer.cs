@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityGameFramework.Runtime;
+using UtilityModule;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Melnera.Tests
+{
+    /// <summary>
+    /// The utility layer as ModuleComponent starts it, in this process, beside the framework
+    /// components it asks for, against a small HTTP listener that answers each path with a JSON body.
+    /// </summary>
+    public sealed class UtilityLayer : IDisposable
+    {
+        private static UtilityLayer s_Instance;
+        private readonly HttpListener m_Listener = new HttpListener();
+        private readonly Dictionary<string, string> m_Replies = new Dictionary<string, string>();
+        public readonly List<string> Requests = new List<string>();
+        public readonly string BaseUrl;
+
+        public static UtilityLayer Instance
+        {
+            get { return s_Instance ?? (s_Instance = new UtilityLayer()); }
+        }
+
+        private UtilityLayer()
+        {
+            EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "melnera-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(EngineHost.DataPath);
+            int port = 20000 + new System.Random().Next(20000);
+            BaseUrl = "http://127.0.0.1:" + port;
+            m_Listener.Prefixes.Add(BaseUrl + "/");
+            m_Listener.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+
+            GameObject go = new GameObject("GameFramework");
+            go.SetActive(false);
+            go.AddComponent<EventComponent>();
+            go.AddComponent<SettingComponent>();
+            go.AddComponent<WebRequestComponent>();
+            go.AddComponent<UtilityModuleRuntime.ModuleComponent>();
+            go.SetActive(true);
+            Frames(3);
+            melnera.GameEntry.Start();
+            UtilityManager.webUrl.SetWebUrl(BaseUrl);
+        }
+
+        public void Reply(string path, string json)
+        {
+            lock (m_Replies)
+            {
+                m_Replies[path] = json;
+            }
+        }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineHost.Step(1f / 30f);
+            }
+        }
+
+        /// <summary>
+        /// Runs frames in real time until the condition holds or 5 seconds pass.
+        /// </summary>
+        public static bool FramesUntil(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(5);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                {
+                    return false;
+                }
+                Thread.Sleep(10);
+                EngineHost.Step(1f / 30f);
+            }
+            return true;
+        }
+
+        private void Serve()
+        {
+            while (m_Listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = m_Listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                string path = context.Request.Url.AbsolutePath;
+                string body;
+                lock (m_Replies)
+                {
+                    Requests.Add(path);
+                    body = m_Replies.TryGetValue(path, out string reply) ? reply : null;
+                }
+                context.Response.StatusCode = body == null ? 404 : 200;
+                byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+        }
+
+        public void Dispose()
+        {
+            m_Listener.Stop();
+        }
+    }
+}

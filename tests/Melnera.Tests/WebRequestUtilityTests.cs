@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UtilityModule;
+using Xunit;
+
+namespace Melnera.Tests
+{
+    public class WebRequestUtilityTests
+    {
+        private class TokenHolder
+        {
+            public string token { get; set; }
+            public int id { get; set; }
+        }
+
+        private readonly UtilityLayer m_Layer = UtilityLayer.Instance;
+
+        [Fact]
+        public void GetFillsPlaceholdersAndRoutesTheReplyToItsPath()
+        {
+            const string stuInfo = "/student/user/getstuinfo/{stuId}";
+            const string week = "/student/user/getweek/{stuId}";
+            m_Layer.Reply("/student/user/getstuinfo/7", "{\"code\":20000,\"message\":\"ok\",\"data\":{\"stars\":3}}");
+            var got = new List<string>();
+            UtilityModuleAction<bool, ResponseInfo, string> onInfo = (success, info, id) => got.Add(id + (success ? " ok " : " fail ") + info.ToData<Dictionary<string, int>>()["stars"]);
+            UtilityModuleAction<bool, ResponseInfo, string> onWeek = (success, info, id) => got.Add("week");
+            GameEntryWeb.RegisterWebRequest(stuInfo, onInfo);
+            GameEntryWeb.RegisterWebRequest(week, onWeek);
+
+            GameEntryWeb.Get(stuInfo, UtilityExtension.Pack(7));
+
+            Assert.True(UtilityLayer.FramesUntil(() => got.Count > 0));
+            UtilityLayer.Frames(2);
+            GameEntryWeb.UnRegisterWebRequest(stuInfo);
+            GameEntryWeb.UnRegisterWebRequest(week);
+            Assert.Contains("/student/user/getstuinfo/7", m_Layer.Requests);
+            Assert.Equal(new[] { stuInfo + " ok 3" }, got);
+        }
+
+        [Fact]
+        public void ToDataTakesANewTokenAndKeepsItInTheSettings()
+        {
+            GameEntryWeb.UpdateToken("old");
+            var data = new ResponseInfo { code = 20000, data = Newtonsoft.Json.Linq.JToken.Parse("{\"token\":\"fresh\",\"id\":5}") };
+
+            TokenHolder holder = data.ToData<TokenHolder>();
+
+            Assert.Equal(5, holder.id);
+            Assert.Equal("fresh", GameEntryWeb.Token);
+            Assert.Equal("fresh", melnera.GameEntry.Setting.GetString("Token"));
+
+            // An empty token in the reply leaves the one in use.
+            new ResponseInfo { code = 20000, data = Newtonsoft.Json.Linq.JToken.Parse("{\"token\":\"\"}") }.ToData<TokenHolder>();
+            Assert.Equal("fresh", GameEntryWeb.Token);
+        }
+
+        private static IWebRequestUtility GameEntryWeb
+        {
+            get { return melnera.GameEntry.webRequest; }
+        }
+    }
+
+    public class DeviceProUtilityTests
+    {
+        private readonly UtilityLayer m_Layer = UtilityLayer.Instance;
+
+        private static float PeakLevel(string wav)
+        {
+            EngineHost.MicrophoneWav = wav;
+            float peak = -1;
+            IDeviceProUtility devicePro = melnera.GameEntry.devicePro;
+            devicePro.StartMicrophoneDetection(2);
+            devicePro.UpdateFrameMicOutData(level => peak = System.Math.Max(peak, level));
+            System.Threading.Thread.Sleep(100);
+            UtilityLayer.Frames(10);
+            devicePro.StopMicrophoneDetection();
+            EngineHost.MicrophoneWav = null;
+            return peak;
+        }
+
+        [Fact]
+        public void MicrophoneLevelIsThePeakOfTheRecordedSamples()
+        {
+            string wav = Path.Combine(EngineHost.DataPath, "half.wav");
+            WriteWav(wav, 16000, 0.5f);
+
+            Assert.InRange(PeakLevel(wav), 0.45f, 0.55f);
+            Assert.Equal(0f, PeakLevel(null));
+        }
+
+        private static void WriteWav(string path, int samples, float amplitude)
+        {
+            using (BinaryWriter writer = new BinaryWriter(File.Create(path)))
+            {
+                writer.Write(System.Text.Encoding.ASCII.GetBytes("RIFF"));
+                writer.Write(36 + samples * 2);
+                writer.Write(System.Text.Encoding.ASCII.GetBytes("WAVEfmt "));
+                writer.Write(16);
+                writer.Write((short)1);
+                writer.Write((short)1);
+                writer.Write(16000);
+                writer.Write(32000);
+                writer.Write((short)2);
+                writer.Write((short)16);
+                writer.Write(System.Text.Encoding.ASCII.GetBytes("data"));
+                writer.Write(samples * 2);
+                for (int i = 0; i < samples; i++)
+                {
+                    writer.Write((short)(amplitude * short.MaxValue * (i % 2 == 0 ? 1 : -1)));
+                }
+            }
+        }
+    }
+}
