@@ -34,6 +34,7 @@ namespace Melnera.Tests
         {
             EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "melnera-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(EngineHost.DataPath);
+            EngineHost.ProjectPath = EngineHost.DataPath;
             int port = 20000 + new System.Random().Next(20000);
             BaseUrl = "http://127.0.0.1:" + port;
             m_Listener.Prefixes.Add(BaseUrl + "/");
@@ -45,11 +46,23 @@ namespace Melnera.Tests
             go.AddComponent<EventComponent>();
             go.AddComponent<SettingComponent>();
             go.AddComponent<WebRequestComponent>();
+            go.AddComponent<ResourceComponent>();
+            go.AddComponent<DataTableComponent>();
             go.AddComponent<UtilityModuleRuntime.ModuleComponent>();
             go.SetActive(true);
             Frames(3);
             melnera.GameEntry.Start();
             UtilityManager.webUrl.SetWebUrl(BaseUrl);
+        }
+
+        /// <summary>
+        /// Writes a file under the project folder that the resource stand-in loads from.
+        /// </summary>
+        public void WriteAsset(string assetName, string text)
+        {
+            string path = Path.Combine(EngineHost.ProjectPath, assetName);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, text);
         }
 
         public void Reply(string path, string json)
