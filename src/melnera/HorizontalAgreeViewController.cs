@@ -48,7 +48,15 @@ namespace melnera
             GameEntry.FairyGUI.CloseView(UIView.HorizontalAgree, true);
             if (!GameEntry.FairyGUI.HasViewController(openName))
             {
-                GameEntry.FairyGUI.OpenView(openName, null, true);
+                // 窗口要用窗口参数打开
+                if (GameEntry.DataTable.GetDataTable<DRUIView>().GetDataRow(openName).IsWindow)
+                {
+                    GameEntry.FairyGUI.OpenWindow(openName);
+                }
+                else
+                {
+                    GameEntry.FairyGUI.OpenView(openName, null, true);
+                }
             }
         }
 

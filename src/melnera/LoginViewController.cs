@@ -81,7 +81,7 @@ namespace melnera
             //协议弹出窗
             if (!GameEntry.Setting.GetBool("Agreement", false))
             {
-                GameEntry.FairyGUI.OpenWindow(UIView.NoAgree);
+                GameEntry.FairyGUI.OpenWindow(UIView.Agreement);
             }
             GameEntry.FairyGUI.CloseView(UIView.KDTSSystemBroken, true);
         }

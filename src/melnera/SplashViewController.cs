@@ -52,9 +52,13 @@ namespace melnera
 
             IsClose = false;
         }
+        /// <summary>
+        /// Skipping ends the wait; ProcedurePreload closes the splash once loading is done, as it
+        /// does after the countdown.
+        /// </summary>
         private void _onTiaoguoClick()
         {
-            Destory();
+            IsClose = true;
         }
 
         public void Destory()

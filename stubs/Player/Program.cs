@@ -51,9 +51,17 @@ namespace Player
                 string command;
                 if (commands.TryTake(out command, 5))
                 {
-                    if (!Run(command.Trim()))
+                    try
                     {
-                        break;
+                        if (!Run(command.Trim()))
+                        {
+                            break;
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine("exception in command: " + e.Message);
+                        Console.Error.WriteLine(e);
                     }
                     Console.Out.Flush();
                 }

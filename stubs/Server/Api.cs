@@ -51,7 +51,7 @@ namespace MelneraServer
         public static void Main(string[] args)
         {
             int port = 0;
-            string seed = null, state = null, version = "1.0.0", updateUrl = "";
+            string seed = null, state = null, version = "1.0", updateUrl = "";
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 switch (args[i])

@@ -10,7 +10,7 @@ namespace UnityEngine
         public static string DataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "EngineData");
         public static string MicrophoneWav;
         public static string GalleryImage;
-        public static string Version = "1.0.0";
+        public static string Version = "1.0";
         public static bool QuitRequested;
         public static Action<string> Print = Console.WriteLine;
 

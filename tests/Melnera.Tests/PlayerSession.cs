@@ -1,0 +1,124 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+
+namespace Melnera.Tests
+{
+    /// <summary>
+    /// Drives the program as a user would: the stand-in server on the port BuildInfo names and the
+    /// Player as separate processes, with a data folder and a server state of the test's own.
+    /// </summary>
+    public sealed class PlayerSession : IDisposable
+    {
+        public const int Port = 5080;
+        private static readonly string s_Root = FindRoot();
+        private readonly Process m_Server;
+        private readonly StringBuilder m_ServerOutput = new StringBuilder();
+        public readonly string DataPath;
+        public readonly string StatePath;
+
+        public PlayerSession(string serverVersion = "1.0")
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "melnera-session-" + Guid.NewGuid().ToString("N"));
+            DataPath = Path.Combine(folder, "data");
+            StatePath = Path.Combine(folder, "state.json");
+            Directory.CreateDirectory(DataPath);
+            m_Server = Start("Server", "--port", Port.ToString(), "--state", StatePath, "--version", serverVersion);
+            ManualResetEventSlim listening = new ManualResetEventSlim();
+            m_Server.OutputDataReceived += (sender, e) =>
+            {
+                lock (m_ServerOutput)
+                {
+                    m_ServerOutput.AppendLine(e.Data);
+                }
+                if (e.Data != null && e.Data.StartsWith("listening"))
+                {
+                    listening.Set();
+                }
+            };
+            m_Server.BeginOutputReadLine();
+            if (!listening.Wait(TimeSpan.FromSeconds(30)))
+            {
+                throw new Exception("the stand-in server did not start");
+            }
+        }
+
+        public string ServerOutput
+        {
+            get
+            {
+                lock (m_ServerOutput)
+                {
+                    return m_ServerOutput.ToString();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Starts the Player on this session's data folder, types the commands one a line and
+        /// returns all that it printed once it has ended.
+        /// </summary>
+        public string Play(params string[] commands)
+        {
+            Process player = Start("Player", "--data", DataPath);
+            StringBuilder output = new StringBuilder();
+            player.OutputDataReceived += (sender, e) =>
+            {
+                lock (output)
+                {
+                    output.AppendLine(e.Data);
+                }
+            };
+            player.BeginOutputReadLine();
+            foreach (string command in commands.Concat(new[] { "quit" }))
+            {
+                player.StandardInput.WriteLine(command);
+            }
+            player.StandardInput.Flush();
+            if (!player.WaitForExit(180000))
+            {
+                player.Kill(true);
+            }
+            player.WaitForExit();
+            lock (output)
+            {
+                return output.ToString();
+            }
+        }
+
+        private static Process Start(string project, params string[] args)
+        {
+            string dll = Directory.GetFiles(Path.Combine(s_Root, "stubs", project, "bin"), project + ".dll", SearchOption.AllDirectories)
+                .OrderByDescending(File.GetLastWriteTimeUtc).First();
+            ProcessStartInfo info = new ProcessStartInfo("dotnet") { WorkingDirectory = s_Root, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+            info.ArgumentList.Add(dll);
+            foreach (string arg in args)
+            {
+                info.ArgumentList.Add(arg);
+            }
+            return Process.Start(info);
+        }
+
+        private static string FindRoot()
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "Melnera.sln")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+            return dir;
+        }
+
+        public void Dispose()
+        {
+            if (!m_Server.HasExited)
+            {
+                m_Server.Kill(true);
+                m_Server.WaitForExit();
+            }
+        }
+    }
+}
