@@ -562,18 +562,25 @@ namespace UtilityModule
                 // WebExternalCache
                 foreach (var item in m_webRequestDownLoadDic)
                 {
-                    var expStr = GetKey(item.Key);
-                    if (ar.WebRequestUri.Contains(expStr))
+                    if (IsFailureOf(ar.WebRequestUri, item.Key))
                     {
                         m_webRequestDownLoadDic[item.Key](new WebRequestSuccessEventArgs());
+                        break;
+                    }
+                }
+                // A failed image download frees its key, so a later download of it asks again.
+                foreach (var item in m_webDownLoadTextrueDic)
+                {
+                    if (IsFailureOf(ar.WebRequestUri, item.Key))
+                    {
+                        m_webDownLoadTextrueDic.Remove(item.Key);
                         break;
                     }
                 }
                 // WebRequestCache
                 foreach (var item in m_webRequestDic)
                 {
-                    var expStr = GetKey(item.Key);
-                    if (ar.WebRequestUri.Contains(expStr))
+                    if (IsFailureOf(ar.WebRequestUri, item.Key))
                     {
                         var lst = m_webRequestDic[item.Key];
                         for (int i = 0; i < lst.Count; i++)
@@ -599,6 +606,16 @@ namespace UtilityModule
                 ar = null;
             }
         }
+        /// <summary>
+        /// A key without a placeholder ends its url, so a failure of ".../quescommitjson" is not
+        /// taken for ".../quescommit"; a key with one matches the part before it.
+        /// </summary>
+        private bool IsFailureOf(string uri, string key)
+        {
+            var expStr = GetKey(key);
+            return expStr == key ? uri.EndsWith(key) : uri.Contains(expStr);
+        }
+
         /// <summary>
         /// Removes a trailing "{placeholder}", for example "user/{id}" becomes "user/". The loop
         /// stops before index 0, so a key that starts with "{" is returned unchanged.

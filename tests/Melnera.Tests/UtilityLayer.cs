@@ -50,7 +50,8 @@ namespace Melnera.Tests
             go.AddComponent<DataTableComponent>();
             go.AddComponent<UtilityModuleRuntime.ModuleComponent>();
             go.SetActive(true);
-            Frames(3);
+            // A second of frames, so the network state has been sampled once.
+            Frames(40);
             melnera.GameEntry.Start();
             UtilityManager.webUrl.SetWebUrl(BaseUrl);
         }

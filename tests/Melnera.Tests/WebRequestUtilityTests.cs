@@ -55,6 +55,52 @@ namespace Melnera.Tests
             Assert.Equal("fresh", GameEntryWeb.Token);
         }
 
+        [Fact]
+        public void AFailureReachesOnlyTheListenerOfItsOwnPath()
+        {
+            const string ques = "/student/lesson/quescommit";
+            const string quesJson = "/student/lesson/quescommitjson";
+            var got = new List<string>();
+            UtilityModuleAction<bool, ResponseInfo, string> onQues = (success, info, id) => got.Add("ques " + success);
+            UtilityModuleAction<bool, ResponseInfo, string> onQuesJson = (success, info, id) => got.Add("json " + success);
+            // Filling the places other tests freed keeps the two keys in the order they are registered.
+            for (int i = 0; i < 8; i++)
+            {
+                GameEntryWeb.RegisterWebRequest("/filler/" + i, onQues);
+            }
+            GameEntryWeb.RegisterWebRequest(ques, onQues);
+            GameEntryWeb.RegisterWebRequest(quesJson, onQuesJson);
+
+            GameEntryWeb.PostJson(quesJson, new { lessonId = 1 });
+
+            Assert.True(UtilityLayer.FramesUntil(() => got.Count > 0));
+            UtilityLayer.Frames(2);
+            GameEntryWeb.UnRegisterWebRequest(ques);
+            GameEntryWeb.UnRegisterWebRequest(quesJson);
+            for (int i = 0; i < 8; i++)
+            {
+                GameEntryWeb.UnRegisterWebRequest("/filler/" + i);
+            }
+            Assert.Equal(new[] { "json False" }, got);
+        }
+
+        [Fact]
+        public void AFailedImageDownloadCanBeAskedForAgain()
+        {
+            string url = m_Layer.BaseUrl + "/files/img/late.png";
+            int failedCalls = 0;
+            GameEntryWeb.DownLoadTexture(url, texture => failedCalls++);
+            Assert.True(UtilityLayer.FramesUntil(() => m_Layer.Requests.Contains("/files/img/late.png")));
+            UtilityLayer.Frames(5);
+
+            m_Layer.Reply("/files/img/late.png", "image bytes");
+            Texture2D loaded = null;
+            GameEntryWeb.DownLoadTexture(url, texture => loaded = texture);
+
+            Assert.True(UtilityLayer.FramesUntil(() => loaded != null));
+            Assert.Equal(0, failedCalls);
+        }
+
         private static IWebRequestUtility GameEntryWeb
         {
             get { return melnera.GameEntry.webRequest; }
