@@ -83,11 +83,11 @@ namespace Melnera.Tests
         }
 
         /// <summary>
-        /// Runs frames in real time until the condition holds or 5 seconds pass.
+        /// Runs frames in real time until the condition holds or the seconds pass.
         /// </summary>
-        public static bool FramesUntil(Func<bool> condition)
+        public static bool FramesUntil(Func<bool> condition, double seconds = 5)
         {
-            DateTime end = DateTime.Now.AddSeconds(5);
+            DateTime end = DateTime.Now.AddSeconds(seconds);
             while (!condition())
             {
                 if (DateTime.Now > end)

@@ -91,7 +91,8 @@ namespace Melnera.Tests
             int failedCalls = 0;
             GameEntryWeb.DownLoadTexture(url, texture => failedCalls++);
             Assert.True(UtilityLayer.FramesUntil(() => m_Layer.Requests.Contains("/files/img/late.png")));
-            UtilityLayer.Frames(5);
+            // Half a second more for the failure to come back.
+            UtilityLayer.FramesUntil(() => false, 0.5);
 
             m_Layer.Reply("/files/img/late.png", "image bytes");
             Texture2D loaded = null;
