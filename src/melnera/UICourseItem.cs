@@ -59,20 +59,6 @@ namespace melnera
 
 			// The card starts in background state 0 until ShowInfo chooses a state.
 			m_bgState.SetSelectedIndex(0);
-			ui_IntoBtn.onClick.Set(() =>
-			{
-				// Status 0 is the empty-card state set by ShowInfo, where the enter button does
-				// nothing.
-				if (m_CourseStatusCtr.selectedIndex == 0)
-				{
-					return;
-				}
-				var couseTypeEvent = new CourseDetialType();
-				couseTypeEvent.lessonId = m_CourseInfo.lessonId;
-				couseTypeEvent.couseType =courseType;
-				GameEntry.FairyGUI.CloseView((int) UIView.HomePage);
-				GameEntry.FairyGUI.OpenView((int)UIView.CourseDetial,couseTypeEvent);
-			});
 
 
 		}

@@ -226,6 +226,16 @@ namespace Player
                     slider.SlideTo(ParseFloat(rest));
                     Console.WriteLine("slid " + path + " " + slider.value.ToString(CultureInfo.InvariantCulture));
                     break;
+                case "pull":
+                    GList list = target as GList;
+                    if (list == null)
+                    {
+                        Console.WriteLine("not a list " + path);
+                        break;
+                    }
+                    list.scrollPane.PullUp();
+                    Console.WriteLine("pulled " + path);
+                    break;
                 default:
                     Console.WriteLine("unknown command " + verb);
                     break;
@@ -318,6 +328,10 @@ namespace Player
                 {
                     line.Append(" texture");
                 }
+            }
+            if (obj is GGraph)
+            {
+                line.Append(" width=").Append(obj.width.ToString(CultureInfo.InvariantCulture));
             }
             if (obj is GProgressBar)
             {

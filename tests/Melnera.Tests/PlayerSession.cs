@@ -19,14 +19,16 @@ namespace Melnera.Tests
         private readonly StringBuilder m_ServerOutput = new StringBuilder();
         public readonly string DataPath;
         public readonly string StatePath;
+        // More options for the Player, e.g. --mic WAV.
+        public string[] PlayerArgs = new string[0];
 
-        public PlayerSession(string serverVersion = "1.0")
+        public PlayerSession(string serverVersion = "1.0", params string[] serverArgs)
         {
             string folder = Path.Combine(Path.GetTempPath(), "melnera-session-" + Guid.NewGuid().ToString("N"));
             DataPath = Path.Combine(folder, "data");
             StatePath = Path.Combine(folder, "state.json");
             Directory.CreateDirectory(DataPath);
-            m_Server = Start("Server", "--port", Port.ToString(), "--state", StatePath, "--version", serverVersion);
+            m_Server = Start("Server", new[] { "--port", Port.ToString(), "--state", StatePath, "--version", serverVersion }.Concat(serverArgs).ToArray());
             ManualResetEventSlim listening = new ManualResetEventSlim();
             m_Server.OutputDataReceived += (sender, e) =>
             {
@@ -63,7 +65,7 @@ namespace Melnera.Tests
         /// </summary>
         public string Play(params string[] commands)
         {
-            Process player = Start("Player", "--data", DataPath);
+            Process player = Start("Player", new[] { "--data", DataPath }.Concat(PlayerArgs).ToArray());
             StringBuilder output = new StringBuilder();
             player.OutputDataReceived += (sender, e) =>
             {
