@@ -225,8 +225,8 @@ namespace melnera
 
                     DownloadImg(courseData);
 
-                    // Added on every reply; RemoveEventListener clears all of them.
-                    btnStart.onClick.Add(() =>
+                    // Set on every reply, so one handler stands however often the details are refreshed.
+                    btnStart.onClick.Set(() =>
                     {
                         if (btnStart.text == "已结束")
                         {
@@ -297,9 +297,9 @@ namespace melnera
             });
             btnReport.onClick.Add(() =>
             {
-                var openUrl = "https://www.lesson-site.example";
+                var openUrl = string.Format("{3}/#/report?stuId={0}&lessonId={1}&time={2}", m_RoleDataService.loginData.identityId, courseId, DateTime.Now.Ticks, GameEntry.BuiltinData.BuildInfo.WebRequestUrl);
                 // The report address follows the API address used in this build; an unknown one
-                // keeps the default.
+                // is served by the API address itself.
                 switch (GameEntry.BuiltinData.BuildInfo.WebRequestUrl)
                 {
                     case "http://test-api.lesson-site.example":
