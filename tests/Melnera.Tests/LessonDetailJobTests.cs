@@ -11,15 +11,6 @@ namespace Melnera.Tests
     {
         private const string Phone = "13800000001";
 
-        // Logs the seed student in: the first run asks for the SMS code, the second types it and goes on.
-        private static string LogIn(PlayerSession session, params string[] then)
-        {
-            session.Play("until Splash 20", "click Splash/commBut", "until View/Login 40", "until Window/Agreement 5", "click Window/Agreement/btnAgree",
-                "type View/Login/PhoneNumInput " + Phone, "click View/Login/CheckBtn", "wait 1");
-            string code = Regex.Match(session.ServerOutput, "SMS " + Phone + @" (\d+)").Groups[1].Value;
-            string[] login = { "until View/Login 40", "type View/Login/PhoneNumInput " + Phone, "type View/Login/CheckCodeInput " + code, "wait 0.2", "click View/Login/LoginBtn" };
-            return session.Play(login.Concat(then).ToArray());
-        }
 
         private static string Temp(string name)
         {
@@ -50,7 +41,7 @@ namespace Melnera.Tests
             using (PlayerSession session = new PlayerSession())
             {
                 session.PlayerArgs = new[] { "--mic", ToneWav() };
-                string booked = LogIn(session, "until View/SelectCourse 10", "click View/SelectCourse/SelectStuAgeLst/2", "click View/SelectCourse/SelectSchAgeLst/0",
+                string booked = session.LogIn(Phone, "until View/SelectCourse 10", "click View/SelectCourse/SelectStuAgeLst/2", "click View/SelectCourse/SelectSchAgeLst/0",
                     "wait 0.5", "click View/SelectCourse/StartBtn", "until View/HomePage 10");
                 Assert.Contains("shown View/HomePage", booked);
 
@@ -118,7 +109,7 @@ namespace Melnera.Tests
             File.WriteAllText(seedPath, seed.ToJsonString());
             using (PlayerSession session = new PlayerSession("1.0", "--seed", seedPath))
             {
-                string states = LogIn(session, "until View/HomePage 20", "wait 1",
+                string states = session.LogIn(Phone, "until View/HomePage 20", "wait 1",
                     "click View/HomePage/CourseLst/1", "until View/CourseDetial 5", "wait 1", "tree View/CourseDetial/State", "click View/CourseDetial/BtnStart",
                     "tree System", "click View/CourseDetial/BtnBcak", "until View/HomePage 5", "click View/HomePage/ReviewBtn", "wait 0.5",
                     "click View/HomePage/ReviewCourseLst/0", "until View/CourseDetial 5", "wait 1", "tree View/CourseDetial", "click View/CourseDetial/BtnBcak",

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace Melnera.Tests
@@ -89,6 +90,19 @@ namespace Melnera.Tests
             {
                 return output.ToString();
             }
+        }
+
+        /// <summary>
+        /// Logs a seed student in by SMS code: the first start agrees and asks for the code, the
+        /// second types the code the server printed and goes on with the given commands.
+        /// </summary>
+        public string LogIn(string phone, params string[] then)
+        {
+            Play("until Splash 20", "click Splash/commBut", "until View/Login 40", "until Window/Agreement 5", "click Window/Agreement/btnAgree",
+                "type View/Login/PhoneNumInput " + phone, "click View/Login/CheckBtn", "wait 1");
+            string code = Regex.Match(ServerOutput, "SMS " + phone + @" (\d+)").Groups[1].Value;
+            string[] login = { "until View/Login 40", "type View/Login/PhoneNumInput " + phone, "type View/Login/CheckCodeInput " + code, "wait 0.2", "click View/Login/LoginBtn" };
+            return Play(login.Concat(then).ToArray());
         }
 
         private static Process Start(string project, params string[] args)

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Melnera.Tests
@@ -9,22 +8,13 @@ namespace Melnera.Tests
     {
         private const string Phone = "13800000002";
 
-        // Logs the seed student without a card in: the first run asks for the SMS code, the second types it.
-        private static string LogIn(PlayerSession session, params string[] then)
-        {
-            session.Play("until Splash 20", "click Splash/commBut", "until View/Login 40", "until Window/Agreement 5", "click Window/Agreement/btnAgree",
-                "type View/Login/PhoneNumInput " + Phone, "click View/Login/CheckBtn", "wait 1");
-            string code = Regex.Match(session.ServerOutput, "SMS " + Phone + @" (\d+)").Groups[1].Value;
-            string[] login = { "until View/Login 40", "type View/Login/PhoneNumInput " + Phone, "type View/Login/CheckCodeInput " + code, "wait 0.2", "click View/Login/LoginBtn" };
-            return session.Play(login.Concat(then).ToArray());
-        }
 
         [Fact]
         public void SettingsStoreTheVolumesAndSwitchOpenAboutAndAgreementsAndLogOut()
         {
             using (PlayerSession session = new PlayerSession())
             {
-                string first = LogIn(session, "until View/HomePage 20", "click View/HomePage/SetBtn", "until View/Setting 5", "tree View/Setting",
+                string first = session.LogIn(Phone, "until View/HomePage 20", "click View/HomePage/SetBtn", "until View/Setting 5", "tree View/Setting",
                     "slide View/Setting/MusicSlider 30", "slide View/Setting/UIMusicSlider 80", "click View/Setting/CheckSetBtn", "tree View/Setting/CheckSetBtn",
                     "click View/Setting/AboutUsBtn", "until Window/AboutUS 5", "tree Window/AboutUS", "click Window/AboutUS/ToUpdateBtn", "click Window/AboutUS/SureBtn",
                     "click View/Setting/AgreePrivacyBut", "until View/HorizontalAgree 5", "tree View/HorizontalAgree", "click View/HorizontalAgree/backbtn",
