@@ -672,7 +672,7 @@ namespace melnera
             GameEntry.webRequest.UnRegisterWebRequest(WebUrlDefine.StudentAnswerJson);
             GameEntry.webRequest.UnRegisterWebRequest(WebUrlDefine.QuesSummary);
             GameEntry.webRequest.UnRegisterWebExternal(WebUrlDefine.VoiceRecognition);
-            GameEntry.webRequest.UnRegisterWebExternal(WebUrlDefine.StudentAnswer);
+            GameEntry.webRequest.UnRegisterWebRequest(WebUrlDefine.StudentAnswer, OnStudentAnswer);
             GameEntry.webRequest.UnRegisterWebRequest(WebUrlDefine.CourseBack, OnCourseBack);
             if (m_MediaPPT != null)
             {
@@ -702,8 +702,8 @@ namespace melnera
             ui_PlayBar.onRollOver.Remove(OnPlayBarOver);
             ui_PlayBar.onRollOut.Remove(OnPlayBarOut);
 //简易UI拖动条进度
-            ui_PlayBarSlider.onTouchMove.Remove(OnPlayBarDragMove);
-            ui_PlayBarSlider.onTouchEnd.Remove(OnPlayBarDragEnd);
+            ui_PlayBarGrip.onTouchMove.Remove(OnPlayBarDragMove);
+            ui_PlayBarGrip.onTouchEnd.Remove(OnPlayBarDragEnd);
 
             if (m_SoundAgentHelper != null)
             {
@@ -1115,7 +1115,7 @@ namespace melnera
                     m_videoDTOs = videoDTOs;
                     if (videoDTOs.Count > 0)
                     {
-                        if (m_AnswerQuesType == AnswerQuesType.None)
+                        if (m_AnswerQuesType == AnswerQuesType.None && m_QuesResultState == QuesResultState.None)
                         {
                             // If the server reports more stars for this student than the local
                             // total, the server value is taken. The stars already earned in this
@@ -1137,7 +1137,7 @@ namespace melnera
                         }
                         else
                         {
-                            // While a drill or question is open, the local total is always used
+                            // While a drill, a question or its result is open, the local total is always used
                             // for the own entry, so a poll does not change the star count during
                             // the star animation.
                             videoDTOs[0].stars = m_TotalStarCount;

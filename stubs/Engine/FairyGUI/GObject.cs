@@ -336,6 +336,7 @@ namespace FairyGUI
             m_Visible = Flag(xml, "visible", m_Visible);
             m_Touchable = Flag(xml, "touchable", m_Touchable);
             m_Grayed = Flag(xml, "grayed", m_Grayed);
+            data = Attr(xml, "data", null) ?? data;
         }
 
         internal static bool Flag(System.Xml.Linq.XElement xml, string attrName, bool def)

@@ -13,7 +13,7 @@
 // An item's URL is ui://{package id}{item id}; ui://{package name}/{item name} is accepted too.
 // Children of a component (or of any child element, inline) are elements named by kind: component, button,
 // label, text, richtext, input, image, loader, graph, group, list, slider, progressbar. Attributes: name,
-// x, y, width, height, visible, touchable, grayed, text (fields) or title (labels/buttons), src (the ui:// URL
+// x, y, width, height, visible, touchable, grayed, data (custom data), text (fields) or title (labels/buttons), src (the ui:// URL
 // of the component item it is made from), url (loader), mode/selected (button: Common, Check, Radio),
 // controller/page (a button that switches the parent's controller to that page), value/max (progress, slider),
 // prompt/maxLength/restrict (input), defaultItem/layout ("row" or "column")/gap (list; child elements are items),
