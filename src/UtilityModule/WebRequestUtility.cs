@@ -578,10 +578,12 @@ namespace UtilityModule
                     }
                 }
                 // WebRequestCache
+                string failed = "all";
                 foreach (var item in m_webRequestDic)
                 {
                     if (IsFailureOf(ar.WebRequestUri, item.Key))
                     {
+                        failed = item.Key;
                         var lst = m_webRequestDic[item.Key];
                         for (int i = 0; i < lst.Count; i++)
                         {
@@ -601,7 +603,7 @@ namespace UtilityModule
                 }
                 // Every failure resets the loading indicator as a whole, not only the request that
                 // failed.
-                ShowLoadingSign("all", false, 404);
+                ShowLoadingSign(failed, false, 404);
                 ar.Clear();
                 ar = null;
             }

@@ -83,6 +83,7 @@ namespace melnera
         /// </summary>
         private void OnSureBtn()
         {
+            string url = m_CurWebDefineUrl;
             HideView();
 
             if (m_TipState == TipState.RepeatLogin)
@@ -104,7 +105,7 @@ namespace melnera
                 GameEntry.orientation.SwtichOrientation(false, () =>
                 {
                     GameEntry.FairyGUI.CloseAllViews();
-                    if (WebUrlDefine.StartLesson.Equals(m_CurWebDefineUrl))
+                    if (WebUrlDefine.StartLesson.Equals(url))
                     {
                         GameEntry.FairyGUI.OpenView(UIView.CourseDetial, GameEntry.DataService.GetDataService<BeInClassDataService>().courseDetialType);
                     }

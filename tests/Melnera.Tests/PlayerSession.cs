@@ -22,6 +22,8 @@ namespace Melnera.Tests
         public readonly string StatePath;
         // More options for the Player, e.g. --mic WAV.
         public string[] PlayerArgs = new string[0];
+        // When the Player prints this line, the server is stopped (as if it went down).
+        public string StopServerAt;
 
         public PlayerSession(string serverVersion = "1.0", params string[] serverArgs)
         {
@@ -73,6 +75,10 @@ namespace Melnera.Tests
                 lock (output)
                 {
                     output.AppendLine(e.Data);
+                }
+                if (e.Data != null && e.Data == StopServerAt)
+                {
+                    Dispose();
                 }
             };
             player.BeginOutputReadLine();
