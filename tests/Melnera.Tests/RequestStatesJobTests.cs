@@ -57,13 +57,13 @@ namespace Melnera.Tests
                 Assert.Contains("shown View/Login", again);
                 Assert.Contains("\"Token\": \"\"", File.ReadAllText(Path.Combine(session.DataPath, "PlayerPrefs.json")));
 
-                // 3. The server stops under the second device: a marked request ends in the timeout state (the device's
-                // network is up), whose button returns to the home page.
+                // 3. The server stops under the second device: once the device has seen the network go, a marked
+                // request ends in the not-reachable state, whose button returns to the home page.
                 session.PlayerArgs = new[] { "--data", second };
                 session.StopServerAt = "waited 1.25";
-                string down = session.Play("until View/HomePage 40", "wait 1.25", "wait 1", "click View/HomePage/ReviewBtn", "wait 1", "tree Loading",
+                string down = session.Play("until View/HomePage 40", "wait 1.25", "wait 2.5", "click View/HomePage/ReviewBtn", "wait 1", "tree Loading",
                     "click Loading/Loading/SureBtn", "until View/HomePage 5");
-                Assert.Matches("Loading \\[GComponent\\] TipCtr=2\\s+TimeOutTxt \\[GTextField\\] \"The network is slow. Please try again.\"\\s+SureBtn", down);
+                Assert.Matches("Loading \\[GComponent\\] TipCtr=3\\s+NotReachTxt \\[GTextField\\] \"No network. Please check your connection.\"\\s+SureBtn", down);
                 Assert.Matches("clicked Loading/Loading/SureBtn\\s+shown View/HomePage", down);
             }
         }

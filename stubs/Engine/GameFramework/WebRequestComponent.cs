@@ -110,6 +110,7 @@ namespace UnityGameFramework.Runtime
                     using (HttpResponseMessage response = await s_HttpClient.SendAsync(request, cancellation.Token))
                     {
                         byte[] bytes = await response.Content.ReadAsByteArrayAsync(cancellation.Token);
+                        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
                         if (response.IsSuccessStatusCode)
                         {
                             task.Bytes = bytes;
@@ -129,6 +130,10 @@ namespace UnityGameFramework.Runtime
                 }
                 catch (Exception exception)
                 {
+                    if (exception is HttpRequestException)
+                    {
+                        Application.internetReachability = NetworkReachability.NotReachable;
+                    }
                     task.ErrorMessage = exception.Message;
                     task.Status = WebRequestTaskStatus.Error;
                 }

@@ -52,10 +52,9 @@ namespace UnityEngine
             get { return EngineHost.DataPath; }
         }
 
-        public static NetworkReachability internetReachability
-        {
-            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
-        }
+        // The device's network: the web request stand-in takes it down when a connection is refused
+        // and brings it back with any reply.
+        public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static void OpenURL(string url)
         {
