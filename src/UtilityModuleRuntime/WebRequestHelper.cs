@@ -52,7 +52,8 @@ namespace UtilityModuleRuntime
         }
 
         /// <summary>
-        /// The server time is asked for once a second; each reply revises the module's time.
+        /// The server time is asked for once a second; each reply revises the module's time, and
+        /// a failed ask moves it on by the second that passed, so the clock still ticks offline.
         /// </summary>
         public void RegisterServiceTime()
         {
@@ -89,6 +90,11 @@ namespace UtilityModuleRuntime
         {
             if (!success || responseInfo.data == null)
             {
+                DateTime last = UtilityManager.webRequest.GetDateTime();
+                if (!success && last != default(DateTime))
+                {
+                    UtilityManager.webRequest.ReviseDateTime(last.AddSeconds(1));
+                }
                 return;
             }
             DateTime dateTime;

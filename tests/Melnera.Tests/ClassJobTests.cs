@@ -51,20 +51,21 @@ namespace Melnera.Tests
         }
 
         [Fact]
-        public void SpeechScoreAndTheRightAnswerEarnThreeStarsEachAndFirstRank()
+        public void SpeechScoreAndTheRightAnswerEarnThreeStarsEachAndFirstRankAndALostServerShowsNoNetwork()
         {
             string folder = Path.Combine(Path.GetTempPath(), "melnera-class-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            string seed = WriteSeed(folder);
+            string seed = WriteSeed(folder, -30, 20, false, ("Speaking", 0, 6), ("Question", 7, 5));
             using (PlayerSession session = new PlayerSession("1.0", "--seed", seed))
             {
                 session.PlayerArgs = new[] { "--mic", WriteSpeech(folder) };
                 session.LogIn(Phone, s_ToTheClass[0], s_ToTheClass[1], s_ToTheClass[2], s_ToTheClass[3], s_ToTheClass[4]);
+                session.StopServerAt = "waited 0.3";
                 string output = session.Play("until View/HomePage 40", "wait 1", "click View/HomePage/CourseLst/0", "until View/CourseDetial 5", "wait 1",
                     "click View/CourseDetial/BtnStart", "until View/BeInClassWelCome 5", "click View/BeInClassWelCome/timer", "until View/BeInClassMain 3",
                     "until View/BeInClassMain/Speaking 25", "until View/BeInClassMain/Question 15", "click View/BeInClassMain/Question/A_B",
                     "until View/BeInClassMain/Result 10", "tree View/BeInClassMain/Result", "wait 2.5", "tree View/BeInClassMain/StarItem",
-                    "tree View/BeInClassMain/Live_0");
+                    "tree View/BeInClassMain/Live_0", "wait 0.3", "until Loading/Loading/NotReachTxt 12", "tree Loading");
 
                 Assert.Contains("RightB [GTextField] \"Right answer: B\"", output);
                 Assert.Matches("HeadLstB \\[GList\\]\\s+0:HeadItem \\[GComponent\\] selfCtr=1", output);
@@ -72,14 +73,53 @@ namespace Melnera.Tests
                 Assert.Contains("Live_0 [UILiveStream] isMe=1 isSow=0 RankCtr=1", output);
                 Assert.Contains("StarNum [GTextField] \"6\"", output);
                 JsonNode state = JsonNode.Parse(File.ReadAllText(session.StatePath));
-                Assert.Equal("3,3", string.Join(",", state["Answers"].AsArray().Select(a => (int)a["Stars"])));
+                // A question met before the speaking item (joined between the two) stays unanswered: 0 stars.
+                Assert.Matches("^(0,)?3,3$", string.Join(",", state["Answers"].AsArray().Select(a => (int)a["Stars"])));
+                string down = output.Substring(output.IndexOf("waited 0.3"));
+                Assert.Contains("Loading [GComponent] TipCtr=3", down);
+                Assert.Contains("NotReachTxt [GTextField] \"No network. Please check your connection.\"", down);
             }
             Directory.Delete(folder, true);
         }
 
-        // The seed with the first lesson started half a minute before the level is chosen, ten minutes long, and a
-        // speaking item and a question every 20 s, so a class joined at any moment meets both soon.
-        private static string WriteSeed(string folder)
+        // A classmate (Amy) shares the group. Speech scored about 68 gives 2 stars, a wrong answer 1, none 0; with no stars
+        // anywhere both rank 0, then Lily is first and Amy second; Amy's tile mutes and hides.
+        [Fact]
+        public void LowSpeechScoreWrongAndMissingAnswersGiveTheirStarsAndRankFollowsStars()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "melnera-class-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string seed = WriteSeed(folder, -30, 16, true, ("Speaking", 0, 4), ("Question", 5, 5));
+            using (PlayerSession session = new PlayerSession("1.0", "--seed", seed))
+            {
+                session.PlayerArgs = new[] { "--mic", WriteSpeech(folder, 14000, 3000) };
+                session.LogIn(Phone, s_ToTheClass[0], s_ToTheClass[1], s_ToTheClass[2], s_ToTheClass[3], s_ToTheClass[4]);
+                string output = session.Play("until View/HomePage 40", "wait 1", "click View/HomePage/CourseLst/0", "until View/CourseDetial 5", "wait 1",
+                    "click View/CourseDetial/BtnStart", "until View/BeInClassWelCome 5", "click View/BeInClassWelCome/timer", "until View/BeInClassMain 3",
+                    "wait 1", "tree View/BeInClassMain/Live_0", "tree View/BeInClassMain/Live_1", "click View/BeInClassMain/Live_1/openBtn", "click View/BeInClassMain/Live_1/voiceBtn",
+                    "click View/BeInClassMain/Live_1/openBtn", "tree View/BeInClassMain/Live_1", "click View/BeInClassMain/Live_1/vidioBtn", "tree View/BeInClassMain/Live_1",
+                    "until View/BeInClassMain/Question 17", "click View/BeInClassMain/Question/A_A", "until View/BeInClassMain/Result 10",
+                    "until View/BeInClassMain/Question 17", "until View/BeInClassMain/Result 10", "wait 1",
+                    "tree View/BeInClassMain/StarItem", "tree View/BeInClassMain/Live_0", "tree View/BeInClassMain/Live_1");
+
+                string[] parts = output.Split("clicked View/BeInClassMain/Question/A_A");
+                Assert.Matches("Live_0 \\[UILiveStream\\] isMe=1 isSow=0 RankCtr=0[^!]*Live_1 \\[UILiveStream\\] isMe=0 isSow=0 RankCtr=0", parts[0]);
+                Assert.Contains("isSow=1 RankCtr=0 LiveCtr=0 Self=0 isVidio=0", parts[0]);
+                Assert.Contains("voiceBtn [GButton] \"Mute\" c1=1 content=1", parts[0]);
+                Assert.Contains("Live_1 [UILiveStream] isMe=0 isSow=0 RankCtr=0 LiveCtr=2 Self=0 isVidio=1", parts[0]);
+                JsonNode state = JsonNode.Parse(File.ReadAllText(session.StatePath));
+                JsonArray answers = state["Answers"].AsArray();
+                Assert.Matches("^(1:2 )?2:1:A 1:2 2:0:未做答$", string.Join(" ", answers.Select(a => a["Type"] + ":" + a["Stars"] + ((int)a["Type"] == 2 ? ":" + a["Reply"] : ""))));
+                Assert.Matches("StarItem \\[UITopItem\\]\\s+title \\[GTextField\\] \"" + answers.Sum(a => (int)a["Stars"]) + "\"", parts[1]);
+                Assert.Contains("Live_0 [UILiveStream] isMe=1 isSow=0 RankCtr=1", parts[1]);
+                Assert.Contains("Live_1 [UILiveStream] isMe=0 isSow=0 RankCtr=2", parts[1]);
+            }
+            Directory.Delete(folder, true);
+        }
+
+        // The seed with the first lesson starting offset seconds after the level is chosen, ten minutes long, and the
+        // cycle's items (type, second in the cycle, duration) every period seconds from second 2; with Amy in its group.
+        private static string WriteSeed(string folder, int offset, int period, bool classmate, params (string Type, int At, int Duration)[] cycle)
         {
             string dir = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "Melnera.sln")))
@@ -87,16 +127,23 @@ namespace Melnera.Tests
                 dir = Path.GetDirectoryName(dir);
             }
             JsonNode seed = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "stubs", "Server", "seed.json")));
-            seed["FirstLessonOffsetSeconds"] = -30;
+            seed["FirstLessonOffsetSeconds"] = offset;
             foreach (JsonNode lesson in seed["Lessons"].AsArray())
             {
                 lesson["Duration"] = 600;
             }
             JsonArray items = new JsonArray();
-            for (int start = 2; start < 580; start += 20)
+            for (int start = 2; start < 580; start += period)
             {
-                items.Add(new JsonObject { ["Type"] = "Speaking", ["Start"] = start, ["Duration"] = 6, ["Audio_Text"] = "Hello, my name is Lily" });
-                items.Add(new JsonObject { ["Type"] = "Question", ["Start"] = start + 7, ["Duration"] = 5, ["Question_Style"] = "A", ["Question_Title"] = "Hello?", ["Question_Answer"] = "B" });
+                foreach ((string type, int at, int duration) in cycle)
+                {
+                    items.Add(new JsonObject { ["Type"] = type, ["Start"] = start + at, ["Duration"] = duration, ["Audio_Text"] = "Hello, my name is Lily",
+                        ["Question_Style"] = "A", ["Question_Title"] = "Hello?", ["Question_Answer"] = "B" });
+                }
+            }
+            if (classmate)
+            {
+                seed["Groups"] = JsonNode.Parse("[{\"Id\":9000,\"LessonId\":101,\"Key\":\"L101G9000\",\"Members\":[1003]}]");
             }
             items.Add(new JsonObject { ["Type"] = "Ending", ["Start"] = 590, ["Duration"] = 5 });
             seed["Interactions"] = items;
@@ -105,8 +152,9 @@ namespace Melnera.Tests
             return path;
         }
 
-        // Six seconds of loud noise, 16 kHz mono 16-bit: the speech stand-in scores it 100.
-        private static string WriteSpeech(string folder)
+        // Six seconds of noise, 16 kHz mono 16-bit, voiced samples of each second up to loud: by default the speech
+        // stand-in scores it 100; 14000 samples up to 3000 score about 68 over a 2 s recording.
+        private static string WriteSpeech(string folder, int voiced = 16000, int loud = 12000)
         {
             string path = Path.Combine(folder, "speech.wav");
             Random random = new Random(1);
@@ -127,7 +175,7 @@ namespace Melnera.Tests
                 w.Write(samples * 2);
                 for (int i = 0; i < samples; i++)
                 {
-                    w.Write((short)random.Next(-12000, 12000));
+                    w.Write((short)(i % 16000 < voiced ? random.Next(-loud, loud) : 0));
                 }
             }
             return path;
