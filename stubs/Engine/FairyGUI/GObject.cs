@@ -235,7 +235,8 @@ namespace FairyGUI
             get { return GetListener("onRollOut"); }
         }
 
-        // A tap on this object, as the touch panel would give it: touch begin, touch end and click, each bubbling up.
+        // A tap on this object, as the touch panel would give it: the finger rolls over the object and its
+        // parents, touch begin, touch end and click bubble up, then the finger rolls out.
         public virtual void FireClick()
         {
             for (GObject o = this; o != null; o = o.parent)
@@ -245,9 +246,19 @@ namespace FairyGUI
                     return;
                 }
             }
+            RollCall("onRollOver");
             onTouchBegin.BubbleCall();
             onTouchEnd.BubbleCall();
             onClick.BubbleCall();
+            RollCall("onRollOut");
+        }
+
+        private void RollCall(string type)
+        {
+            for (GObject o = this; o != null; o = o.parent)
+            {
+                o.GetListener(type).Call();
+            }
         }
 
         public GComponent asCom { get { return this as GComponent; } }
