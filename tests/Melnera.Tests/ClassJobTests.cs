@@ -117,6 +117,48 @@ namespace Melnera.Tests
             Directory.Delete(folder, true);
         }
 
+        // Hello Friends taken yesterday with 3 stars, questions at 6 s and 22 s: the replay shows riewlesson's stars, pauses
+        // and plays, scores a wrong answer 1 and the right one 3 locally, and after the first drill a tap brings the hidden
+        // play bar back, whose seek to 27 snaps to 20, just before the second drill.
+        [Fact]
+        public void ReplayShowsTheLessonStarsPausesSnapsASeekBeforeADrillAndScoresDrillsLocally()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "melnera-class-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string seedPath = WriteSeed(folder, 0, 16, false, ("Question", 4, 5));
+            JsonNode seed = JsonNode.Parse(File.ReadAllText(seedPath));
+            seed["Students"][0]["Token"] = "tok1001";
+            seed["Students"][0]["Cards"] = new JsonArray();
+            seed["Bookings"] = JsonNode.Parse("[{\"Id\":7001,\"StuId\":1001,\"LessonId\":101,\"Taken\":true,\"Start\":\"" + DateTime.Now.AddDays(-1).ToString("s") + "\"}]");
+            seed["Groups"] = JsonNode.Parse("[{\"Id\":9000,\"LessonId\":101,\"Key\":\"L101G9000\",\"Members\":[1001]}]");
+            seed["Answers"] = JsonNode.Parse("[{\"StuId\":1001,\"LessonId\":101,\"GroupKey\":\"L101G9000\",\"Type\":2,\"Order\":1,\"Reply\":\"B\",\"Stars\":3}]");
+            File.WriteAllText(seedPath, seed.ToJsonString());
+            using (PlayerSession session = new PlayerSession("1.0", "--seed", seedPath))
+            {
+                File.WriteAllText(Path.Combine(session.DataPath, "PlayerPrefs.json"), "{\"Token\":\"tok1001\",\"PhoneNumber\":\"" + Phone + "\"}");
+                string bar = "tree View/BeInClassMain/PlayBar/PlayBarSlider", main = "View/BeInClassMain/";
+                string output = session.Play("until View/HomePage 40", "wait 1", "page View/HomePage/ReviewCtr 1", "wait 1", "click View/HomePage/ReviewCourseLst/0",
+                    "until View/CourseDetial 5", "wait 1", "click View/CourseDetial/BtnStart", "until View/BeInClassWelCome 5", "click View/BeInClassWelCome/timer",
+                    "until View/BeInClassMain 3", "wait 0.5", "click " + main + "PlayBar/PauseBtn", bar, "wait 2", "tree " + main + "PlayBar", "click " + main + "PlayBar/PlayBtn",
+                    "tree " + main + "Teacher/star", "until " + main + "Question 10", "click " + main + "Question/A_A", "until " + main + "Result 10", "tree " + main + "Result",
+                    "wait 2", "tree " + main + "StarItem", "click " + main + "PlayBar", "slide " + main + "PlayBar/PlayBarSlider 27", "click " + main + "PlayBar/PlayBtn",
+                    "until " + main + "Question 5", "click " + main + "Question/A_B", "until " + main + "Result 10", "wait 2", "tree " + main + "StarItem");
+
+                MatchCollection paused = Regex.Matches(output, "PlayBarSlider \\[GSlider\\] value=(\\d+)");
+                Assert.Equal(paused[0].Groups[1].Value, paused[1].Groups[1].Value);
+                Assert.Contains("PlayBar [GComponent] PlayBarCtr=1", output);
+                Assert.Contains("star [GTextField] \"Stars earned: 3\"", output);
+                Assert.Matches("HeadLstA \\[GList\\]\\s+0:HeadItem \\[GComponent\\] selfCtr=1", output);
+                Assert.Matches("StarItem \\[UITopItem\\]\\s+title \\[GTextField\\] \"1\"[\\s\\S]*StarItem \\[UITopItem\\]\\s+title \\[GTextField\\] \"4\"", output);
+                Assert.Contains("slid View/BeInClassMain/PlayBar/PlayBarSlider 20", output);
+                Assert.Matches("slid [^\n]*\\s+clicked [^\n]*PlayBtn\\s+shown View/BeInClassMain/Question", output);
+                JsonNode state = JsonNode.Parse(File.ReadAllText(session.StatePath));
+                Assert.Single(state["Answers"].AsArray());
+                Assert.True((bool)state["Bookings"][0]["Read"]);
+            }
+            Directory.Delete(folder, true);
+        }
+
         // The seed with the first lesson starting offset seconds after the level is chosen, ten minutes long, and the
         // cycle's items (type, second in the cycle, duration) every period seconds from second 2; with Amy in its group.
         private static string WriteSeed(string folder, int offset, int period, bool classmate, params (string Type, int At, int Duration)[] cycle)
