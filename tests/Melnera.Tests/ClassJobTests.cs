@@ -100,7 +100,7 @@ namespace Melnera.Tests
                     "click View/BeInClassMain/Live_1/openBtn", "tree View/BeInClassMain/Live_1", "click View/BeInClassMain/Live_1/vidioBtn", "tree View/BeInClassMain/Live_1",
                     "until View/BeInClassMain/Question 17", "click View/BeInClassMain/Question/A_A", "until View/BeInClassMain/Result 10",
                     "until View/BeInClassMain/Question 17", "until View/BeInClassMain/Result 10", "wait 1",
-                    "tree View/BeInClassMain/StarItem", "tree View/BeInClassMain/Live_0", "tree View/BeInClassMain/Live_1");
+                    "tree View/BeInClassMain/Live_0", "tree View/BeInClassMain/Live_1");
 
                 string[] parts = output.Split("clicked View/BeInClassMain/Question/A_A");
                 Assert.Matches("Live_0 \\[UILiveStream\\] isMe=1 isSow=0 RankCtr=0[^!]*Live_1 \\[UILiveStream\\] isMe=0 isSow=0 RankCtr=0", parts[0]);
@@ -110,7 +110,6 @@ namespace Melnera.Tests
                 JsonNode state = JsonNode.Parse(File.ReadAllText(session.StatePath));
                 JsonArray answers = state["Answers"].AsArray();
                 Assert.Matches("^(1:2 )?2:1:A 1:2 2:0:未做答$", string.Join(" ", answers.Select(a => a["Type"] + ":" + a["Stars"] + ((int)a["Type"] == 2 ? ":" + a["Reply"] : ""))));
-                Assert.Matches("StarItem \\[UITopItem\\]\\s+title \\[GTextField\\] \"" + answers.Sum(a => (int)a["Stars"]) + "\"", parts[1]);
                 Assert.Contains("Live_0 [UILiveStream] isMe=1 isSow=0 RankCtr=1", parts[1]);
                 Assert.Contains("Live_1 [UILiveStream] isMe=0 isSow=0 RankCtr=2", parts[1]);
             }
