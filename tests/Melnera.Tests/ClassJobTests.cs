@@ -197,29 +197,9 @@ namespace Melnera.Tests
         // stand-in scores it 100; 14000 samples up to 3000 score about 68 over a 2 s recording.
         private static string WriteSpeech(string folder, int voiced = 16000, int loud = 12000)
         {
-            string path = Path.Combine(folder, "speech.wav");
             Random random = new Random(1);
-            using (BinaryWriter w = new BinaryWriter(File.Create(path)))
-            {
-                int samples = 16000 * 6;
-                w.Write(System.Text.Encoding.ASCII.GetBytes("RIFF"));
-                w.Write(36 + samples * 2);
-                w.Write(System.Text.Encoding.ASCII.GetBytes("WAVEfmt "));
-                w.Write(16);
-                w.Write((short)1);
-                w.Write((short)1);
-                w.Write(16000);
-                w.Write(32000);
-                w.Write((short)2);
-                w.Write((short)16);
-                w.Write(System.Text.Encoding.ASCII.GetBytes("data"));
-                w.Write(samples * 2);
-                for (int i = 0; i < samples; i++)
-                {
-                    w.Write((short)(i % 16000 < voiced ? random.Next(-loud, loud) : 0));
-                }
-            }
-            return path;
+            short[] samples = Enumerable.Range(0, 16000 * 6).Select(i => (short)(i % 16000 < voiced ? random.Next(-loud, loud) : 0)).ToArray();
+            return PlayerSession.WriteWav(Path.Combine(folder, "speech.wav"), samples);
         }
     }
 }

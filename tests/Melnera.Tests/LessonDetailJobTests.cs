@@ -21,18 +21,7 @@ namespace Melnera.Tests
         private static string ToneWav()
         {
             short[] samples = Enumerable.Range(0, 16000).Select(i => (short)(16383 * Math.Sin(2 * Math.PI * 440 * i / 16000))).ToArray();
-            MemoryStream ms = new MemoryStream();
-            BinaryWriter w = new BinaryWriter(ms);
-            w.Write("RIFF".ToCharArray()); w.Write(36 + samples.Length * 2); w.Write("WAVEfmt ".ToCharArray());
-            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(16000); w.Write(32000); w.Write((short)2); w.Write((short)16);
-            w.Write("data".ToCharArray()); w.Write(samples.Length * 2);
-            foreach (short s in samples)
-            {
-                w.Write(s);
-            }
-            string path = Temp(".wav");
-            File.WriteAllBytes(path, ms.ToArray());
-            return path;
+            return PlayerSession.WriteWav(Temp(".wav"), samples);
         }
 
         [Fact]

@@ -111,6 +111,33 @@ namespace Melnera.Tests
             return Play(login.Concat(then).ToArray());
         }
 
+        /// <summary>
+        /// A 16 kHz mono 16-bit WAV of the given samples, as the Player's --mic option takes it.
+        /// </summary>
+        public static string WriteWav(string path, short[] samples)
+        {
+            using (BinaryWriter writer = new BinaryWriter(File.Create(path)))
+            {
+                writer.Write(Encoding.ASCII.GetBytes("RIFF"));
+                writer.Write(36 + samples.Length * 2);
+                writer.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+                writer.Write(16);
+                writer.Write((short)1);
+                writer.Write((short)1);
+                writer.Write(16000);
+                writer.Write(32000);
+                writer.Write((short)2);
+                writer.Write((short)16);
+                writer.Write(Encoding.ASCII.GetBytes("data"));
+                writer.Write(samples.Length * 2);
+                foreach (short sample in samples)
+                {
+                    writer.Write(sample);
+                }
+            }
+            return path;
+        }
+
         private static Process Start(string project, params string[] args)
         {
             string dll = Directory.GetFiles(Path.Combine(s_Root, "stubs", project, "bin"), project + ".dll", SearchOption.AllDirectories)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UtilityModule;
 using Xunit;
@@ -130,33 +131,10 @@ namespace Melnera.Tests
         public void MicrophoneLevelIsThePeakOfTheRecordedSamples()
         {
             string wav = Path.Combine(EngineHost.DataPath, "half.wav");
-            WriteWav(wav, 16000, 0.5f);
+            PlayerSession.WriteWav(wav, Enumerable.Range(0, 16000).Select(i => (short)(0.5f * short.MaxValue * (i % 2 == 0 ? 1 : -1))).ToArray());
 
             Assert.InRange(PeakLevel(wav), 0.45f, 0.55f);
             Assert.Equal(0f, PeakLevel(null));
-        }
-
-        private static void WriteWav(string path, int samples, float amplitude)
-        {
-            using (BinaryWriter writer = new BinaryWriter(File.Create(path)))
-            {
-                writer.Write(System.Text.Encoding.ASCII.GetBytes("RIFF"));
-                writer.Write(36 + samples * 2);
-                writer.Write(System.Text.Encoding.ASCII.GetBytes("WAVEfmt "));
-                writer.Write(16);
-                writer.Write((short)1);
-                writer.Write((short)1);
-                writer.Write(16000);
-                writer.Write(32000);
-                writer.Write((short)2);
-                writer.Write((short)16);
-                writer.Write(System.Text.Encoding.ASCII.GetBytes("data"));
-                writer.Write(samples * 2);
-                for (int i = 0; i < samples; i++)
-                {
-                    writer.Write((short)(amplitude * short.MaxValue * (i % 2 == 0 ? 1 : -1)));
-                }
-            }
         }
     }
 }
