@@ -120,9 +120,10 @@ namespace melnera
         public void InitPromp(PropmInfo propmInfo, GameFrameworkAction sureCallback = null, GameFrameworkAction cancelCallback = null)
         {
             // Both titles are filled because the Type controller decides which layout is shown.
-            // Content and the cancel label are not applied here.
             m_TitleTxt.text = propmInfo.titleName;
             m_CommonTitle.text = propmInfo.titleName;
+            m_ContentTxt.text = propmInfo.content;
+            m_CancelBtn.text = propmInfo.cancelBtnName;
             m_TypeCtr.SetSelectedIndex((int)propmInfo.propmType);
             // IgnoreBtn gets the sure label but is wired to the cancel callback.
             m_IgnoreBtn.text = propmInfo.sureBtnName;

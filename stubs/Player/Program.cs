@@ -203,7 +203,14 @@ namespace Player
             switch (verb)
             {
                 case "click":
-                    target.FireClick();
+                    if (rest.Length > 0 && target is GRichTextField)
+                    {
+                        ((GRichTextField)target).FireClick(int.Parse(rest, CultureInfo.InvariantCulture));
+                    }
+                    else
+                    {
+                        target.FireClick();
+                    }
                     Console.WriteLine("clicked " + path);
                     break;
                 case "type":

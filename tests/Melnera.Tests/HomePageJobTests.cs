@@ -80,6 +80,12 @@ namespace Melnera.Tests
 
                 string start = session.Play("until View/HomePage/classTips 40", "click View/HomePage/classTips/BtnStart", "until View/BeInClassWelCome 5");
                 Assert.Contains("shown View/BeInClassWelCome", start);
+
+                // Tom has no star records: a pull-up on the empty list leaves the empty state.
+                string empty = PlayAs(session, 1002, "13800000002", "until View/HomePage 40", "click View/HomePage/StarItem", "until Window/Star 5", "wait 1",
+                    "pull Window/Star/ContentLst", "wait 2", "tree Window/Star");
+                Assert.DoesNotContain("Exception", session.PlayerErrors);
+                Assert.Matches("ContentLst \\[GList\\]\\s+GroupStar \\[GGroup\\]\\s+NoStarTxt \\[GTextField\\] \"No star records yet\"", empty);
             }
         }
 

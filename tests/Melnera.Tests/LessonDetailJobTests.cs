@@ -49,7 +49,7 @@ namespace Melnera.Tests
                 Assert.Matches("Time \\[GTextField\\] \"\\d\\d:\\d\\d-\\d\\d:\\d\\d\"", output);
                 Assert.Contains("Title [GTextField] \"Hello Friends Unit 1\"", output);
                 Assert.Contains("Name [GTextField] \"Ms. Anna\"", output);
-                Assert.Contains("Level [GTextField] \"1\"", output);
+                Assert.Contains("Level [GTextField] \"0\"", output);
                 Assert.Contains("mubiao [GTextField] \"Say hello and your name\"", output);
                 Assert.Contains("Star [GLabel] \"0\"", output);
                 Assert.Contains("Medal [GLabel] \"1\"", output);

@@ -13,12 +13,14 @@ namespace Melnera.Tests
             using (PlayerSession session = new PlayerSession())
             {
                 string first = session.Play("until View/Login 40", "until Window/Agreement 5",
-                    "click Window/Agreement/content/link", "until View/HorizontalAgree 5", "click View/HorizontalAgree/backbtn",
-                    "until Window/Agreement 5", "click Window/Agreement/btnAgree",
-                    "type View/Login/PhoneNumInput " + NewPhone, "click View/Login/CheckBtn", "wait 2", "tree");
+                    "click Window/Agreement/content/link", "until View/HorizontalAgree 5", "tree View/HorizontalAgree", "click View/HorizontalAgree/backbtn",
+                    "until Window/Agreement 5", "click Window/Agreement/content/link 1", "until View/HorizontalAgree 5", "tree View/HorizontalAgree",
+                    "click View/HorizontalAgree/backbtn", "until Window/Agreement 5", "click Window/Agreement/btnAgree",
+                    "type View/Login/PhoneNumInput " + NewPhone, "click View/Login/CheckBtn", "wait 2", "tree", "click View/Login/CheckTipBtn", "wait 0.5", "tree Window/Promp");
 
-                Assert.Contains("shown View/HorizontalAgree", first);
+                Assert.Matches("HorizontalAgree \\[GComponent\\] contentCtr=0\\s+backbtn [^\n]*\\s+AgreementTxt [\\s\\S]*HorizontalAgree \\[GComponent\\] contentCtr=1\\s+backbtn [^\n]*\\s+PrivacyTxt ", first);
                 Assert.Contains("shown Window/Agreement", first);
+                Assert.Contains("ContentTxt [GTextField] \"Please check that the phone number is right, or contact us for help.\"", first);
                 Assert.Contains("The verification code has been sent", first);
                 Assert.Matches(@"textTime \[GTextField\] ""5\ds""", first);
                 string code = Regex.Match(session.ServerOutput, "SMS " + NewPhone + @" (\d{4})").Groups[1].Value;

@@ -24,6 +24,8 @@ namespace Melnera.Tests
         public string[] PlayerArgs = new string[0];
         // When the Player prints this line, the server is stopped (as if it went down).
         public string StopServerAt;
+        // What the last Player wrote on standard error: its logs and the exceptions it caught.
+        public string PlayerErrors;
 
         public PlayerSession(string serverVersion = "1.0", params string[] serverArgs)
         {
@@ -45,6 +47,7 @@ namespace Melnera.Tests
                 }
             };
             m_Server.BeginOutputReadLine();
+            m_Server.BeginErrorReadLine();
             if (!listening.Wait(TimeSpan.FromSeconds(30)))
             {
                 throw new Exception("the stand-in server did not start");
@@ -82,6 +85,15 @@ namespace Melnera.Tests
                 }
             };
             player.BeginOutputReadLine();
+            StringBuilder errors = new StringBuilder();
+            player.ErrorDataReceived += (sender, e) =>
+            {
+                lock (errors)
+                {
+                    errors.AppendLine(e.Data);
+                }
+            };
+            player.BeginErrorReadLine();
             foreach (string command in commands.Concat(new[] { "quit" }))
             {
                 player.StandardInput.WriteLine(command);
@@ -92,6 +104,10 @@ namespace Melnera.Tests
                 player.Kill(true);
             }
             player.WaitForExit();
+            lock (errors)
+            {
+                PlayerErrors = errors.ToString();
+            }
             lock (output)
             {
                 return output.ToString();
@@ -142,7 +158,7 @@ namespace Melnera.Tests
         {
             string dll = Directory.GetFiles(Path.Combine(s_Root, "stubs", project, "bin"), project + ".dll", SearchOption.AllDirectories)
                 .OrderByDescending(File.GetLastWriteTimeUtc).First();
-            ProcessStartInfo info = new ProcessStartInfo("dotnet") { WorkingDirectory = s_Root, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+            ProcessStartInfo info = new ProcessStartInfo("dotnet") { WorkingDirectory = s_Root, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
             info.ArgumentList.Add(dll);
             foreach (string arg in args)
             {

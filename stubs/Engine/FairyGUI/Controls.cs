@@ -120,11 +120,17 @@ namespace FairyGUI
         // A tap on rich text lands on its first link, if it has one.
         public override void FireClick()
         {
+            FireClick(0);
+        }
+
+        // A tap on link N (from 0) of the text, if it has that many.
+        public void FireClick(int link)
+        {
             base.FireClick();
             string[] all = links;
-            if (touchable && all.Length > 0)
+            if (touchable && link < all.Length)
             {
-                ClickLink(all[0]);
+                ClickLink(all[link]);
             }
         }
     }

@@ -261,7 +261,11 @@ namespace FairyGUI
 
         public void ScrollToView(int index, bool ani, bool setFirst)
         {
-            if (m_Loop && numChildren > 0)
+            if (numChildren == 0)
+            {
+                return;
+            }
+            if (m_Loop)
             {
                 index %= numChildren;
             }
