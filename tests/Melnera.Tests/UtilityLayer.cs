@@ -22,7 +22,7 @@ namespace Melnera.Tests
         private static UtilityLayer s_Instance;
         private readonly HttpListener m_Listener = new HttpListener();
         private readonly Dictionary<string, string> m_Replies = new Dictionary<string, string>();
-        public readonly List<string> Requests = new List<string>();
+        private readonly List<string> m_Requests = new List<string>();
         public readonly string BaseUrl;
 
         public static UtilityLayer Instance
@@ -74,6 +74,17 @@ namespace Melnera.Tests
             }
         }
 
+        /// <summary>
+        /// Whether the listener has been asked for the path, read under the lock its thread writes with.
+        /// </summary>
+        public bool WasRequested(string path)
+        {
+            lock (m_Replies)
+            {
+                return m_Requests.Contains(path);
+            }
+        }
+
         public static void Frames(int count)
         {
             for (int i = 0; i < count; i++)
@@ -117,7 +128,7 @@ namespace Melnera.Tests
                 string body;
                 lock (m_Replies)
                 {
-                    Requests.Add(path);
+                    m_Requests.Add(path);
                     body = m_Replies.TryGetValue(path, out string reply) ? reply : null;
                 }
                 context.Response.StatusCode = body == null ? 404 : 200;

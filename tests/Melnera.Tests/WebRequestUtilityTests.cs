@@ -35,7 +35,7 @@ namespace Melnera.Tests
             UtilityLayer.Frames(2);
             GameEntryWeb.UnRegisterWebRequest(stuInfo);
             GameEntryWeb.UnRegisterWebRequest(week);
-            Assert.Contains("/student/user/getstuinfo/7", m_Layer.Requests);
+            Assert.True(m_Layer.WasRequested("/student/user/getstuinfo/7"));
             Assert.Equal(new[] { stuInfo + " ok 3" }, got);
         }
 
@@ -91,7 +91,7 @@ namespace Melnera.Tests
             string url = m_Layer.BaseUrl + "/files/img/late.png";
             int failedCalls = 0;
             GameEntryWeb.DownLoadTexture(url, texture => failedCalls++);
-            Assert.True(UtilityLayer.FramesUntil(() => m_Layer.Requests.Contains("/files/img/late.png")));
+            Assert.True(UtilityLayer.FramesUntil(() => m_Layer.WasRequested("/files/img/late.png")));
             // Half a second more for the failure to come back.
             UtilityLayer.FramesUntil(() => false, 0.5);
 
