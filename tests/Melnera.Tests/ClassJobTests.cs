@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -15,6 +14,10 @@ namespace Melnera.Tests
         private static readonly string[] s_ToTheClass = { "until View/SelectCourse 20", "click View/SelectCourse/SelectStuAgeLst/2",
             "click View/SelectCourse/SelectSchAgeLst/1", "click View/SelectCourse/StartBtn", "until View/HomePage 10", "wait 1",
             "click View/HomePage/CourseLst/0", "until View/CourseDetial 5", "wait 1", "click View/CourseDetial/BtnStart", "until View/BeInClassWelCome 5" };
+
+        // After the level is chosen, a new start goes from the home page into the class.
+        private static readonly string[] s_BackInClass = { "until View/HomePage 40", "wait 1", "click View/HomePage/CourseLst/0", "until View/CourseDetial 5",
+            "wait 1", "click View/CourseDetial/BtnStart", "until View/BeInClassWelCome 5", "click View/BeInClassWelCome/timer", "until View/BeInClassMain 3" };
 
         private static string[] Then(string[] first, params string[] then)
         {
@@ -59,13 +62,11 @@ namespace Melnera.Tests
             using (PlayerSession session = new PlayerSession("1.0", "--seed", seed))
             {
                 session.PlayerArgs = new[] { "--mic", WriteSpeech(folder) };
-                session.LogIn(Phone, s_ToTheClass[0], s_ToTheClass[1], s_ToTheClass[2], s_ToTheClass[3], s_ToTheClass[4]);
+                session.LogIn(Phone, s_ToTheClass[..5]);
                 session.StopServerAt = "waited 0.3";
-                string output = session.Play("until View/HomePage 40", "wait 1", "click View/HomePage/CourseLst/0", "until View/CourseDetial 5", "wait 1",
-                    "click View/CourseDetial/BtnStart", "until View/BeInClassWelCome 5", "click View/BeInClassWelCome/timer", "until View/BeInClassMain 3",
-                    "until View/BeInClassMain/Speaking 25", "until View/BeInClassMain/Question 15", "click View/BeInClassMain/Question/A_B",
-                    "until View/BeInClassMain/Result 10", "tree View/BeInClassMain/Result", "wait 2.5", "tree View/BeInClassMain/StarItem",
-                    "tree View/BeInClassMain/Live_0", "wait 0.3", "until Loading/Loading/NotReachTxt 12", "tree Loading");
+                string output = session.Play(Then(s_BackInClass, "until View/BeInClassMain/Speaking 25", "until View/BeInClassMain/Question 15",
+                    "click View/BeInClassMain/Question/A_B", "until View/BeInClassMain/Result 10", "tree View/BeInClassMain/Result", "wait 2.5", "tree View/BeInClassMain/StarItem",
+                    "tree View/BeInClassMain/Live_0", "wait 0.3", "until Loading/Loading/NotReachTxt 12", "tree Loading"));
 
                 Assert.Contains("RightB [GTextField] \"Right answer: B\"", output);
                 Assert.Matches("HeadLstB \\[GList\\]\\s+0:HeadItem \\[GComponent\\] selfCtr=1", output);
@@ -93,14 +94,13 @@ namespace Melnera.Tests
             using (PlayerSession session = new PlayerSession("1.0", "--seed", seed))
             {
                 session.PlayerArgs = new[] { "--mic", WriteSpeech(folder, 14000, 3000) };
-                session.LogIn(Phone, s_ToTheClass[0], s_ToTheClass[1], s_ToTheClass[2], s_ToTheClass[3], s_ToTheClass[4]);
-                string output = session.Play("until View/HomePage 40", "wait 1", "click View/HomePage/CourseLst/0", "until View/CourseDetial 5", "wait 1",
-                    "click View/CourseDetial/BtnStart", "until View/BeInClassWelCome 5", "click View/BeInClassWelCome/timer", "until View/BeInClassMain 3",
-                    "wait 1", "tree View/BeInClassMain/Live_0", "tree View/BeInClassMain/Live_1", "click View/BeInClassMain/Live_1/openBtn", "click View/BeInClassMain/Live_1/voiceBtn",
+                session.LogIn(Phone, s_ToTheClass[..5]);
+                string output = session.Play(Then(s_BackInClass, "wait 1", "tree View/BeInClassMain/Live_0", "tree View/BeInClassMain/Live_1",
+                    "click View/BeInClassMain/Live_1/openBtn", "click View/BeInClassMain/Live_1/voiceBtn",
                     "click View/BeInClassMain/Live_1/openBtn", "tree View/BeInClassMain/Live_1", "click View/BeInClassMain/Live_1/vidioBtn", "tree View/BeInClassMain/Live_1",
                     "until View/BeInClassMain/Question 17", "click View/BeInClassMain/Question/A_A", "until View/BeInClassMain/Result 10",
                     "until View/BeInClassMain/Question 17", "until View/BeInClassMain/Result 10", "wait 1",
-                    "tree View/BeInClassMain/Live_0", "tree View/BeInClassMain/Live_1");
+                    "tree View/BeInClassMain/Live_0", "tree View/BeInClassMain/Live_1"));
 
                 string[] parts = output.Split("clicked View/BeInClassMain/Question/A_A");
                 Assert.Matches("Live_0 \\[UILiveStream\\] isMe=1 isSow=0 RankCtr=0[^!]*Live_1 \\[UILiveStream\\] isMe=0 isSow=0 RankCtr=0", parts[0]);
@@ -162,12 +162,7 @@ namespace Melnera.Tests
         // cycle's items (type, second in the cycle, duration) every period seconds from second 2; with Amy in its group.
         private static string WriteSeed(string folder, int offset, int period, bool classmate, params (string Type, int At, int Duration)[] cycle)
         {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "Melnera.sln")))
-            {
-                dir = Path.GetDirectoryName(dir);
-            }
-            JsonNode seed = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "stubs", "Server", "seed.json")));
+            JsonNode seed = PlayerSession.ReadSeed();
             seed["FirstLessonOffsetSeconds"] = offset;
             foreach (JsonNode lesson in seed["Lessons"].AsArray())
             {

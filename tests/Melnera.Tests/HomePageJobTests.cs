@@ -13,12 +13,7 @@ namespace Melnera.Tests
         // three star records today besides her two of 2025.
         private static PlayerSession Session()
         {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "Melnera.sln")))
-            {
-                dir = Path.GetDirectoryName(dir);
-            }
-            JsonObject seed = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "stubs", "Server", "seed.json"))).AsObject();
+            JsonObject seed = PlayerSession.ReadSeed();
             foreach (JsonNode student in seed["Students"].AsArray())
             {
                 student["Token"] = "tok" + student["Id"];

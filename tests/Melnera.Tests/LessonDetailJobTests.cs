@@ -11,7 +11,6 @@ namespace Melnera.Tests
     {
         private const string Phone = "13800000001";
 
-
         private static string Temp(string name)
         {
             return Path.Combine(Path.GetTempPath(), "melnera-" + Guid.NewGuid().ToString("N") + name);
@@ -82,7 +81,7 @@ namespace Melnera.Tests
         [Fact]
         public void TheClassStateFollowsTheClockAndTheDeviceCheckNamesTheFailedDevices()
         {
-            JsonObject seed = JsonNode.Parse(File.ReadAllText(Path.Combine(Root(), "stubs", "Server", "seed.json"))).AsObject();
+            JsonObject seed = PlayerSession.ReadSeed();
             seed["Students"][0]["Cards"][0]["ChosenCourse"] = 1;
             foreach (JsonNode lesson in seed["Lessons"].AsArray().Where(l => (int)l["Id"] == 201))
             {
@@ -132,16 +131,6 @@ namespace Melnera.Tests
                 Assert.DoesNotContain("DevicePro [GComponent]", check);
                 Assert.Contains("shown View/BeInClassWelCome", check);
             }
-        }
-
-        private static string Root()
-        {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "Melnera.sln")))
-            {
-                dir = Path.GetDirectoryName(dir);
-            }
-            return dir;
         }
     }
 }

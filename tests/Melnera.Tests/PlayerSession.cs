@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using System.Threading;
 
@@ -165,6 +166,14 @@ namespace Melnera.Tests
                 info.ArgumentList.Add(arg);
             }
             return Process.Start(info);
+        }
+
+        /// <summary>
+        /// The stand-in server's seed data, for a test to change and hand it with --seed.
+        /// </summary>
+        public static JsonObject ReadSeed()
+        {
+            return JsonNode.Parse(File.ReadAllText(Path.Combine(s_Root, "stubs", "Server", "seed.json"))).AsObject();
         }
 
         private static string FindRoot()

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -15,12 +14,7 @@ namespace Melnera.Tests
         [Fact]
         public void LoadingShowsWhileMarkedRequestsRunThenLogInAgainAfterASecondLoginAndNotReachableWhenTheServerStops()
         {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "Melnera.sln")))
-            {
-                dir = Path.GetDirectoryName(dir);
-            }
-            JsonObject seed = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "stubs", "Server", "seed.json"))).AsObject();
+            JsonObject seed = PlayerSession.ReadSeed();
             seed["Students"][1]["Token"] = "tok1002";
             string seedPath = Path.GetTempFileName();
             File.WriteAllText(seedPath, seed.ToJsonString());

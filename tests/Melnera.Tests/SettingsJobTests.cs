@@ -8,7 +8,6 @@ namespace Melnera.Tests
     {
         private const string Phone = "13800000002";
 
-
         [Fact]
         public void SettingsStoreTheVolumesAndSwitchOpenAboutAndAgreementsAndLogOut()
         {
