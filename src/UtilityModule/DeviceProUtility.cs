@@ -274,7 +274,7 @@ namespace UtilityModule
                 }
             }
             m_autoPlay = autoPlay;
-            return false;
+            return true;
         }
 
         /// <summary>

@@ -5,11 +5,11 @@ namespace UtilityModule
     {
     }
 
-    //视频清晰度
+    //视频清晰度, as the JPEG quality of each frame sent
     public enum VideoQuality
     {
-        Low,
-        Medium,
-        High
+        Low = 30,
+        Medium = 60,
+        High = 100
     }
 }

@@ -24,12 +24,12 @@ namespace UtilityModule
         GameObject m_CameraObj;
         Camera m_CaptureVideoCamera;
 
-        DateTime m_epochStart;
+        DateTime m_epochStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         Texture2D m_TextureLocal;
         RenderTexture m_RenderTextureLocal;
         byte[] m_textureBytes;
         float m_VideoRefreshTimer;
-        int m_quality;
+        int m_quality = (int)VideoQuality.High;
         VideoPacket m_videoPacket;
 
         IModuleHelper m_moduleHelper;
@@ -55,6 +55,10 @@ namespace UtilityModule
         public override void Destroy()
         {
             m_CamStaring = false;
+            UnityEngine.Object.Destroy(m_TextureRemote);
+            UnityEngine.Object.Destroy(m_TextureLocal);
+            UnityEngine.Object.Destroy(m_RenderTextureLocal);
+            UnityEngine.Object.Destroy(m_CameraObj);
             m_TextureRemote = null;
         }
 
@@ -76,8 +80,12 @@ namespace UtilityModule
         {
             // The bytes must be a serialized VideoPacket; the data field holds the encoded image.
             var videoPacket = ToObjectVideoPacket(videoPacketData);
-            // LoadImage resizes the texture to the dimensions of the encoded image
-            m_TextureRemote = new Texture2D(2, 2, TextureFormat.RGB24, false);
+            // LoadImage resizes the texture to the dimensions of the encoded image; the one texture
+            // is reused for every packet.
+            if (m_TextureRemote == null)
+            {
+                m_TextureRemote = new Texture2D(2, 2, TextureFormat.RGB24, false);
+            }
             m_TextureRemote.LoadImage(videoPacket.data);
             return m_TextureRemote;
         }
@@ -140,12 +148,12 @@ namespace UtilityModule
             RenderTexture.active = m_RenderTextureLocal;
             m_TextureLocal.ReadPixels(new Rect(0, 0, m_RenderTextureLocal.width, m_RenderTextureLocal.height), 0, 0);
             RenderTexture.active = null;
-            m_textureBytes = m_TextureLocal.EncodeToJPG(720);
+            m_textureBytes = m_TextureLocal.EncodeToJPG(m_quality);
             m_videoPacket = new VideoPacket(m_TextureLocal.width, m_TextureLocal.height, m_textureBytes, CurrentTimestamp());
             // The local preview is decoded from the same encoded bytes that are sent, so it shows
-            // what the receiver will see.
-            m_TextureRemote.LoadImage(m_videoPacket.data);
-            if (m_UtilityModuleAction != null) { m_UtilityModuleAction(m_TextureRemote); }
+            // what the receiver will see; it keeps to its own texture, apart from remote video.
+            m_TextureLocal.LoadImage(m_videoPacket.data);
+            if (m_UtilityModuleAction != null) { m_UtilityModuleAction(m_TextureLocal); }
             yield break;
         }
 

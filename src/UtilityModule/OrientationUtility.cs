@@ -86,6 +86,7 @@ namespace UtilityModule
                 Screen.orientation = isPortriait ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeLeft;
             }
             m_Change = true;
+            m_Success = false;
             m_UtilityModuleAction = UtilityModuleAction;
         }
     }

@@ -89,12 +89,13 @@ namespace UtilityModule
 
         IEnumerator StartWebCam(int width, int height, int fps, bool isFrontFacing, UtilityModuleAction<WebCamTexture, string> nativeAssetCall)
         {
-            // Waits for the permission prompt to finish. The old texture is then stopped before
-            // any replacement is made.
+            // Waits for the permission prompt to finish. The old texture is then stopped and
+            // destroyed before any replacement is made.
             yield return Application.RequestUserAuthorization(UserAuthorization.WebCam);
             if (m_WebCamTexture != null)
             {
                 m_WebCamTexture.Stop();
+                UnityEngine.Object.Destroy(m_WebCamTexture);
             }
             if (Application.HasUserAuthorization(UserAuthorization.WebCam))
             {

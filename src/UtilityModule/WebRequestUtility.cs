@@ -95,9 +95,12 @@ namespace UtilityModule
         }
         public override void Destroy()
         {
-            // Needs InitWebRequest to have run; only the JSON listeners are cleared, the other
-            // registrations stay.
+            // Needs InitWebRequest to have run; the events are let go and only the JSON listeners
+            // are cleared, the other registrations stay.
             m_webHelper.UnRegisterServiceTime();
+            m_Event.Unsubscribe(WebRequestSuccessEventArgs.EventId, OnWebRequestHandle);
+            m_Event.Unsubscribe(WebRequestFailureEventArgs.EventId, OnWebRequestHandle);
+            m_Event.Unsubscribe(WebRequestStartEventArgs.EventId, OnWebRequestHandle);
             m_Event = null;
             m_WebRequest = null;
 
@@ -536,13 +539,14 @@ namespace UtilityModule
                 {
                     var str = Encoding.UTF8.GetString(ar.GetWebResponseBytes());
                     var resp = Json.JsonHelper.ToObject<ResponseInfo>(str);
-                    var lst = m_webRequestDic[url];
+                    // A copy, so a listener that unregisters itself does not make the next one be skipped.
+                    var lst = m_webRequestDic[url].ToArray();
                     // 20000 is the only success code. 40003 is handled by the loading state and
                     // gets no message popup.
                     bool success = (resp.code == 20000);
                     //成功之后隐藏相关的Loading
                     ShowLoadingSign(url, success, resp.code);
-                    for (int i = 0; i < lst.Count; i++)
+                    for (int i = 0; i < lst.Length; i++)
                     {
                         lst[i](success, resp, url);
                     }
@@ -584,8 +588,8 @@ namespace UtilityModule
                     if (IsFailureOf(ar.WebRequestUri, item.Key))
                     {
                         failed = item.Key;
-                        var lst = m_webRequestDic[item.Key];
-                        for (int i = 0; i < lst.Count; i++)
+                        var lst = m_webRequestDic[item.Key].ToArray();
+                        for (int i = 0; i < lst.Length; i++)
                         {
                             lst[i](false, null, item.Key);
                         }

@@ -361,6 +361,8 @@ namespace UtilityModuleRuntime
             if (0 == m_ChannelState || YouMe.ChannelState.CHANNEL_STATE_JOINED == m_ChannelState)
             {
                 YouMeVoiceAPI.GetInstance().LeaveChannelAll();
+                // A join confirmation still on its way is then ignored.
+                m_ChannelState = ChannelState.CHANNEL_STATE_LEAVING_ALL;
                 YouMeVoiceAPI.GetInstance().StopCapture();
                 YouMeTexture.GetInstance().PauseVideoRender(m_SelfRoomInfo.selfUserID);
                 YouMeTexture.GetInstance().DeleteAllTexture();

@@ -18,15 +18,23 @@ namespace Melnera.Tests
         private readonly UtilityLayer m_Layer = UtilityLayer.Instance;
 
         [Fact]
-        public void GetFillsPlaceholdersAndRoutesTheReplyToItsPath()
+        public void GetFillsPlaceholdersAndRoutesTheReplyToEachListenerOfItsPath()
         {
             const string stuInfo = "/student/user/getstuinfo/{stuId}";
             const string week = "/student/user/getweek/{stuId}";
             m_Layer.Reply("/student/user/getstuinfo/7", "{\"code\":20000,\"message\":\"ok\",\"data\":{\"stars\":3}}");
             var got = new List<string>();
-            UtilityModuleAction<bool, ResponseInfo, string> onInfo = (success, info, id) => got.Add(id + (success ? " ok " : " fail ") + info.ToData<Dictionary<string, int>>()["stars"]);
+            // The first listener lets go of its path in its callback: the one after it still gets the reply.
+            UtilityModuleAction<bool, ResponseInfo, string> onInfo = null;
+            onInfo = (success, info, id) =>
+            {
+                got.Add(id + (success ? " ok " : " fail ") + info.ToData<Dictionary<string, int>>()["stars"]);
+                GameEntryWeb.UnRegisterWebRequest(stuInfo, onInfo);
+            };
+            UtilityModuleAction<bool, ResponseInfo, string> onInfoToo = (success, info, id) => got.Add("too");
             UtilityModuleAction<bool, ResponseInfo, string> onWeek = (success, info, id) => got.Add("week");
             GameEntryWeb.RegisterWebRequest(stuInfo, onInfo);
+            GameEntryWeb.RegisterWebRequest(stuInfo, onInfoToo);
             GameEntryWeb.RegisterWebRequest(week, onWeek);
 
             GameEntryWeb.Get(stuInfo, UtilityExtension.Pack(7));
@@ -36,7 +44,7 @@ namespace Melnera.Tests
             GameEntryWeb.UnRegisterWebRequest(stuInfo);
             GameEntryWeb.UnRegisterWebRequest(week);
             Assert.True(m_Layer.WasRequested("/student/user/getstuinfo/7"));
-            Assert.Equal(new[] { stuInfo + " ok 3" }, got);
+            Assert.Equal(new[] { stuInfo + " ok 3", "too" }, got);
         }
 
         [Fact]
@@ -118,7 +126,7 @@ namespace Melnera.Tests
             EngineHost.MicrophoneWav = wav;
             float peak = -1;
             IDeviceProUtility devicePro = melnera.GameEntry.devicePro;
-            devicePro.StartMicrophoneDetection(2);
+            Assert.True(devicePro.StartMicrophoneDetection(2));
             devicePro.UpdateFrameMicOutData(level => peak = System.Math.Max(peak, level));
             System.Threading.Thread.Sleep(100);
             UtilityLayer.Frames(10);
@@ -135,6 +143,26 @@ namespace Melnera.Tests
 
             Assert.InRange(PeakLevel(wav), 0.45f, 0.55f);
             Assert.Equal(0f, PeakLevel(null));
+        }
+    }
+
+    public class OrientationUtilityTests
+    {
+        private readonly UtilityLayer m_Layer = UtilityLayer.Instance;
+
+        [Fact]
+        public void EachSwitchIsInProgressUntilTheScreenHasTurned()
+        {
+            IOrientationUtility orientation = melnera.GameEntry.orientation;
+            bool portrait = orientation.isPortriait;
+            foreach (bool turnTo in new[] { !portrait, portrait })
+            {
+                orientation.SwtichOrientation(turnTo, null, false);
+
+                Assert.False(orientation.Success);
+                Assert.True(UtilityLayer.FramesUntil(() => orientation.Success));
+                Assert.Equal(turnTo, orientation.isPortriait);
+            }
         }
     }
 }
