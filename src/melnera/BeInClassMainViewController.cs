@@ -683,6 +683,7 @@ namespace melnera
                 m_MediaTeacher.Events.RemoveListener(OnTeacherVideoEvent);
             }
             ui_CloseBtn.onClick.Remove(OnCloseView);
+            Timers.inst.Remove(OnNotReached);
             for (var index = 0; index < m_QuesStyles.Length; index++)
             {
                 var quesBtn = ui_QuesBtnDic[m_QuesStyles[index]];
@@ -1080,7 +1081,7 @@ namespace melnera
                 if (studentBeInClass == null) return;
                 m_StudentBeInClass = studentBeInClass;
                 // The own entry is looked up before the list is sorted.
-                var self = m_StudentBeInClass.stuVideoDTOList.Find(o => o.self == 1);
+                var self = m_StudentBeInClass.stuVideoDTOList?.Find(o => o.self == 1);
                 m_StartLesson.groupKey = studentBeInClass.groupKey;
                 var videoDTOs = m_StudentBeInClass.stuVideoDTOList;
                 if (videoDTOs != null)
@@ -2363,12 +2364,13 @@ namespace melnera
 
         /// <summary>
         /// The lesson counts as over once the clock reaches the slide video length in whole
-        /// seconds. Example: 1800000 ms ends at m_StartTime 1800.
+        /// seconds. Example: 1800000 ms ends at m_StartTime 1800. A length of 0 or less is not
+        /// known yet.
         /// </summary>
         private bool IsLessonEnd()
         {
 
-            if (m_MediaPPTLength < 0)
+            if (m_MediaPPTLength <= 0)
             {
                 return false;
             }

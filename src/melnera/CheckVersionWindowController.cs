@@ -73,15 +73,15 @@ namespace melnera
             m_CancelCallback = cancelCallback;
         }
         /// <summary>
-        /// The revise button shows cancelBtnName and the ignore button sureBtnName, while the
-        /// revise button runs the sure callback.
+        /// The revise button shows sureBtnName and runs the sure callback; the ignore button shows
+        /// cancelBtnName and runs the cancel callback.
         /// </summary>
         public void InitPromp(PropmInfo propmInfo, GameFramework.GameFrameworkAction sureCallback = null, GameFramework.GameFrameworkAction cancelCallback = null)
         {
             m_TitleTxt.text = propmInfo.titleName;
             m_ContentTxt.text = propmInfo.content;
-            m_ReviseBtn.text = propmInfo.cancelBtnName;
-            m_IgnoreBtn.text = propmInfo.sureBtnName;
+            m_ReviseBtn.text = propmInfo.sureBtnName;
+            m_IgnoreBtn.text = propmInfo.cancelBtnName;
             m_SureCallback = sureCallback;
             m_CancelCallback = cancelCallback;
         }

@@ -231,9 +231,9 @@ namespace melnera
             // 底部自适配当高度不能铺满，顶部沉底显示
             if (align == EViewAlignType.BottomCenter)
             {
-                // For BottomCenter the Y set above is discarded, and offset.y marks the view's
-                // bottom edge. With offset.y 720 and height 200, y becomes 520.
-                view.SetXY(fTargetX + offset.x, offset.y - view.height);
+                // For BottomCenter offset.y moves the view's bottom edge from the bottom of the
+                // screen. On a 1080 high screen with offset.y 0 and height 200, y becomes 880.
+                view.SetXY(fTargetX + offset.x, screenHeight + offset.y - view.height);
             }
             return;
         }
@@ -404,13 +404,13 @@ namespace melnera
             switch (timeType)
             {
                 case TimeType.DATATIME:
-                    timeFormat = string.Format(dateTime.ToString("yyyy-MM-dd hh:mm:ss"));
+                    timeFormat = string.Format(dateTime.ToString("yyyy-MM-dd HH:mm:ss"));
                     break;
                 case TimeType.DATAYEAR:
                     timeFormat = string.Format(dateTime.ToString("yyyy-MM-dd"));
                     break;
                 case TimeType.DATAHOURS:
-                    timeFormat = string.Format(dateTime.ToString("hh:mm:ss"));
+                    timeFormat = string.Format(dateTime.ToString("HH:mm:ss"));
                     break;
                 case TimeType.DATAMINUTE:
                     timeFormat = string.Format(dateTime.ToString("mm:ss"));

@@ -183,9 +183,9 @@ namespace melnera
                     string titleStr = courseData.lessonName.Trim() + " " + courseData.lessonTitle.Trim();
 
 
-                    // Titles over 28 bytes are cut by CutByteString and end in "..." to fit the
-                    // label.
-                    if (Encoding.Default.GetByteCount(titleStr) > 28)
+                    // Titles wider than 28 units are cut by CutByteString and end in "..." to fit
+                    // the label.
+                    if (CutByteString(titleStr, 28) != titleStr)
                     {
                         title.text = CutByteString(titleStr, 28) + "...";
                     }

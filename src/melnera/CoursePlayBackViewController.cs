@@ -24,6 +24,7 @@ namespace melnera
         public override void OnInit(System.Object userData)
         {
             base.OnInit(userData);
+            m_userId = GameEntry.DataService.GetDataService<RoleDataService>().loginData.identityId.ToString();
             ui_CloseBtn= View.GetChild("ClloseBtn").asButton;
             // Exactly four slots, matching the children "Live_0" to "Live_3"; InitYoume and
             // OnRequest index into this array without growing it.
@@ -134,20 +135,20 @@ namespace melnera
                         stuVideoDTOList.Sort(SortBySelf);
                         int slefNodeIndex = 0;
                         uILiveStreams[0].InitLiveStream(m_userId, responseData.id.ToString(), UILiveStream.Self.Self);
-                        // Finds which later index has a number equal to m_userId; that slot gets
-                        // user id "0" instead, since slot 0 already shows the user.
+                        // Finds which later entry is the user's own; that slot gets user id "0"
+                        // instead, since slot 0 already shows the user.
                         for (int i = 1; i < stuVideoDTOList.Count; i++)
                         {
-                            if (stuVideoDTOList[i] != null && m_userId.Equals(i.ToString())) { slefNodeIndex = i; }
+                            if (stuVideoDTOList[i] != null && m_userId.Equals(stuVideoDTOList[i].stuId.ToString())) { slefNodeIndex = i; }
                         }
 
-                        // Entries at index 4 or above would overrun the four-slot array.
-                        for (int i = 1; i < stuVideoDTOList.Count; i++)
+                        // Entries past the four slots get no stream.
+                        for (int i = 1; i < stuVideoDTOList.Count && i < uILiveStreams.Length; i++)
                         {
                             if (stuVideoDTOList[i] != null)
                             {
                                 if (slefNodeIndex != i)
-                                    uILiveStreams[i].InitLiveStream(i.ToString(), responseData.id.ToString(), UILiveStream.Self.Other);
+                                    uILiveStreams[i].InitLiveStream(stuVideoDTOList[i].stuId.ToString(), responseData.id.ToString(), UILiveStream.Self.Other);
                                 else
                                     uILiveStreams[i].InitLiveStream(0.ToString(), responseData.id.ToString(), UILiveStream.Self.Other);
                             }

@@ -15,5 +15,10 @@ namespace melnera
             // Each instance allocates an 800×455 texture on Awake.
             nTexture = new NTexture(new Texture2D(800, 455));
         }
+
+        private void OnDestroy()
+        {
+            nTexture.Dispose();
+        }
     }
 }

@@ -351,10 +351,7 @@ namespace melnera
                     //扬声器
                     m_speakState.SetSelectedIndex(1);
                     GameEntry.devicePro.StartSpeakerDetection();
-                    Timers.inst.Add(8f, 1, (o) =>
-                    {
-                        m_speakState.SetSelectedIndex(0); b = false;
-                    });
+                    Timers.inst.Add(8f, 1, OnSpeakEnd);
                 }
             }
             else
@@ -362,8 +359,14 @@ namespace melnera
               OnStopSpeakBtn();
             }
         }
+        private void OnSpeakEnd(object o)
+        {
+            m_speakState.SetSelectedIndex(0); b = false;
+        }
         private void OnStopSpeakBtn()
         {
+            // A stopped test's timer must not end the next one.
+            Timers.inst.Remove(OnSpeakEnd);
             b = false;
             if (m_CheckType == CheckType.Speak)
             {
@@ -429,9 +432,11 @@ namespace melnera
         }
         public override void OnDestroy()
         {
-            // Only microphone detection is stopped here; the speaker and camera are stopped in
-            // CheckNext.
+            // The window can close during any step, so every detection is stopped here.
+            Timers.inst.Remove(OnSpeakEnd);
+            GameEntry.devicePro.StopSpeakerDetection();
             GameEntry.devicePro.StopMicrophoneDetection();
+            GameEntry.devicePro.StopWebCamDetection();
             base.OnDestroy();
         }
 

@@ -54,7 +54,7 @@ namespace melnera
 
         /// <summary>
         /// Moves a window and its modal layer within the Window group; index -1 means the top. The
-        /// modal layer is moved first so the view ends up directly above it.
+        /// view ends up directly above its modal layer.
         /// </summary>
         public static void SetWindowIndex(this UnityGameFramework.Runtime.FairyGUIComponent component, WindowControllerBase windowController, int index = -1)
         {
@@ -64,11 +64,12 @@ namespace melnera
             {
                 if (index >= 0)
                 {
+                    window.asCom.SetChildIndex(windowController.GetView(), index);
                     if (windowController.GetModalLayer() != null)
                     {
-                        window.asCom.SetChildIndex(windowController.GetModalLayer(), index);
+                        // Placed before the view, whether it comes from below it or from above.
+                        window.asCom.SetChildIndexBefore(windowController.GetModalLayer(), window.asCom.GetChildIndex(windowController.GetView()));
                     }
-                    window.asCom.SetChildIndex(windowController.GetView(), index);
                 }
                 else
                 {
@@ -133,11 +134,10 @@ namespace melnera
                     break;
             }
             view.SetXY(positionX + offset.x, positionY + offset.y);
-            // BottomCenter is then overridden so the view's bottom edge sits at offset.y; with
-            // offset.y = 0 the view is placed fully above the top of the stage.
+            // For BottomCenter offset.y moves the view's bottom edge from the bottom of the stage.
             if (align == EViewAlignType.BottomCenter)
             {
-                view.SetXY(positionX + offset.x, offset.y - view.height);
+                view.SetXY(positionX + offset.x, stageHeight + offset.y - view.height);
             }
         }
         
@@ -340,7 +340,7 @@ namespace melnera
         /// </summary>
         public static void SetWebTexture(this GLoader gLoader,Texture2D texture2D)
         {
-            if (gLoader!=null)
+            if (gLoader!=null && !gLoader.isDisposed)
             {
                 gLoader.texture = new NTexture(texture2D);
             }

@@ -235,9 +235,8 @@ namespace melnera
             {
                 string classStartTime = courseInfoNowList[0].CourseHourTime.Split('-')[0];
                 TimeSpan dateTimeSpan = new TimeSpan(dateTime.Ticks);
-                // The lesson date comes from courseData, the last CourseDetails response or the
-                // empty default, not from the listed lesson itself.
-                DateTime dateTime1 = Convert.ToDateTime(courseData.lessonDate.ToString("yyyy-MM-dd") + " " + classStartTime);//根据课程 时间
+                // The lesson date comes from the listed lesson itself.
+                DateTime dateTime1 = Convert.ToDateTime(courseInfoNowList[0].CourseDateTime + " " + classStartTime);//根据课程 时间
                 string timeDiff = DateDiff(new TimeSpan(dateTime1.Ticks), dateTimeSpan);
                 // dateTime2 is parsed from a time of day alone, so it carries the current date;
                 // the comparison is therefore a same-day check.
@@ -1084,9 +1083,9 @@ namespace melnera
                 classTipsStaus.selectedIndex = 1;
                 bTime = true;
                 string Name = courseInfo.lessonName + " " + courseInfo.LessonTitle;
-                // The title is capped at 28 bytes in the default encoding; longer titles are cut
-                // with CutByteString and end in "...".
-                if (Encoding.Default.GetByteCount(Name) > 28)
+                // The title is capped at 28 width units; longer titles are cut with CutByteString
+                // and end in "...".
+                if (CutByteString(Name, 28) != Name)
                 {
                     courseName.text = CutByteString(Name, 28) + "...";
                 }

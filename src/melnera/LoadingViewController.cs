@@ -221,7 +221,7 @@ namespace melnera
 
         /// <summary>
         /// In the None state, hiding immediately shows the view again, so a message loading view
-        /// cannot be dismissed this way.
+        /// cannot be dismissed this way; it stays shown with its timeout.
         /// </summary>
         public override void HideView()
         {
@@ -230,6 +230,7 @@ namespace melnera
             if (m_TipState == TipState.None)
             {
                 ShowView();
+                return;
             }
             if (Timers.inst.Exists(OnTimeOut))
             {

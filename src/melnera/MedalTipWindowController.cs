@@ -15,7 +15,7 @@ namespace melnera
             base.OnInit(userData);
             // Expects a WindowParams whose Params is a MedalInfo. Any other userData throws.
             var info = (userData as WindowParams).Params as MedalInfo;
-            View.icon = info.icon;
+            View.icon = UIPackage.GetItemURL("HomePagePackage", info.icon);
 
             ui_IgnoreBtn = View.GetChild("IgnoreBtn").asButton;
             ui_CloseBtn = View.GetChild("CloseBtn").asButton;

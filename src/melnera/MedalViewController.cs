@@ -52,6 +52,8 @@ namespace melnera
             medalItem.GetController("StatusCtr").SetSelectedIndex(medalInfo.attach ? 1 : 0);
             if (medalInfo.attach)
             {
+                // A reused item drops the click an earlier locked medal left on it.
+                medalItem.onClick.Clear();
                 medalItem.text = medalInfo.title;
                 var timeTxt = medalItem.GetChild("timeTxt").asTextField;
                 // medalInfo.time is in epoch milliseconds, and its year, month and day fill the
@@ -65,8 +67,7 @@ namespace melnera
             else
             {
                 // Set, not Add, replaces the handler, so reusing a virtual list item does not
-                // stack clicks. Unlocked items keep whatever handler an earlier locked item left
-                // on them.
+                // stack clicks.
                 medalItem.onClick.Set(() =>
                 {
                     GameEntry.FairyGUI.OpenWindow(UIView.MedalTip, new WindowParams { Params = medalInfo });

@@ -25,11 +25,12 @@ namespace melnera
 
         /// <summary>
         /// Only valid after Start has allocated the arrays. Passing null stops updates for that
-        /// slot.
+        /// slot. A new loader gets the current frame on the next LateUpdate.
         /// </summary>
         public void SetNTexture(int index, GLoader loader)
         {
             m_GLoaders[index] = loader;
+            m_LastTextures[index] = null;
         }
 
         private void Start()

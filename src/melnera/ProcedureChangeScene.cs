@@ -219,6 +219,10 @@ namespace melnera
             {
                 return;
             }
+
+            // The switch still ends, so the procedure does not wait on the loading view for ever.
+            Log.Error(Utility.Text.Format("Load scene '{0}' failure, error message '{1}'.", ne.SceneAssetName, ne.ErrorMessage));
+            DoAllAssetLoadedHandle();
         }
 
         /// <summary>

@@ -79,6 +79,7 @@ namespace melnera
             VersionInfo versionInfo = Utility.Json.ToObject<VersionInfo>(jsonStr);
             if (versionInfo == null)
             {
+                GameEntry.Resource.InitResources(OnInitResourcesComplete);
                 return;
             }
 

@@ -134,14 +134,14 @@ namespace melnera
         private void InitSoundSettings()
         {
             // Mute and SetVolume are the SoundExtension methods, which also write each value back
-            // to settings and save. Defaults are music 0.5 and UI 0.7.
+            // to settings and save. Defaults are music 0.5, sound and UI 0.7.
             GameEntry.Sound.Mute("Music", GameEntry.Setting.GetBool("Setting.MusicMuted", false));
             GameEntry.Sound.SetVolume("Music", GameEntry.Setting.GetFloat("Setting.MusicVolume", 0.5f));
             GameEntry.Sound.Mute("Sound", GameEntry.Setting.GetBool("Setting.SoundMuted", false));
             GameEntry.Sound.Mute("UISound", GameEntry.Setting.GetBool("Setting.UISoundMuted", false));
             GameEntry.Sound.SetVolume("UISound", GameEntry.Setting.GetFloat("Setting.UISoundVolume", 0.7f));
 
-            GameEntry.Sound.SetVolume("Sound", GameEntry.Setting.GetFloat("Setting.UISoundVolume", 0.7f));
+            GameEntry.Sound.SetVolume("Sound", GameEntry.Setting.GetFloat("Setting.SoundVolume", 0.7f));
         }
 
         private void InitMaxFpsSettings()

@@ -188,6 +188,9 @@ namespace melnera
 		private void OnLoadDataTableFailure(object sender, GameEventArgs e)
 		{
 			LoadDataTableFailureEventArgs ne = (LoadDataTableFailureEventArgs)e;
+			// The failure is reported and the table counted as done, so the preload does not wait for ever.
+			Log.Error(Utility.Text.Format("Can not load data table '{0}' with error message '{1}'.", ne.DataTableName, ne.ErrorMessage));
+			m_LoadedFlag[Utility.Text.Format("DataTable.{0}", ne.DataTableName)] = true;
 		}
 
 		private void OnLoadDictionarySuccess(object sender, GameEventArgs e)
@@ -205,6 +208,14 @@ namespace melnera
 		private void OnLoadDictionaryFailure(object sender, GameEventArgs e)
 		{
 			LoadDictionaryFailureEventArgs ne = (LoadDictionaryFailureEventArgs)e;
+			if (ne.UserData != this)
+			{
+				return;
+			}
+
+			// The failure is reported and the dictionary counted as done, so the preload does not wait for ever.
+			Log.Error(Utility.Text.Format("Can not load dictionary '{0}' with error message '{1}'.", ne.DictionaryName, ne.ErrorMessage));
+			m_LoadedFlag[Utility.Text.Format("Dictionary.{0}", ne.DictionaryName)] = true;
 		}
 
 		private void UpdateProgress(int value)

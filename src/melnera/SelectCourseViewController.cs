@@ -151,7 +151,8 @@ namespace melnera
             if (success)
             {
                 // Each successful SetCardLevel reply counts once; the transition starts only when
-                // replies equal the card count, so one failure blocks it.
+                // replies equal the card count, so one failure blocks it until start is pressed
+                // again.
                 m_MessageCount++;
                 if(m_MessageCount == m_AgeItems.Count)
                 {
@@ -292,7 +293,7 @@ namespace melnera
             // the card changes.
             LessonLv lessonLv = m_CardsInfoLst[m_CurCardIndex].courseList[index];
             ui_LevelInfo.SetVar("value", lessonLv.orderfield.ToString()).FlushVars();
-            ui_AgeInfo.SetVar("value", lessonAgeIno[index]).FlushVars();
+            ui_AgeInfo.SetVar("value", index < lessonAgeIno.Length ? lessonAgeIno[index] : string.Empty).FlushVars();
         }
 
         void OnSelectLvItemClick(EventContext context)
@@ -360,6 +361,7 @@ namespace melnera
             List<LessonLv> lessonList = m_CardsInfoLst[m_CurCardIndex].courseList;
             ui_SelectLvLst.numItems = lessonList.Count;
             // The stored level is matched by orderfield; with no match no row is selected.
+            ui_SelectLvLst.ClearSelect();
             int lessonOrderField = m_AgeItems[m_CurCardIndex].courseLv;
             for (int i = 0; i < lessonList.Count; i++)
             {
@@ -577,6 +579,8 @@ namespace melnera
         /// </summary>
         void QuestSelectCourse()
         {
+            // Replies are counted afresh for each round of requests.
+            m_MessageCount = 0;
             for (int i = 0; i < m_CardsInfoLst.Count; i++)
             {
                 CardsInfo cardsInfo = m_CardsInfoLst[i];

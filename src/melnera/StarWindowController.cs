@@ -79,8 +79,8 @@ namespace melnera
         private void SendMessage()
         {
 
-            // Only one request is in flight at a time; the flag is cleared only on a successful
-            // reply, so after a failure no further page is ever requested.
+            // Only one request is in flight at a time; the flag is cleared when its reply or
+            // failure comes back.
             if (m_requestIng)
             {
                 return;
@@ -134,18 +134,23 @@ namespace melnera
                         ui_ContentLst.numItems = 0;
                     }
                 }
+            }
+            else
+            {
+                // The failed page is asked for again on the next pull.
+                m_curentPage = m_curentPage - 1;
+            }
 
-                m_requestIng = false;
+            m_requestIng = false;
 
-                // The footer exists only after a pull-up, so the first load skips the unlock and
-                // scroll.
-                if (m_UIListRefresh != null)
-                {
-                    ui_ContentLst.scrollPane.LockFooter(0);
-                    m_UIListRefresh.SetIsRefresh(false);
-                    // Scrolls to the last row so newly appended records come into view.
-                    ui_ContentLst.ScrollToView(ui_ContentLst.numItems - 1);
-                }
+            // The footer exists only after a pull-up, so the first load skips the unlock and
+            // scroll.
+            if (m_UIListRefresh != null)
+            {
+                ui_ContentLst.scrollPane.LockFooter(0);
+                m_UIListRefresh.SetIsRefresh(false);
+                // Scrolls to the last row so newly appended records come into view.
+                ui_ContentLst.ScrollToView(ui_ContentLst.numItems - 1);
             }
         }
         private void RenderListItem(int index, GObject obj)

@@ -290,9 +290,9 @@ namespace melnera
 		}
 
 
-        public static UISystemMessage CreateInstance()
+        public static UICourseItem CreateInstance()
 		{
-			return UIPackage.CreateObject("HomePagePackage", "CourseItem") as UISystemMessage;
+			return UIPackage.CreateObject("HomePagePackage", "CourseItem") as UICourseItem;
 		}
 
 	

@@ -58,9 +58,9 @@ namespace melnera
 		}
 
 
-        public static UISystemMessage CreateInstance()
+        public static UIHead CreateInstance()
 		{
-			return UIPackage.CreateObject("CommonPackage", "Head") as UISystemMessage;
+			return UIPackage.CreateObject("CommonPackage", "Head") as UIHead;
 		}
 
 	}

@@ -146,11 +146,12 @@ namespace melnera
 
             GetChild("n31").asButton.onClick.Add(() =>
             {
-                GameEntry.youMe.SetListenOtherVoice(m_userId, true);
-                m_voiceBtn.asCom.GetController("c1").selectedIndex = 0;
-                m_voiceBtn.asCom.GetController("content").selectedIndex = 0;
+                // The voice comes back only if the voice button had not muted it.
+                GameEntry.youMe.SetListenOtherVoice(m_userId, !Bvoice);
+                m_voiceBtn.asCom.GetController("c1").selectedIndex = Bvoice ? 1 : 0;
+                m_voiceBtn.asCom.GetController("content").selectedIndex = Bvoice ? 1 : 0;
                 m_LiveSwitchIndex = 0;
-                m_LiveVidionIndex = 0;
+                m_LiveVidionIndex = Bvoice ? 1 : 0;
                 // Flips rather than clears Bvidio, so it stays in step only if this button is
                 // reached after the video-off path.
                 Bvidio = !Bvidio;
@@ -245,12 +246,13 @@ namespace melnera
 
             this.m_roomId = roomId;
 
-            // Frees the local preview texture only when it was live; the field keeps the disposed
-            // object.
+            // Frees the local preview texture only when it was live; the next preview frame makes a
+            // new one.
             bool isLige = (this.m_LiveStaus == LiveStaus.Live) && (this.m_NativeTexture != null);
             if (isLige)
             {
                 this.m_NativeTexture.Dispose();
+                this.m_NativeTexture = null;
             }
 
             m_Self = self;
@@ -427,9 +429,9 @@ namespace melnera
         {
         }
 
-        public static UISystemMessage CreateInstance()
+        public static UILiveStream CreateInstance()
         {
-            return UIPackage.CreateObject("CommonPackage", "LiveStreaming") as UISystemMessage;
+            return UIPackage.CreateObject("CommonPackage", "LiveStreaming") as UILiveStream;
         }
         enum ListenOtherVoice
         {

@@ -1,6 +1,7 @@
 using FairyGUI;
 using GameFramework.Resource;
 using UnityEngine;
+using UnityGameFramework.Runtime;
 
 namespace melnera
 {
@@ -97,6 +98,8 @@ namespace melnera
 
         private void OnLoadAssetFailure(string assetName, LoadResourceStatus status, string errorMessage, object userData)
         {
+            // The model shown before stays; the failure is reported.
+            Log.Error(string.Format("Load model '{0}' failure, error message '{1}'.", assetName, errorMessage));
         }
 
         public static UIMeshLoader CreateInstance(GGraph holder)

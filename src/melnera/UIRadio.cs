@@ -40,9 +40,9 @@ namespace melnera
             get { return m_select; }
         }
 
-        public static UISystemMessage CreateInstance()
+        public static UIRadio CreateInstance()
         {
-            return UIPackage.CreateObject("CommonPackage", "RadioBtn") as UISystemMessage;
+            return UIPackage.CreateObject("CommonPackage", "RadioBtn") as UIRadio;
         }
     }
 }

@@ -244,9 +244,9 @@ namespace melnera
 
         }
 
-        public static UISystemMessage CreateInstance()
+        public static UITextInput CreateInstance()
         {
-            return UIPackage.CreateObject("CommonPackage", "InputText") as UISystemMessage;
+            return UIPackage.CreateObject("CommonPackage", "InputText") as UITextInput;
         }
     }
 }

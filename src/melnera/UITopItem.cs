@@ -26,9 +26,9 @@ namespace melnera
             ui_Text.text = value;
         }
 
-        public static UISystemMessage CreateInstance()
+        public static UITopItem CreateInstance()
         {
-            return UIPackage.CreateObject("HomePagePackage", "TopItem") as UISystemMessage;
+            return UIPackage.CreateObject("HomePagePackage", "TopItem") as UITopItem;
         }
     }
 }

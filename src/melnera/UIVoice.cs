@@ -43,13 +43,15 @@ namespace melnera
         {
             leftTransition.Play();
             rightTransition.Play();
-            // Repeats forever every 1.75 s and is never removed in the shown code.
-            Timers.inst.Add(1.75f, -1, (object o) =>
-            {
-                clearVoice();
-                leftTransition.Play();
-                rightTransition.Play();
-            });
+            // Repeats every 1.75 s until the view is disposed; a second call restarts it.
+            Timers.inst.Add(1.75f, -1, OnVoiceRepeat);
+        }
+
+        private void OnVoiceRepeat(object o)
+        {
+            clearVoice();
+            leftTransition.Play();
+            rightTransition.Play();
         }
 
         //计算进度条是宽度
@@ -142,6 +144,7 @@ namespace melnera
         public override void Dispose()
         {
             base.Dispose();
+            Timers.inst.Remove(OnVoiceRepeat);
            
             // Set after disposal so late mic callbacks skip touching the disposed bars.
             m_IsClose = true;

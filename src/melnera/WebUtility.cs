@@ -51,6 +51,7 @@ namespace melnera
             // imei and mac are always sent as empty values; nothing on the device fills them.
             loginForm.AddField("imei", "");
             loginForm.AddField("uid", WebUtility.EscapeString(username));
+            loginForm.AddField("pwd", WebUtility.EscapeString(password));
             loginForm.AddField("mac", "");
             loginForm.AddField("pf", WebUtility.EscapeString(pf));
             loginForm.AddField("os", WebUtility.EscapeString(os));

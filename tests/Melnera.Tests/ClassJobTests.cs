@@ -84,7 +84,7 @@ namespace Melnera.Tests
         }
 
         // A classmate (Amy) shares the group. Speech scored about 68 gives 2 stars, a wrong answer 1, none 0; with no stars
-        // anywhere both rank 0, then Lily is first and Amy second; Amy's tile mutes and hides.
+        // anywhere both rank 0, then Lily is first and Amy second; Amy's tile mutes and hides, and shown again stays muted.
         [Fact]
         public void LowSpeechScoreWrongAndMissingAnswersGiveTheirStarsAndRankFollowsStars()
         {
@@ -98,6 +98,7 @@ namespace Melnera.Tests
                 string output = session.Play(Then(s_BackInClass, "wait 1", "tree View/BeInClassMain/Live_0", "tree View/BeInClassMain/Live_1",
                     "click View/BeInClassMain/Live_1/openBtn", "click View/BeInClassMain/Live_1/voiceBtn",
                     "click View/BeInClassMain/Live_1/openBtn", "tree View/BeInClassMain/Live_1", "click View/BeInClassMain/Live_1/vidioBtn", "tree View/BeInClassMain/Live_1",
+                    "click View/BeInClassMain/Live_1/n31", "click View/BeInClassMain/Live_1/openBtn", "tree View/BeInClassMain/Live_1/voiceBtn",
                     "until View/BeInClassMain/Question 17", "click View/BeInClassMain/Question/A_A", "until View/BeInClassMain/Result 10",
                     "until View/BeInClassMain/Question 17", "until View/BeInClassMain/Result 10", "wait 1",
                     "tree View/BeInClassMain/Live_0", "tree View/BeInClassMain/Live_1"));
@@ -107,6 +108,7 @@ namespace Melnera.Tests
                 Assert.Contains("isSow=1 RankCtr=0 LiveCtr=0 Self=0 isVidio=0", parts[0]);
                 Assert.Contains("voiceBtn [GButton] \"Mute\" c1=1 content=1", parts[0]);
                 Assert.Contains("Live_1 [UILiveStream] isMe=0 isSow=0 RankCtr=0 LiveCtr=2 Self=0 isVidio=1", parts[0]);
+                Assert.Contains("View/BeInClassMain/Live_1/voiceBtn [GButton] \"Mute\" c1=1 content=1", parts[0]);
                 JsonNode state = JsonNode.Parse(File.ReadAllText(session.StatePath));
                 JsonArray answers = state["Answers"].AsArray();
                 Assert.Matches("^(1:2 )?2:1:A 1:2 2:0:未做答$", string.Join(" ", answers.Select(a => a["Type"] + ":" + a["Stars"] + ((int)a["Type"] == 2 ? ":" + a["Reply"] : ""))));

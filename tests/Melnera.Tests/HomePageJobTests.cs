@@ -37,9 +37,7 @@ namespace Melnera.Tests
             }
             string seedPath = Path.GetTempFileName();
             File.WriteAllText(seedPath, seed.ToJsonString());
-            PlayerSession session = new PlayerSession("1.0", "--seed", seedPath);
-            File.Delete(seedPath);
-            return session;
+            return new PlayerSession("1.0", "--seed", seedPath);
         }
 
         // A Player run as the student whose token the device holds.
@@ -81,6 +79,13 @@ namespace Melnera.Tests
                     "pull Window/Star/ContentLst", "wait 2", "tree Window/Star");
                 Assert.DoesNotContain("Exception", session.PlayerErrors);
                 Assert.Matches("ContentLst \\[GList\\]\\s+GroupStar \\[GGroup\\]\\s+NoStarTxt \\[GTextField\\] \"No star records yet\"", empty);
+
+                // The server is down when the window asks for the first page; once it is back, a pull asks for that page again.
+                session.StopServerAt = "waited 1.5";
+                session.StartServerAt = "waited 2.5";
+                string retried = PlayAs(session, 1001, "13800000001", "until View/HomePage 40", "wait 1.5", "click View/HomePage/StarItem", "until Window/Star 5",
+                    "wait 2.5", "wait 3", "pull Window/Star/ContentLst", "wait 2", "tree Window/Star");
+                Assert.Contains("\"Class star 1\"", retried);
             }
         }
 

@@ -26,11 +26,20 @@ namespace Melnera.Tests
         [Fact]
         public void TheLessonDetailShowsTheLessonAndStartsThroughTheDeviceCheck()
         {
-            using (PlayerSession session = new PlayerSession())
+            // Lily's card offers a fourth level, past the three age labels.
+            JsonObject seed = PlayerSession.ReadSeed();
+            seed["Students"][0]["Cards"][0]["Courses"].AsArray().Add(4);
+            seed["Courses"].AsArray().Add(new JsonObject { ["Id"] = 4, ["Orderfield"] = 3, ["CourseName"] = "Level 4 Expert" });
+            string seedPath = Temp(".json");
+            File.WriteAllText(seedPath, seed.ToJsonString());
+            using (PlayerSession session = new PlayerSession("1.0", "--seed", seedPath))
             {
                 session.PlayerArgs = new[] { "--mic", ToneWav() };
                 string booked = session.LogIn(Phone, "until View/SelectCourse 10", "click View/SelectCourse/SelectStuAgeLst/2", "click View/SelectCourse/SelectSchAgeLst/0",
-                    "wait 0.5", "click View/SelectCourse/StartBtn", "until View/HomePage 10");
+                    "wait 0.5", "click View/SelectCourse/ReviseBtn", "tree View/SelectCourse/SelectLvLst", "click View/SelectCourse/CloseBtn",
+                    "click View/SelectCourse/StartBtn", "until View/HomePage 10");
+                Assert.Matches("0:LevelItem \\[GButton\\] selected[\\s\\S]*3:LevelItem [^\n]*\\s+LevelInfo \\[GTextField\\] \"Level 3\"", booked);
+                Assert.DoesNotContain("Exception", session.PlayerErrors);
                 Assert.Contains("shown View/HomePage", booked);
 
                 string output = session.Play("until View/HomePage 40", "click View/HomePage/SetBtn", "until View/Setting 5", "click View/Setting/CheckSetBtn",

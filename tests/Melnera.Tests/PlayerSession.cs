@@ -17,7 +17,13 @@ namespace Melnera.Tests
     {
         public const int Port = 5080;
         private static readonly string s_Root = FindRoot();
-        private readonly Process m_Server;
+        // The repository root: the project folder the Player loads Assets from.
+        public static string RootPath
+        {
+            get { return s_Root; }
+        }
+        private readonly string[] m_ServerArgs;
+        private Process m_Server;
         private readonly StringBuilder m_ServerOutput = new StringBuilder();
         public readonly string DataPath;
         public readonly string StatePath;
@@ -25,6 +31,8 @@ namespace Melnera.Tests
         public string[] PlayerArgs = new string[0];
         // When the Player prints this line, the server is stopped (as if it went down).
         public string StopServerAt;
+        // When the Player prints this line, the server is started again on the same state.
+        public string StartServerAt;
         // What the last Player wrote on standard error: its logs and the exceptions it caught.
         public string PlayerErrors;
 
@@ -34,7 +42,13 @@ namespace Melnera.Tests
             DataPath = Path.Combine(folder, "data");
             StatePath = Path.Combine(folder, "state.json");
             Directory.CreateDirectory(DataPath);
-            m_Server = Start("Server", new[] { "--port", Port.ToString(), "--state", StatePath, "--version", serverVersion }.Concat(serverArgs).ToArray());
+            m_ServerArgs = new[] { "--port", Port.ToString(), "--state", StatePath, "--version", serverVersion }.Concat(serverArgs).ToArray();
+            StartServer();
+        }
+
+        private void StartServer()
+        {
+            m_Server = Start("Server", m_ServerArgs);
             ManualResetEventSlim listening = new ManualResetEventSlim();
             m_Server.OutputDataReceived += (sender, e) =>
             {
@@ -83,6 +97,10 @@ namespace Melnera.Tests
                 if (e.Data != null && e.Data == StopServerAt)
                 {
                     Dispose();
+                }
+                if (e.Data != null && e.Data == StartServerAt)
+                {
+                    StartServer();
                 }
             };
             player.BeginOutputReadLine();

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Xunit;
 
 namespace Melnera.Tests
@@ -22,6 +24,30 @@ namespace Melnera.Tests
                 Assert.Contains("shown View/Login", second);
                 Assert.DoesNotContain("Agreement", second);
             }
+        }
+
+        [Fact]
+        public void ADataTableAndADictionaryThatFailToLoadDoNotHoldTheStartBack()
+        {
+            string project = Path.Combine(Path.GetTempPath(), "melnera-project-" + Guid.NewGuid().ToString("N"));
+            string assets = Path.Combine(PlayerSession.RootPath, "Assets");
+            foreach (string file in Directory.GetFiles(assets, "*", SearchOption.AllDirectories))
+            {
+                if (!file.EndsWith("RichText.txt") && !file.EndsWith("Default.xml"))
+                {
+                    string copy = Path.Combine(project, "Assets", Path.GetRelativePath(assets, file));
+                    Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                    File.Copy(file, copy);
+                }
+            }
+            using (PlayerSession session = new PlayerSession())
+            {
+                session.PlayerArgs = new[] { "--project", project };
+                string output = session.Play("until View/Login 40");
+
+                Assert.Contains("shown View/Login", output);
+            }
+            Directory.Delete(project, true);
         }
 
         [Fact]

@@ -118,6 +118,12 @@ namespace FairyGUI
             m_Children.Insert(Math.Max(0, Math.Min(index, m_Children.Count)), child);
         }
 
+        // Puts the child just before the one now at index, from whichever side it comes.
+        public void SetChildIndexBefore(GObject child, int index)
+        {
+            SetChildIndex(child, m_Children.IndexOf(child) < index ? index - 1 : index);
+        }
+
         public Controller GetController(string controllerName)
         {
             return m_Controllers.Find(c => c.name == controllerName);

@@ -14,5 +14,10 @@ namespace UnityGameFramework.Runtime
         {
             Debug.LogWarning(message);
         }
+
+        public static void Error(string message)
+        {
+            Debug.LogError(message);
+        }
     }
 }
