@@ -95,7 +95,7 @@ namespace UtilityModule
             if (m_WebCamTexture != null)
             {
                 m_WebCamTexture.Stop();
-                UnityEngine.Object.Destroy(m_WebCamTexture);
+                Object.Destroy(m_WebCamTexture);
             }
             if (Application.HasUserAuthorization(UserAuthorization.WebCam))
             {
