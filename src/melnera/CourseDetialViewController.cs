@@ -185,9 +185,10 @@ namespace melnera
 
                     // Titles wider than 28 units are cut by CutByteString and end in "..." to fit
                     // the label.
-                    if (CutByteString(titleStr, 28) != titleStr)
+                    string cutTitle = CutByteString(titleStr, 28);
+                    if (cutTitle != titleStr)
                     {
-                        title.text = CutByteString(titleStr, 28) + "...";
+                        title.text = cutTitle + "...";
                     }
                     else
                     {

@@ -1085,9 +1085,10 @@ namespace melnera
                 string Name = courseInfo.lessonName + " " + courseInfo.LessonTitle;
                 // The title is capped at 28 width units; longer titles are cut with CutByteString
                 // and end in "...".
-                if (CutByteString(Name, 28) != Name)
+                string cutName = CutByteString(Name, 28);
+                if (cutName != Name)
                 {
-                    courseName.text = CutByteString(Name, 28) + "...";
+                    courseName.text = cutName + "...";
                 }
                 else
                 {
