@@ -11,14 +11,14 @@ namespace melnera
 	public class AwakeViewController
 	{
 		/// <summary>
-		/// Created lazily by Instance(). Destory clears it and removes AwakePackage, so a later
+		/// Created lazily by Instance(). Destroy clears it and removes AwakePackage, so a later
 		/// Instance() needs that package added again.
 		/// </summary>
 		private static AwakeViewController m_Instance;
 		// Awake界面
 		private GComponent m_View;
 
-		private Controller m_StatusCrtl;
+		private Controller m_StatusCtrl;
 
 		private GTextField m_TipsTF;
 
@@ -35,7 +35,7 @@ namespace melnera
 			// Transition 0 is stopped so it runs only when PlaySplash starts it.
 			m_View.GetTransitionAt(0).Stop();
 
-			m_StatusCrtl = m_View.GetController("Ctrl_Status");
+			m_StatusCtrl = m_View.GetController("Ctrl_Status");
 			m_TipsTF = m_View.GetChild("TF_Tips").asTextField;
 			m_ProgressBar = m_View.GetChild("PB_Progress").asProgress;
 		}
@@ -49,18 +49,18 @@ namespace melnera
 		{
 			// Ctrl_Status pages 1 to 3 are check-version, update and load-config. The tip text
 			// comes from localization keys.
-			m_StatusCrtl.SetSelectedIndex(1);
+			m_StatusCtrl.SetSelectedIndex(1);
 		}
 
 		public void SwitchToUpdateResource()
 		{
-			m_StatusCrtl.SetSelectedIndex(2);
+			m_StatusCtrl.SetSelectedIndex(2);
 			m_TipsTF.text = GameEntry.Localization.GetString("System.UpdateResources");
 		}
 
 		public void SwitchToLoadConfig()
 		{
-			m_StatusCrtl.SetSelectedIndex(3);
+			m_StatusCtrl.SetSelectedIndex(3);
 			m_TipsTF.text = GameEntry.Localization.GetString("System.UnzipConfigs");
 		}
 
@@ -73,12 +73,12 @@ namespace melnera
 		{
 			m_ProgressBar.value = value;
 		}
-		public void Destory()
+		public void Destroy()
         {
 			// The view is disposed before its package assets are unloaded and the package removed.
 			m_View.Dispose();
 			m_View = null;
-			m_StatusCrtl = null;
+			m_StatusCtrl = null;
 			m_TipsTF = null;
 			m_ProgressBar = null;
 			m_Instance = null;

@@ -17,7 +17,7 @@ namespace melnera
         /// <summary>
         /// 课堂评星记录
         /// </summary>
-        private int m_couseStar;
+        private int m_courseStar;
 
         /// <summary>
         /// 关闭并清理数据服务。
@@ -44,16 +44,16 @@ namespace melnera
         /// <summary>
         /// 获取或设置课堂评星
         /// </summary>
-        public int couseStar
+        public int courseStar
         {
-            // m_couseStar starts at 0, so a read before any set returns 0.
+            // m_courseStar starts at 0, so a read before any set returns 0.
             get
             {
-                return m_couseStar;
+                return m_courseStar;
             }
             set
             {
-                m_couseStar = value;
+                m_courseStar = value;
             }
         }
 

@@ -33,13 +33,13 @@ namespace melnera
         private CourseDetailsData m_CourseDetailsData;//课程详细数据
         private MediaPlayer m_MediaTeacher;//AVProVideo媒体对象（教师端）
         private MediaPlayer m_MediaPPT;//AVProVideo媒体对象（PPT）
-        private Video_Confing m_VideoConfing; //远端下拉的视频url设定
+        private Video_Confing m_VideoConfig; //远端下拉的视频url设定
         private List<InterationJsonObject> m_PPTconfigLst;//ppt外链配置数据
         private int m_CurQuestionId;//当前问答题的id
-        private List<float> m_InterationStartLst;
+        private List<float> m_InteractionStartLst;
 
 //标记
-        private bool m_PPTConfigComplet = false;
+        private bool m_PPTConfigComplete = false;
 
 //加载对象
         private StudentBeInClass m_StudentBeInClass;
@@ -94,7 +94,7 @@ namespace melnera
         private List<StuVideoDTOListItem> m_videoDTOs = null;
         private bool m_SpeakVoice = false;
         private TimeSpan m_ReadyTimeSpan;
-        private TimeSpan m_ReadySpanZero;
+        private TimeSpan m_OneSecond;
 
         //View
 
@@ -212,7 +212,7 @@ namespace melnera
         private GTextField ui_readyTime1, ui_readyTime2, ui_readyTime3, ui_readyTime4;
 
 //课程视频
-        private GGraph ui_TeacherSceen;
+        private GGraph ui_TeacherScreen;
         private GGraph ui_PPTScreen;
         private Controller ui_TeacherLoading;
         private Controller ui_PPTLoading;
@@ -250,11 +250,11 @@ namespace melnera
         private GTextField ui_tchCV;
         private GTextField ui_tchLessonName;
         private GTextField ui_tchStartTime;
-        private GTextField ui_userMumber;
+        private GTextField ui_userNumber;
         private GTextField ui_tchStar;
         private Controller ui_tchCourseType;
-        private List<GImage[]> ImgIist = new List<GImage[]>();
-        private void setTeachyInfo()
+        private List<GImage[]> ImgList = new List<GImage[]>();
+        private void setTeachInfo()
         {
             // Rough number of characters that fit on one line: field width divided by font size. A
             // name more than 2 characters longer than that is taken as wrapping, and the groups
@@ -306,7 +306,7 @@ namespace melnera
         List<GImage> ui_QuestImage = new List<GImage>();
         List<GImage> ui_QuestDImage = new List<GImage>();
 
-        List<GTextField> ui_QuesttEXT = new List<GTextField>();
+        List<GTextField> ui_QuestText = new List<GTextField>();
 
 //QuesAns
         private GTextField ui_QuesTipTxt;
@@ -335,22 +335,22 @@ namespace melnera
         private Controller ui_CourseTypeCtr;
         private GGroup ui_questStarte;
         private GButton ui_testbut;
-        private void setQuestListLoacation(int value)
+        private void setQuestListLocation(int value)
         {
             // X positions of the answer columns. The first array is for the three-column layout
             // and the second for two columns. The head list, the images and the label are placed
             // at fixed offsets from each column's x.
-            int[] QustWidth = { 150, 403, 661 };
-            int[] QustWidthD = { 222, 590, 661 };
+            int[] threeColumnX = { 150, 403, 661 };
+            int[] twoColumnX = { 222, 590, 661 };
             if (value == 1)
             {
                 for (int index = 0; index < m_QuesResults.Length; index++)
                 {
                     var result = m_QuesResults[index];
-                    ui_ResultHeadDic[result].SetXY(QustWidth[index], 31);
-                    ui_QuestImage[index].SetXY(QustWidth[index] + 5, 329);
-                    ui_QuestDImage[index].SetXY(QustWidth[index] + 60, 338);
-                    ui_QuesttEXT[index].SetXY(QustWidth[index] + 9, 395);
+                    ui_ResultHeadDic[result].SetXY(threeColumnX[index], 31);
+                    ui_QuestImage[index].SetXY(threeColumnX[index] + 5, 329);
+                    ui_QuestDImage[index].SetXY(threeColumnX[index] + 60, 338);
+                    ui_QuestText[index].SetXY(threeColumnX[index] + 9, 395);
                 }
             }
             else
@@ -358,10 +358,10 @@ namespace melnera
                 for (int index = 0; index < m_QuesResults.Length; index++)
                 {
                     var result = m_QuesResults[index];
-                    ui_ResultHeadDic[result].SetXY(QustWidthD[index], 31);
-                    ui_QuestImage[index].SetXY(QustWidthD[index] + 5, 329);
-                    ui_QuestDImage[index].SetXY(QustWidthD[index] + 60, 338);
-                    ui_QuesttEXT[index].SetXY(QustWidthD[index] + 9, 395);
+                    ui_ResultHeadDic[result].SetXY(twoColumnX[index], 31);
+                    ui_QuestImage[index].SetXY(twoColumnX[index] + 5, 329);
+                    ui_QuestDImage[index].SetXY(twoColumnX[index] + 60, 338);
+                    ui_QuestText[index].SetXY(twoColumnX[index] + 9, 395);
                 }
             }
         }
@@ -407,7 +407,7 @@ namespace melnera
             ui_readyTime4 = View.GetChildByPath("Ready.time4").asTextField;
 
 //课程视频
-            ui_TeacherSceen = View.GetChildByPath("Teacher.teacher.render").asGraph;
+            ui_TeacherScreen = View.GetChildByPath("Teacher.teacher.render").asGraph;
             ui_PPTScreen = View.GetChildByPath("Screen.render").asGraph;
             ui_TeacherLoading = View.GetChildByPath("Teacher.teacher").asCom.GetController("LoadingCtr");
             ui_PPTLoading = View.GetChild("Screen").asCom.GetController("LoadingCtr");
@@ -417,17 +417,17 @@ namespace melnera
             ui_PPTLoader = View.GetChildByPath("Screen.loader").asLoader;
 
 //结束页
-            GComponent upper = View.GetChild("Ending").asCom;
+            GComponent ending = View.GetChild("Ending").asCom;
 
             ui_endStarTxt = View.GetChildByPath("Ending.star.text").asTextField;
             ui_endReadTxt = View.GetChildByPath("Ending.kouyu.text").asTextField;
             ui_endTingliTxt = View.GetChildByPath("Ending.tingli.text").asTextField;
             ui_endHeadIcon = View.GetChildByPath("Ending.Head.icon").asLoader;
             ui_endtodayStar = View.GetChildByPath("Ending.todayStar").asLoader;
-            ui_endDegreeCtr = upper.GetController("DegreeCtr");
-            ui_ListenTransition = upper.GetChild("tingli").asCom.GetTransition("t0");
-            ui_TellTransition = upper.GetChild("kouyu").asCom.GetTransition("t0");
-            ui_StarTransition = upper.GetChild("star").asCom.GetTransition("t0");
+            ui_endDegreeCtr = ending.GetController("DegreeCtr");
+            ui_ListenTransition = ending.GetChild("tingli").asCom.GetTransition("t0");
+            ui_TellTransition = ending.GetChild("kouyu").asCom.GetTransition("t0");
+            ui_StarTransition = ending.GetChild("star").asCom.GetTransition("t0");
 
 //老师信息
             ui_tchHeadIcon = View.GetChildByPath("Teacher.head.Head").asLoader;
@@ -439,15 +439,15 @@ namespace melnera
             ui_tchLessonName.isValue = true;
             ui_tchStartTime = View.GetChildByPath("Teacher.startTime").asTextField;
             ui_lessonTimevalue = View.GetChildByPath("Teacher.lesstimevalue").asTextField;
-            ui_userMumber = View.GetChildByPath("Teacher.mumber").asTextField;
-            GComponent view = View.GetChildByPath("Teacher.teacher").asCom;
-            ui_MediaReachCtr = view.GetController("MediaReachCtr");
+            ui_userNumber = View.GetChildByPath("Teacher.mumber").asTextField;
+            GComponent teacherVideo = View.GetChildByPath("Teacher.teacher").asCom;
+            ui_MediaReachCtr = teacherVideo.GetController("MediaReachCtr");
             ui_tchStar = View.GetChildByPath("Teacher.star").asTextField;
-            GComponent cd = View.GetChild("Teacher").asCom;
-            ui_tchCourseType = cd.GetController("CourseType");
+            GComponent teacher = View.GetChild("Teacher").asCom;
+            ui_tchCourseType = teacher.GetController("CourseType");
 //视频重新设定
-            ui_lessonTimeGroup = cd.GetChild("lessonTime").asGroup;
-            ui_LessonNameGroup = cd.GetChild("LessonCourseName").asGroup;
+            ui_lessonTimeGroup = teacher.GetChild("lessonTime").asGroup;
+            ui_LessonNameGroup = teacher.GetChild("LessonCourseName").asGroup;
 //LiveStream
             ui_LiveStreams = new UILiveStream[4];
             for (var index = 0; index < 4; index++)
@@ -477,9 +477,9 @@ namespace melnera
             {
                 ttx[index] = ui_spe.GetChild("ttx" + (index + 1)).asImage;
             }
-            ImgIist.Add(fx);
-            ImgIist.Add(tx);
-            ImgIist.Add(ttx);
+            ImgList.Add(fx);
+            ImgList.Add(tx);
+            ImgList.Add(ttx);
 
             ui_SpeMovieState = ui_SpeVoice.GetController("MovieState");
 //课间
@@ -541,7 +541,7 @@ namespace melnera
                 var ui_GList = result.GetChild("HeadLst" + quesResult).asList;
                 ui_QuestImage.Add(result.GetChild("n" + index).asImage);
                 ui_QuestDImage.Add(result.GetChild("n" + (index + 37)).asImage);
-                ui_QuesttEXT.Add(result.GetChild("n" + (index + 5)).asTextField);
+                ui_QuestText.Add(result.GetChild("n" + (index + 5)).asTextField);
                 ui_ResultHeadDic.Add(quesResult,ui_GList);
             }
 
@@ -558,7 +558,7 @@ namespace melnera
             ui_CourseTypeCtr = View.GetController("CourseTypeCtr");
 
 //DATA
-            m_VideoConfing = JsonHelper.ToObject<Video_Confing>(m_CourseDetailsData.resources);
+            m_VideoConfig = JsonHelper.ToObject<Video_Confing>(m_CourseDetailsData.resources);
             InitScriptSymbols();
             CheckIfShowGuide();
             InitStartLesson();
@@ -591,14 +591,14 @@ namespace melnera
                 SetDefaultStar(0);
             }else
             {
-                SetDefaultStar(GameEntry.DataService.GetDataService<BeInClassDataService>().couseStar);
+                SetDefaultStar(GameEntry.DataService.GetDataService<BeInClassDataService>().courseStar);
             }
 
-            SetDefaultMumber();
+            SetDefaultNumber();
 
 
             // One second, taken off the countdown each tick.
-            m_ReadySpanZero = new TimeSpan(0, 0, 1);
+            m_OneSecond = new TimeSpan(0, 0, 1);
 
             if (m_CurClassState == ClassState.Ready)
             {
@@ -611,7 +611,7 @@ namespace melnera
             }
             else if (m_CurClassState == ClassState.End)
             {
-                QuestSummayLesson();
+                QuestSummaryLesson();
             }
             
 
@@ -619,12 +619,12 @@ namespace melnera
 
             PreLoadSound();
 
-            GameEntry.FairyGUI.GetView<LoadingViewController>((int)UIView.Loading).ShowSimulatelLoading(2);
+            GameEntry.FairyGUI.GetView<LoadingViewController>(UIView.Loading).ShowSimulatedLoading(2);
         }
         protected override void AddEventListener()
         {
             base.AddEventListener();
-            GameEntry.webRequest.RegisterWebDownLoad(m_VideoConfing.ppt_config, OnPPTConfigDownLoad);
+            GameEntry.webRequest.RegisterWebDownLoad(m_VideoConfig.ppt_config, OnPPTConfigDownLoad);
             GameEntry.webRequest.RegisterDateTime(OnServiceTimeRequest);
             GameEntry.webRequest.RegisterWebRequest(WebUrlDefine.StartLesson, OnStartLessonRequest);
             GameEntry.webRequest.RegisterWebRequest(WebUrlDefine.SummaryLesson, OnSummaryLessonRequest);
@@ -665,7 +665,7 @@ namespace melnera
         protected override void RemoveEventListener()
         {
             base.RemoveEventListener();
-            GameEntry.webRequest.UnRegisterWebDownLoad(m_VideoConfing.ppt_config);
+            GameEntry.webRequest.UnRegisterWebDownLoad(m_VideoConfig.ppt_config);
             GameEntry.webRequest.UnRegisterDateTime(OnServiceTimeRequest);
             GameEntry.webRequest.UnRegisterWebRequest(WebUrlDefine.StartLesson, OnStartLessonRequest);
             GameEntry.webRequest.UnRegisterWebRequest(WebUrlDefine.SummaryLesson);
@@ -719,15 +719,15 @@ namespace melnera
             // a replay, the view closes straight away.
             CourseDetialType data = new CourseDetialType();
             data.lessonId = m_StartLesson.lessonId; 
-            data.couseType = (int)m_CourseType;
+            data.courseType = (int)m_CourseType;
             if (IsLessonEnd()|| m_CourseType == CourseType.Review)
             {
                 Close();
-                GameEntry.FairyGUI.OpenView((int)UIView.CourseDetial, data);
+                GameEntry.FairyGUI.OpenView(UIView.CourseDetial, data);
             }
             else
             {
-                GameEntry.FairyGUI.OpenView((int)UIView.BeInClassQuitTip, data);
+                GameEntry.FairyGUI.OpenView(UIView.BeInClassQuitTip, data);
             }
         }
 
@@ -781,7 +781,7 @@ namespace melnera
 
             // Nothing is synced until the slide config has arrived, because interaction triggers
             // and replay seek snapping both need m_PPTconfigLst.
-            if (!m_PPTConfigComplet) return;
+            if (!m_PPTConfigComplete) return;
 //暂停
             if (m_PlayBarState == PlayBarState.PauseIng) return;
 //准备中不处理同步
@@ -820,7 +820,7 @@ namespace melnera
                     m_MediaPPT.Control.Pause();
                     if (m_CurClassState != ClassState.End)
                     {
-                        SetSummayLesson();
+                        SetSummaryLesson();
                     }
                 }
                 else if (timePPT < m_MediaPPTLength)
@@ -891,15 +891,14 @@ namespace melnera
             }
             else
             {
-                var time = dateTime;
-                if (m_CourseType == (int)CourseType.Normoal)
+                if (m_CourseType == CourseType.Normoal)
                 {
                     if (m_CurClassState == ClassState.Ready)
                     {
                         // While waiting, the span to the lesson start is taken from server time,
                         // and m_StartTime becomes its negative. Example: 90 s before the start,
                         // m_StartTime is -90.
-                        m_ReadyTimeSpan = (m_CourseDetailsData.LessionStartTime - time);
+                        m_ReadyTimeSpan = (m_CourseDetailsData.LessionStartTime - dateTime);
                         m_StartTime = -(int)m_ReadyTimeSpan.TotalSeconds;
                         
                     }
@@ -908,7 +907,7 @@ namespace melnera
                         // Once class is running, or has ended, m_StartTime is the number of whole
                         // seconds since the scheduled start, taken from server time, so a late
                         // join starts mid-video.
-                        var counter = time - m_CourseDetailsData.LessionStartTime;
+                        var counter = dateTime - m_CourseDetailsData.LessionStartTime;
                         m_StartTime = (int)counter.TotalSeconds;
                     }
                     if (!IsLessonEnd())
@@ -977,7 +976,7 @@ namespace melnera
                         if (courTime > 0)
                         {
                             ui_tchStartTime.text = DateTimeUtility.ConvertToMinuteSecond(courTime);
-                            ui_userMumber.text = DateTimeUtility.ConvertToMinuteSecond(courTime);
+                            ui_userNumber.text = DateTimeUtility.ConvertToMinuteSecond(courTime);
                         }
                         UpdateSlider();
                         // The play bar is forced hidden while a drill or question is open, so the
@@ -1013,7 +1012,7 @@ namespace melnera
                         ui_readyTime4.text = (m_ReadyTimeSpan.Seconds % 10).ToString();
                         // One second is taken off after each display. In a normal lesson the span
                         // is recomputed from server time on the next tick anyway.
-                        m_ReadyTimeSpan = m_ReadyTimeSpan.Subtract(m_ReadySpanZero);
+                        m_ReadyTimeSpan = m_ReadyTimeSpan.Subtract(m_OneSecond);
                     }
                 }
             }
@@ -1026,8 +1025,8 @@ namespace melnera
             byte[] webBytes = eventArgs.GetWebResponseBytes();
             string webString = System.Text.Encoding.UTF8.GetString(webBytes);
             m_PPTconfigLst = JsonHelper.ToObject<List<InterationJsonObject>>(webString);
-            m_PPTConfigComplet = true;
-            m_InterationStartLst = new List<float>();
+            m_PPTConfigComplete = true;
+            m_InteractionStartLst = new List<float>();
 //脚本开关运行时方便TEST
             if (m_SpeakingTest)
             {
@@ -1042,20 +1041,18 @@ namespace melnera
                         (object o) =>
                         {
                             if (IsClosed) return;
-                            TriggerSummayLesson(m_PPTconfigLst[m_PPTconfigLst.Count-1]);
+                            TriggerSummaryLesson(m_PPTconfigLst[m_PPTconfigLst.Count-1]);
                             
                         });
                 }
             }
             else if (m_EndingTest)
             {
-                TriggerSummayLesson(m_PPTconfigLst[m_PPTconfigLst.Count - 1]);
+                TriggerSummaryLesson(m_PPTconfigLst[m_PPTconfigLst.Count - 1]);
             }
 
             if (m_ReadyTest){
-                var time = System.DateTime.Now;
-                time = time.AddSeconds(240);
-                m_CourseDetailsData.LessionStartTime = time;
+                m_CourseDetailsData.LessionStartTime = System.DateTime.Now.AddSeconds(240);
             }
             if (m_ClassTest)
             {
@@ -1068,8 +1065,8 @@ namespace melnera
         {
             if (success)
             {
-                CouseBackInfo couseBackInfo = responseInfo.ToData<CouseBackInfo>();
-                ui_tchStar.SetVar("stars", couseBackInfo.stars.ToString()).FlushVars();
+                CouseBackInfo courseBackInfo = responseInfo.ToData<CouseBackInfo>();
+                ui_tchStar.SetVar("stars", courseBackInfo.stars.ToString()).FlushVars();
             }
         }
         //上课
@@ -1080,8 +1077,6 @@ namespace melnera
                 StudentBeInClass studentBeInClass = responseInfo.ToData<StudentBeInClass>();
                 if (studentBeInClass == null) return;
                 m_StudentBeInClass = studentBeInClass;
-                // The own entry is looked up before the list is sorted.
-                var self = m_StudentBeInClass.stuVideoDTOList?.Find(o => o.self == 1);
                 m_StartLesson.groupKey = studentBeInClass.groupKey;
                 var videoDTOs = m_StudentBeInClass.stuVideoDTOList;
                 if (videoDTOs != null)
@@ -1161,8 +1156,7 @@ namespace melnera
                 var selfCtr = selfCom.GetController("selfCtr");
                 // The own highlight is shown when the self entry's id matches the logged-in
                 // student.
-                var value = self.stuId == m_StartLesson.stuId ? 1 : 0;
-                selfCtr.SetSelectedIndex(value);
+                selfCtr.SetSelectedIndex(self.stuId == m_StartLesson.stuId ? 1 : 0);
                 string headUrl = GameEntry.DataService.GetDataService<RoleDataService>().studentData.headImgUrl;
 
                 if (!string.IsNullOrEmpty(headUrl))
@@ -1218,7 +1212,7 @@ namespace melnera
                                 TriggerQuestion(item);
                                 break;
                             case InterationEnum.Ending:
-                                TriggerSummayLesson(item);
+                                TriggerSummaryLesson(item);
                                 break;
                         }
                     }
@@ -1257,11 +1251,11 @@ namespace melnera
                         if (index == 2)
                         {
                             ui_ResultCountCtr.SetSelectedIndex(1);
-                            setQuestListLoacation(1);
+                            setQuestListLocation(1);
                         } else
                         {
                             ui_ResultCountCtr.SetSelectedIndex(0);
-                            setQuestListLoacation(0);
+                            setQuestListLocation(0);
                         }
                     }
                     m_QuesResultState = QuesResultState.Result;
@@ -1299,16 +1293,15 @@ namespace melnera
         private void OnHeadResultRender(int index, GObject gObject)
         {
             GComponent item = gObject as GComponent;
-            var events = GetResultItemLstByName(gObject.parent.name);
-            if (events != null)
+            var headItems = GetResultItemLstByName(gObject.parent.name);
+            if (headItems != null)
             {
-                var eve = events[index];
+                var headItem = headItems[index];
                 var ctr = item.GetController("selfCtr");
                 var icon = item.GetChild("icon").asLoader;
-                var value = eve.stuId == m_StartLesson.stuId ? 1 : 0;
-                ctr.SetSelectedIndex(value);
-                SetStudentUrl(eve.stuId, eve.headImgUrl);
-                QuestStudentHead(eve.stuId, icon);
+                ctr.SetSelectedIndex(headItem.stuId == m_StartLesson.stuId ? 1 : 0);
+                SetStudentUrl(headItem.stuId, headItem.headImgUrl);
+                QuestStudentHead(headItem.stuId, icon);
             }
         }
 
@@ -1358,17 +1351,17 @@ namespace melnera
         {
             // The hide timer restarts on each roll-out. The bar hides 5 s after the pointer
             // leaves, and only while playing.
-            if (Timers.inst.Exists(PlayBarTime))
+            if (Timers.inst.Exists(HidePlayBar))
             {
-                Timers.inst.Remove(PlayBarTime);
+                Timers.inst.Remove(HidePlayBar);
             }
             if (m_PlayBarState == PlayBarState.PlayIng)
             {
-                Timers.inst.Add(5f, 1, PlayBarTime);
+                Timers.inst.Add(5f, 1, HidePlayBar);
             }
         }
 
-        private void PlayBarTime(object o)
+        private void HidePlayBar(object o)
         {
             SetPlayBarShow(false);
         }
@@ -1409,7 +1402,7 @@ namespace melnera
 
         private void OnVoiceRecognition(WebRequestSuccessEventArgs webRequest)
         {
-            var textValue = 0;
+            var starCount = 0;
             byte[] bytes = webRequest.GetWebResponseBytes();
             string text = System.Text.Encoding.UTF8.GetString(bytes);
             VoiceRecognition voice = JsonHelper.ToObject<VoiceRecognition>(text);
@@ -1419,53 +1412,53 @@ namespace melnera
             // a sentence nor a word result, the value stays 0.
             if (voice.data == null)
             {
-                textValue = 1;
+                starCount = 1;
                 Debug.Log("语音识别失败：" + voice.code + "：" + voice.desc);
             }
             else if (voice.data.read_sentence != null)
             {
                 if (voice.data.read_sentence.rec_paper.read_chapter.is_rejected)
                 {
-                    textValue = 1;
+                    starCount = 1;
                 }
                 else if (voice.data.read_sentence.rec_paper.read_chapter.except_info == "28673" || voice.data.read_sentence.rec_paper.read_chapter.except_info == "28680" || voice.data.read_sentence.rec_paper.read_chapter.except_info == "28690")
                 {
-                    textValue = 1;
+                    starCount = 1;
                 }
                 else if (voice.data.read_sentence.rec_paper.read_chapter.total_score < 60)
                 {
-                    textValue = 1;
+                    starCount = 1;
                 }
                 else if (voice.data.read_sentence.rec_paper.read_chapter.total_score < 80)
                 {
-                    textValue = 2;
+                    starCount = 2;
                 }
                 else
                 {
-                    textValue = 3;
+                    starCount = 3;
                 }
             }
             else if (voice.data.read_word != null)
             {
                 if (voice.data.read_word.rec_paper.read_word.is_rejected)
                 {
-                    textValue = 1;
+                    starCount = 1;
                 }
                 else if (voice.data.read_word.rec_paper.read_word.except_info == "28673" || voice.data.read_word.rec_paper.read_word.except_info == "28680" || voice.data.read_word.rec_paper.read_word.except_info == "28690")
                 {
-                    textValue = 1;
+                    starCount = 1;
                 }
                 else if (voice.data.read_word.rec_paper.read_word.total_score < 60)
                 {
-                    textValue = 1;
+                    starCount = 1;
                 }
                 else if (voice.data.read_word.rec_paper.read_word.total_score < 80)
                 {
-                    textValue = 2;
+                    starCount = 2;
                 }
                 else
                 {
-                    textValue = 3;
+                    starCount = 3;
                 }
             }
             // A result that arrives after the timeout is ignored, so the stars are not given twice
@@ -1473,13 +1466,13 @@ namespace melnera
             if (m_VoiceRecRequestState != VoiceRecRequestState.TimeOut)
             {
                 m_VoiceRecRequestState = VoiceRecRequestState.Received;
-                m_CurSpeakingStars = (SpeakingStars)textValue;
-                SetSpeStarTween(textValue);
-                if (m_CourseType == (int)CourseType.Normoal)
+                m_CurSpeakingStars = (SpeakingStars)starCount;
+                SetSpeStarTween(starCount);
+                if (m_CourseType == CourseType.Normoal)
                 {
                     // The star count is added to the form built when the recording finished, and
                     // the whole answer is sent in one post. Only live lessons post.
-                    m_SpeakingForm.AddField("readStars", textValue);
+                    m_SpeakingForm.AddField("readStars", starCount);
                     GameEntry.webRequest.PostForm(WebUrlDefine.StudentAnswer, m_SpeakingForm);
                 }
             }
@@ -1521,7 +1514,7 @@ namespace melnera
             if (!GameEntry.Setting.GetBool("BeInClassGuide"))
             {
                 GameEntry.Setting.SetBool("BeInClassGuide", true);
-                GameEntry.FairyGUI.OpenView((int)UIView.BeInClassGuide);
+                GameEntry.FairyGUI.OpenView(UIView.BeInClassGuide);
             }
         }
 
@@ -1557,10 +1550,10 @@ namespace melnera
             ui_tchLessonName.text = m_CourseDetailsData.lessonName + " " + m_CourseDetailsData.lessonTitle;
             ui_tchStartTime.text = "-";
             ui_tchCourseType.SetSelectedIndex((int)m_CourseType);
-            setTeachyInfo();
+            setTeachInfo();
         }
 
-        private void SetDefaultMumber()
+        private void SetDefaultNumber()
         {
         }
 
@@ -1569,14 +1562,14 @@ namespace melnera
             ui_ClassStateCtr.SetSelectedIndex((int)classState);
             if (classState == ClassState.End)
             {
-                Fun();
+                PlayEndingTransitions();
             }
         }
-        private void setlessonImgeValue(bool value)
+        private void setlessonImageValue(bool value)
         {
             ui_lessonInfoImage.visible = value;
         }
-        private void Fun()
+        private void PlayEndingTransitions()
         {
             //俩分数的移动动画Star-tell // 听力动画 倒计时 文案变化 
             ui_StarTransition.Play(1, 0.5f, new PlayCompleteCallback(() =>
@@ -1589,7 +1582,7 @@ namespace melnera
                     {
                         if (IsClosed) return;
 
-                        Fun();
+                        PlayEndingTransitions();
                     }));
 
                 }));
@@ -1631,14 +1624,14 @@ namespace melnera
                 {
                     GameObject mediaPrefab = asset as GameObject;
 
-                    Vector3 scale = new Vector3(ui_TeacherSceen.width, ui_TeacherSceen.height, 1);
+                    Vector3 scale = new Vector3(ui_TeacherScreen.width, ui_TeacherScreen.height, 1);
                     mediaPrefab.transform.localScale = scale;
                     mediaPrefab.transform.localPosition = new Vector3(scale.x / 2f, -scale.y / 2f, 1000);
 
                     GameObject media = GameObject.Instantiate<GameObject>(mediaPrefab);
                     m_MediaTeacher = media.GetComponent<MediaPlayer>();
                     GoWrapper mediaObject = new GoWrapper(media);
-                    ui_TeacherSceen.SetNativeObject(mediaObject);
+                    ui_TeacherScreen.SetNativeObject(mediaObject);
 
                     m_MediaAsset[1] = asset;
                 }));
@@ -1654,9 +1647,9 @@ namespace melnera
                 yield return new WaitForEndOfFrame();
             }
 
-            m_MediaPPT.m_VideoPath = m_VideoConfing.ppt;
+            m_MediaPPT.m_VideoPath = m_VideoConfig.ppt;
             m_MediaPPT.Events.AddListener(OnPPTVideoEvent);
-            m_MediaPPT.OpenVideoFromFile(MediaPlayer.FileLocation.AbsolutePathOrURL, m_VideoConfing.ppt, false);
+            m_MediaPPT.OpenVideoFromFile(MediaPlayer.FileLocation.AbsolutePathOrURL, m_VideoConfig.ppt, false);
             // Five seconds after opening, the video is started if it is still not playing, in case
             // no ready event arrived.
             yield return new WaitForSeconds(5);
@@ -1675,9 +1668,9 @@ namespace melnera
             {
                 yield return new WaitForEndOfFrame();
             }
-            m_MediaTeacher.m_VideoPath = m_VideoConfing.face;
+            m_MediaTeacher.m_VideoPath = m_VideoConfig.face;
             m_MediaTeacher.Events.AddListener(OnTeacherVideoEvent);
-            m_MediaTeacher.OpenVideoFromFile(MediaPlayer.FileLocation.AbsolutePathOrURL, m_VideoConfing.face, false);
+            m_MediaTeacher.OpenVideoFromFile(MediaPlayer.FileLocation.AbsolutePathOrURL, m_VideoConfig.face, false);
             yield return new WaitForSeconds(5);
             if (!IsClosed && m_PlayBarState == PlayBarState.PlayIng)
             {
@@ -1693,14 +1686,14 @@ namespace melnera
             m_CurClassState = ClassState.ClassIng;
             SetClassState(m_CurClassState);
             // The lesson info image is shown for 10 s at the start of a live lesson only.
-            if (m_CourseType == (int)CourseType.Normoal)
+            if (m_CourseType == CourseType.Normoal)
             {
-                setlessonImgeValue(true);
+                setlessonImageValue(true);
                 Timers.inst.Add(10, 1,
                     (object o) =>
                     {
                         if (IsClosed) return;
-                        setlessonImgeValue(false);
+                        setlessonImageValue(false);
                     });
             }
 
@@ -1738,24 +1731,24 @@ namespace melnera
         }
         private void QuestPPTConfig()
         {
-            GameEntry.webRequest.Get(m_VideoConfing.ppt_config, null);
+            GameEntry.webRequest.Get(m_VideoConfig.ppt_config, null);
         }
 
-        private void TriggerSummayLesson(InterationJsonObject item)
+        private void TriggerSummaryLesson(InterationJsonObject item)
         {
             // The summary opens 3 s after the ending cue. Setting End meanwhile keeps the play bar
             // from opening and blocks further replay triggers.
             Timers.inst.Add(3, 1, (object o) =>
             {
                 if (IsClosed) return;
-                SetSummayLesson();
+                SetSummaryLesson();
                 m_AnswerQuesType = AnswerQuesType.None;
             });
             PlaySound(SoundType._202007);
             m_AnswerQuesType = AnswerQuesType.End;
         }
 
-        private void SetSummayLesson()
+        private void SetSummaryLesson()
         {
             if (m_CourseType == CourseType.Review)
             {
@@ -1783,11 +1776,11 @@ namespace melnera
             }
             else
             {
-                QuestSummayLesson();
+                QuestSummaryLesson();
             }
         }
 
-        private void QuestSummayLesson()
+        private void QuestSummaryLesson()
         {
             GameEntry.webRequest.PostJson(WebUrlDefine.SummaryLesson, m_SummryLesson);
         }
@@ -1927,15 +1920,14 @@ namespace melnera
 
         private void SpeStarTweenMove(int index,int endIndex)
         {
-            // The star starts from the image at [index][index] of ImgIist, so star n comes from
+            // The star starts from the image at [index][index] of ImgList, so star n comes from
             // row n of the three image sets.
-            var item = ImgIist[index][index];
+            var item = ImgList[index][index];
             
 
             GComponent speStar = ui_SpeStarAni[index];
             PlaySound(SoundType._202001);
-            Vector3 pos = LocalToViewLocal(item);
-            speStar.position = pos;
+            speStar.position = LocalToViewLocal(item);
             speStar.visible = true;
 
             ui_SpeStarTrans[index].Play();
@@ -2015,11 +2007,11 @@ namespace melnera
         private void QuestSubmitAnswer(InterationJsonObject item)
         {
             m_RightQuesAnswer = item.Question_Answer;
-            var isRigthAnswer = !string.IsNullOrEmpty(m_RightQuesAnswer) && m_RightQuesAnswer.Equals(m_QuesAnswer);
+            var isRightAnswer = !string.IsNullOrEmpty(m_RightQuesAnswer) && m_RightQuesAnswer.Equals(m_QuesAnswer);
             // Question stars: no answer gives Level1 (0 stars), a wrong answer gives Level2 (1
             // star), and the right answer gives Level3 (3 stars). The enum values are used as star
             // counts directly.
-            m_CurQuesStarNum = string.IsNullOrEmpty(m_QuesAnswer) ? QuesStars.Level1 : isRigthAnswer ? QuesStars.Level3 : QuesStars.Level2;
+            m_CurQuesStarNum = string.IsNullOrEmpty(m_QuesAnswer) ? QuesStars.Level1 : isRightAnswer ? QuesStars.Level3 : QuesStars.Level2;
             if (m_CourseType == CourseType.Review)
             {
                 m_QuesCount++;
@@ -2046,14 +2038,14 @@ namespace melnera
                             if (index == 2)
                             {
                                 ui_ResultCountCtr.SetSelectedIndex(1);
-                                setQuestListLoacation(1);
+                                setQuestListLocation(1);
                             } else
                             {
                                 ui_ResultCountCtr.SetSelectedIndex(0);
-                                setQuestListLoacation(0);
+                                setQuestListLocation(0);
                             }
                         }
-                        int gruopCount = 0;
+                        int groupCount = 0;
                         if (result.Equals(m_QuesAnswer))
                         {
                             var headImgUrl = GameEntry.DataService.GetDataService<RoleDataService>().studentData.headImgUrl;
@@ -2063,9 +2055,9 @@ namespace melnera
                             headItem.headImgUrl = headImgUrl;
                             items.Add(headItem);
                             m_ResultHeadDic[result] = items;
-                            gruopCount = 1;
+                            groupCount = 1;
                         }
-                        ui_ResultHeadDic[result].numItems = gruopCount;
+                        ui_ResultHeadDic[result].numItems = groupCount;
                     }
                 });
                 // The overlay closes at 5 s, after the 2.2 s step above, and the answer is cleared
@@ -2097,7 +2089,7 @@ namespace melnera
                 m_QuestionData.quesTime = string.IsNullOrEmpty(m_QuesAnswer) ? 0 : costTime < 0 ? 0 : costTime;
                 m_QuestionData.quesAnswer = string.IsNullOrEmpty(m_QuesAnswer) ? "未做答" : m_QuesAnswer;
                 // quesResult: 1 right, 0 wrong, 2 unanswered.
-                m_QuestionData.quesResult = string.IsNullOrEmpty(m_QuesAnswer) ? 2 : isRigthAnswer ? 1 : 0;
+                m_QuestionData.quesResult = string.IsNullOrEmpty(m_QuesAnswer) ? 2 : isRightAnswer ? 1 : 0;
                 m_QuestionData.quesStar = (int)m_CurQuesStarNum;
                 GameEntry.webRequest.PostJson(WebUrlDefine.StudentAnswerJson, m_QuestionData);
                 // The answer is cleared after posting so it cannot carry over into the next
@@ -2161,8 +2153,7 @@ namespace melnera
 
         private Vector3 LocalToViewLocal(GObject gObject)
         {
-            var loc = gObject.LocalToGlobal(Vector3.zero);
-            return View.GlobalToLocal(loc);
+            return View.GlobalToLocal(gObject.LocalToGlobal(Vector3.zero));
         }
 
         private void SetQuesStarTween(int starNum)
@@ -2185,7 +2176,7 @@ namespace melnera
 
         private void QuesStarTweenMove(int index,int endIndex)
         {
-            var item = ImgIist[index][index];
+            var item = ImgList[index][index];
 
             GComponent speStar = ui_SpeStarAni[index];
             speStar.position = LocalToViewLocal(item);
@@ -2211,7 +2202,7 @@ namespace melnera
         {
             m_CurStarCount++;
             UpdateOwnStars();
-            if (m_CourseType == (int)CourseType.Normoal)
+            if (m_CourseType == CourseType.Normoal)
             {
                 // In a live lesson the new total is written into the own entry and classmates are
                 // ranked again, so rank changes appear as soon as a star lands.
@@ -2491,7 +2482,7 @@ namespace melnera
                 WWWForm parameters = new WWWForm();
 
                 // Each header is passed as "name,value".
-                string[] heads = { CommonUtility.StringBuilder("X-Appid", ",", x_appid),
+                string[] headers = { CommonUtility.StringBuilder("X-Appid", ",", x_appid),
                 CommonUtility.StringBuilder("X-CurTime", ",", curTime),
                 CommonUtility.StringBuilder("X-Param", ",", x_param),
                 CommonUtility.StringBuilder("X-Checksum", ",", x_checksum)};
@@ -2499,7 +2490,7 @@ namespace melnera
                 parameters.AddField("text", text);
 
                 yield return new WaitForEndOfFrame();
-                GameEntry.webRequest.PostExternal(WebUrlDefine.VoiceRecognition, parameters, heads);
+                GameEntry.webRequest.PostExternal(WebUrlDefine.VoiceRecognition, parameters, headers);
 
             }
             yield return new WaitForEndOfFrame();
@@ -2517,7 +2508,7 @@ namespace melnera
                     // plays the no-star sound instead of any animation.
                     m_CurSpeakingStars = m_SpeakVoice ? SpeakingStars.Level1 : SpeakingStars.Level0;
                     SetSpeStarTween((int)m_CurSpeakingStars);
-                    if (m_CourseType == (int)CourseType.Normoal)
+                    if (m_CourseType == CourseType.Normoal)
                     {
                         m_SpeakingForm.AddField("readStars", (int)m_CurSpeakingStars);
                         GameEntry.webRequest.PostForm(WebUrlDefine.StudentAnswer, m_SpeakingForm);
@@ -2530,7 +2521,7 @@ namespace melnera
         {
             m_ResultEffect.LoadAsset(AssetUtility.GetEffectAsset("ExcellentEffect", "BeInClass"), new Vector3(500, 0, 0), new Vector3(-90, 0, 0), Vector3.one * 0.5f);
 
-            var particleSystem = m_ResultEffect.GetComponet<ParticleSystem>();
+            var particleSystem = m_ResultEffect.GetComponent<ParticleSystem>();
             if (particleSystem != null) particleSystem.Play();
         }
 
@@ -2649,19 +2640,19 @@ namespace melnera
         private bool CheckCanTrigger(float time)
         {
             bool value = false;
-            if (m_CourseType == (int)CourseType.Normoal)
+            if (m_CourseType == CourseType.Normoal)
             {
                 // In a live lesson each Start value can fire only once per view; starts that have
-                // already fired are remembered in m_InterationStartLst. The values are compared as
+                // already fired are remembered in m_InteractionStartLst. The values are compared as
                 // exact floats, and they come straight from the config, so the same item always
                 // matches.
-                if (m_InterationStartLst.Contains(time))
+                if (m_InteractionStartLst.Contains(time))
                 {
                     value = false;
                 }
                 else
                 {
-                    m_InterationStartLst.Add(time);
+                    m_InteractionStartLst.Add(time);
                     value = true;
                 }
             }
@@ -2715,12 +2706,12 @@ namespace melnera
         private void OnNotReached(object o)
         {
             m_CurNetReachable = NetReachable.NotReached;
-            if (!GameEntry.FairyGUI.HasViewController((int)UIView.Loading))
+            if (!GameEntry.FairyGUI.HasViewController(UIView.Loading))
             {
-                GameEntry.FairyGUI.OpenView((int)UIView.Loading);
+                GameEntry.FairyGUI.OpenView(UIView.Loading);
             }
             GameEntry.FairyGUI.ShowLoading();
-            GameEntry.FairyGUI.GetView<LoadingViewController>((int)UIView.Loading).SetTipState(string.Empty, 3);
+            GameEntry.FairyGUI.GetView<LoadingViewController>(UIView.Loading).SetTipState(string.Empty, 3);
 
             if (m_MediaTeacher != null && m_MediaTeacher.Control != null)
             {
@@ -2735,12 +2726,12 @@ namespace melnera
         public override void OnDestroy()
         {
             base.OnDestroy();
-            if (m_CourseType == (int)CourseType.Normoal)
+            if (m_CourseType == CourseType.Normoal)
             {
                 GameEntry.youMe.LeaveChanngel();
             }
             ui_PPTScreen.Dispose();
-            ui_TeacherSceen.Dispose();
+            ui_TeacherScreen.Dispose();
 
             //网络UI头像ui_tchHeadIcon
             GameEntry.webRequest.UnLoadTexture(ui_tchHeadIcon.GetWebTexture());
@@ -2824,10 +2815,10 @@ namespace melnera
                 m_ResultEffect.Dispose();
                 m_ResultEffect = null;
             }
-            if (m_InterationStartLst != null)
+            if (m_InteractionStartLst != null)
             {
-                m_InterationStartLst.Clear();
-                m_InterationStartLst = null;
+                m_InteractionStartLst.Clear();
+                m_InteractionStartLst = null;
             }
         }
     }

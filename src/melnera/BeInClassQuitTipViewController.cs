@@ -13,13 +13,13 @@ namespace melnera
         GButton ui_SubmitBtn;
 
         private int m_lessonId;
-        private CourseDetialType couseDetailType;
+        private CourseDetialType courseDetailType;
         public override void OnInit(object userData)
         {
             base.OnInit(userData);
             // userData must be a CourseDetialType; it is passed back when reopening the details
             // view.
-            couseDetailType = (CourseDetialType)userData;
+            courseDetailType = (CourseDetialType)userData;
             ui_CancelBtn = View.GetChild("cancel").asButton;
             ui_SubmitBtn = View.GetChild("submit").asButton;
         }
@@ -45,7 +45,7 @@ namespace melnera
         {
             Close();
             GameEntry.FairyGUI.CloseView(UIView.BeInClassMain);
-            GameEntry.FairyGUI.OpenView(UIView.CourseDetial, couseDetailType);
+            GameEntry.FairyGUI.OpenView(UIView.CourseDetial, courseDetailType);
         }
 
 

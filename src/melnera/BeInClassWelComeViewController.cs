@@ -48,7 +48,7 @@ namespace melnera
 
             }
             // Stars earned in this class start from zero each time.
-            GameEntry.DataService.GetDataService<BeInClassDataService>().couseStar = 0;
+            GameEntry.DataService.GetDataService<BeInClassDataService>().courseStar = 0;
             GameEntry.webRequest.Show4GNetTip(GameEntry.Localization.GetString("CarrierDataNetworkTip"));
         }
 
@@ -73,7 +73,7 @@ namespace melnera
         /// </summary>
         private void OnClose()
         {
-            TODO();
+            EnterClass();
         }
 
         void OnServiceWelCome(bool success, UtilityModule.ResponseInfo responseInfo, string responseId)
@@ -89,7 +89,7 @@ namespace melnera
             m_repeat--;
             if (m_repeat <= 0)
             {
-                TODO();
+                EnterClass();
             }
             else
             {
@@ -102,7 +102,7 @@ namespace melnera
         /// Closes this splash, the details and the root view before opening the class view with the
         /// original userData.
         /// </summary>
-        private void TODO()
+        private void EnterClass()
         {
             GameEntry.FairyGUI.CloseView(ViewId);
             GameEntry.FairyGUI.CloseView(UIView.CourseDetial);

@@ -10,7 +10,7 @@ namespace melnera
     public class BuylessonBackWindowController : WindowControllerBase
     {
         public int viewId { get { return ViewId; } }
-        private GTextField _nTextTile;
+        private GTextField _nTextTitle;
         private GTextField _nTextValue;
         private GButton _nCloseBut;
         private GButton _nSureBut;
@@ -18,7 +18,7 @@ namespace melnera
         public override void OnInit(object userData)
         {
             base.OnInit(userData);
-            _nTextTile = View.GetChild("TextTitle").asTextField;
+            _nTextTitle = View.GetChild("TextTitle").asTextField;
             _nTextValue = View.GetChild("TextValue").asTextField;
             _nCloseBut = View.GetChild("CloseBut").asButton;
             _nSureBut = View.GetChild("OpenBut").asButton;

@@ -14,7 +14,7 @@ namespace melnera
 
         private UITextInput m_CheckInput;
         private GLoader m_CheckLoader;
-        private GButton m_CanceBtn;
+        private GButton m_CancelBtn;
         private GButton m_SureBtn;
 
         private string m_PhoneNum;
@@ -24,7 +24,7 @@ namespace melnera
             base.OnInit(userData);
             m_CheckInput = View.GetChild("CheckInput") as UITextInput;
             m_CheckLoader = View.GetChild("CheckLoader").asLoader;
-            m_CanceBtn = View.GetChild("CanceBtn").asButton;
+            m_CancelBtn = View.GetChild("CanceBtn").asButton;
             m_SureBtn = View.GetChild("SureBtn").asButton;
             m_CheckInput.SetInputType(UITextInput.InputType.ImageCode);
             // userData must be WindowParams whose Params holds the phone number as a string.
@@ -32,7 +32,7 @@ namespace melnera
             m_PhoneNum = (string)windowParams.Params;
             CSCheckCode data = new CSCheckCode();
             data.phoneNumber = m_PhoneNum;
-            data.identitier = 1;
+            data.identitier = (int)CSIdentifier.IdentifierStudent;
             GameEntry.webRequest.PostJson(WebUrlDefine.CheckCode, data);
         }
 
@@ -43,7 +43,7 @@ namespace melnera
         {
             CSCheckCode data = new CSCheckCode();
             data.phoneNumber = m_PhoneNum;
-            data.identitier = 1;
+            data.identitier = (int)CSIdentifier.IdentifierStudent;
             GameEntry.webRequest.PostJson(WebUrlDefine.CheckCode, data);
         }
 
@@ -53,7 +53,7 @@ namespace melnera
             // Only one handler per URL is kept here, so removal passes just the URL.
             GameEntry.webRequest.RegisterWebRequest(WebUrlDefine.CheckCode, CheckCodeRequest);
             m_SureBtn.onClick.Add(OnSureBtnClick);
-            m_CanceBtn.onClick.Add(OnCancelBtnClick);
+            m_CancelBtn.onClick.Add(OnCancelBtnClick);
             m_CheckLoader.onClick.Add(onTihuanCode);
         }
 
@@ -62,19 +62,19 @@ namespace melnera
             base.RemoveEventListener();
             GameEntry.webRequest.UnRegisterWebRequest(WebUrlDefine.CheckCode);
             m_SureBtn.onClick.Remove(OnSureBtnClick);
-            m_CanceBtn.onClick.Remove(OnCancelBtnClick);
+            m_CancelBtn.onClick.Remove(OnCancelBtnClick);
             m_CheckLoader.onClick.Remove(onTihuanCode);
         }
 
         /// <summary>
         /// 刷新倒计时
         /// </summary>
-        private void RefrashTime()
+        private void RefreshTime()
         {
             var loginWindow = GameEntry.FairyGUI.GetViewController(UIView.Login) as LoginViewController;
             if (loginWindow != null)
             {
-                loginWindow.RefrashTime();
+                loginWindow.RefreshTime();
             }
         }
         /// <summary>
@@ -108,7 +108,7 @@ namespace melnera
             roleData.SetCheckCode(m_CheckInput.Text);
             CSPhoneNum phoneData = new CSPhoneNum();
             phoneData.code = m_CheckInput.Text;
-            phoneData.identitier = 1;
+            phoneData.identitier = (int)CSIdentifier.IdentifierStudent;
             phoneData.phoneNumber = m_PhoneNum;
             GameEntry.webRequest.PostJson(WebUrlDefine.PhoneCheck, phoneData);
         }

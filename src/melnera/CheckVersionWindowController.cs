@@ -26,7 +26,7 @@ namespace melnera
         private GameFramework.GameFrameworkAction m_CancelCallback;
         private GameFramework.GameFrameworkAction m_SureCallback;
         /// <summary>
-        /// Must run before SetContent, InitPromp or OnClick, since they use the fields filled here.
+        /// Must run before SetContent, InitPromp or SetCallbacks, since they use the fields filled here.
         /// </summary>
         public void Start()
         {
@@ -67,7 +67,7 @@ namespace melnera
         /// <summary>
         /// Sets only the callbacks; a null callback is skipped on click.
         /// </summary>
-        public void OnClick(GameFramework.GameFrameworkAction sureCallback = null, GameFramework.GameFrameworkAction cancelCallback = null)
+        public void SetCallbacks(GameFramework.GameFrameworkAction sureCallback = null, GameFramework.GameFrameworkAction cancelCallback = null)
         {
             m_SureCallback = sureCallback;
             m_CancelCallback = cancelCallback;
@@ -76,12 +76,12 @@ namespace melnera
         /// The revise button shows sureBtnName and runs the sure callback; the ignore button shows
         /// cancelBtnName and runs the cancel callback.
         /// </summary>
-        public void InitPromp(PropmInfo propmInfo, GameFramework.GameFrameworkAction sureCallback = null, GameFramework.GameFrameworkAction cancelCallback = null)
+        public void InitPromp(PropmInfo promptInfo, GameFramework.GameFrameworkAction sureCallback = null, GameFramework.GameFrameworkAction cancelCallback = null)
         {
-            m_TitleTxt.text = propmInfo.titleName;
-            m_ContentTxt.text = propmInfo.content;
-            m_ReviseBtn.text = propmInfo.sureBtnName;
-            m_IgnoreBtn.text = propmInfo.cancelBtnName;
+            m_TitleTxt.text = promptInfo.titleName;
+            m_ContentTxt.text = promptInfo.content;
+            m_ReviseBtn.text = promptInfo.sureBtnName;
+            m_IgnoreBtn.text = promptInfo.cancelBtnName;
             m_SureCallback = sureCallback;
             m_CancelCallback = cancelCallback;
         }
@@ -112,14 +112,13 @@ namespace melnera
         /// Clears the singleton, so the next Instance call builds a new controller and Start must
         /// run again.
         /// </summary>
-        public void Destory()
+        public void Destroy()
         {
             RemoveEventListener();
             View.Dispose();
             View = null;
             m_Instance = null;
-            var package = UIPackage.GetByName("CheckVersionPackage");
-            package.UnloadAssets();
+            UIPackage.GetByName("CheckVersionPackage").UnloadAssets();
             UIPackage.RemovePackage("CheckVersionPackage");
         }
 
@@ -132,7 +131,7 @@ namespace melnera
             {
                 m_SureCallback();
             }
-            Destory();
+            Destroy();
         }
 
         private void OnCancelBtnClick()
@@ -141,7 +140,7 @@ namespace melnera
             {
                 m_CancelCallback();
             }
-            Destory();
+            Destroy();
         }
         public static CheckVersionWindowController Instance()
         {

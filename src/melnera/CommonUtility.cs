@@ -43,7 +43,7 @@ namespace melnera
         /// Returns -1 if any enabled emitter loops, 0 when none emit, otherwise the longest finish
         /// time among enabled emitters.
         /// </summary>
-        public static float GetParticelDuration(Transform transform, object obj)
+        public static float GetParticleDuration(Transform transform, object obj)
         {
             ParticleSystem[] children = transform.GetComponentsInChildren<ParticleSystem>();
             float maxDuration = 0f;
@@ -304,7 +304,7 @@ namespace melnera
         /// <summary>
         /// Only 1 to 10 are mapped. Every other value returns an empty string.
         /// </summary>
-        public static string ConverToChineseNumber(int num)
+        public static string ConvertToChineseNumber(int num)
         {
             string chineseStr = string.Empty;
             switch (num)
@@ -379,18 +379,18 @@ namespace melnera
         /// <returns></returns>
         public static byte[] ToBase64StringFromTexture(Texture2D texture)
         {
-            byte[] ts = null;
+            byte[] rawData = null;
             try
             {
                 // Returns the texture's raw pixel bytes in its own format, or null when reading
                 // them throws.
-                ts = texture.GetRawTextureData();
+                rawData = texture.GetRawTextureData();
             }
             catch
             {
                 Debug.Log("texture转换失败");
             }
-            return ts;
+            return rawData;
         }
         #endregion
 
@@ -404,16 +404,16 @@ namespace melnera
             switch (timeType)
             {
                 case TimeType.DATATIME:
-                    timeFormat = string.Format(dateTime.ToString("yyyy-MM-dd HH:mm:ss"));
+                    timeFormat = dateTime.ToString("yyyy-MM-dd HH:mm:ss");
                     break;
                 case TimeType.DATAYEAR:
-                    timeFormat = string.Format(dateTime.ToString("yyyy-MM-dd"));
+                    timeFormat = dateTime.ToString("yyyy-MM-dd");
                     break;
                 case TimeType.DATAHOURS:
-                    timeFormat = string.Format(dateTime.ToString("HH:mm:ss"));
+                    timeFormat = dateTime.ToString("HH:mm:ss");
                     break;
                 case TimeType.DATAMINUTE:
-                    timeFormat = string.Format(dateTime.ToString("mm:ss"));
+                    timeFormat = dateTime.ToString("mm:ss");
                     break;
                 default:
                     break;

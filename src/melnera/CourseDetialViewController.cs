@@ -19,13 +19,13 @@ namespace melnera
         public int m_ReFreshTime = 300;
         private GButton btnStart;
         private GButton btnReport;
-        private GButton BtnBcak;
+        private GButton btnBack;
         private GTextField date;
         private GTextField time;
         private GTextField name;
         private GTextField level;
         private GTextField mubiao;
-        private GTextField lebal;
+        private GTextField reportLabel;
         private GTextField title;
         private GComponent courseInfo;
         private GComponent state;
@@ -43,9 +43,9 @@ namespace melnera
 
         private GLabel ui_StarItem;
         private GLabel ui_MedalItem;
-        private DateTime dataTimeNow;
+        private DateTime dateTimeNow;
 
-        private CourseDetialType couseDetailType;
+        private CourseDetialType courseDetailType;
 
         private GLoader ui_Content;
 
@@ -55,11 +55,11 @@ namespace melnera
             base.OnInit(userData);
             // userData must be a CourseDetialType; its lessonId is the course id sent to the
             // server.
-            couseDetailType = (CourseDetialType)userData;
-            courseId = couseDetailType.lessonId;
+            courseDetailType = (CourseDetialType)userData;
+            courseId = courseDetailType.lessonId;
             btnStart = View.GetChild("BtnStart").asButton;
             btnReport = View.GetChild("BtnReport").asButton;
-            BtnBcak = View.GetChild("BtnBcak").asButton; ;
+            btnBack = View.GetChild("BtnBcak").asButton; ;
             date = View.GetChild("Date").asTextField;
             time = View.GetChild("Time").asTextField;
             name = View.GetChild("Name").asTextField;
@@ -67,7 +67,7 @@ namespace melnera
             controllerMark = View.GetController("mark");
             controllerShow = View.GetController("show");
             mubiao = View.GetChild("mubiao").asTextField;
-            lebal = View.GetChild("lebal").asTextField;
+            reportLabel = View.GetChild("lebal").asTextField;
             title = View.GetChild("Title").asTextField;
             courseInfo = View.GetChild("CourseInfo").asCom;
             state = View.GetChild("State").asCom;
@@ -84,7 +84,7 @@ namespace melnera
             m_RoleDataService = GameEntry.DataService.GetDataService<RoleDataService>();
             m_CanShowReport= m_RoleDataService.canShowReport;
             // Stored so the class screens can reopen this view with the same data.
-            GameEntry.DataService.GetDataService<BeInClassDataService>().courseDetialType= couseDetailType;
+            GameEntry.DataService.GetDataService<BeInClassDataService>().courseDetialType= courseDetailType;
             int studentId = m_RoleDataService.loginData.identityId;
             GameEntry.webRequest.Get(WebUrlDefine.CourseDetails, new { stuId = studentId, lessonId = courseId });
             GameEntry.webRequest.SignLoading(WebUrlDefine.CourseDetails, UIView.CourseDetial);
@@ -95,7 +95,7 @@ namespace melnera
         /// </summary>
         private void RegistRequestTime(DateTime dateTime)
         {
-            dataTimeNow = dateTime;
+            dateTimeNow = dateTime;
         }
 
         protected override void AddEventListener()
@@ -123,18 +123,16 @@ namespace melnera
                     Debug.Log("课程详情" + Newtonsoft.Json.JsonConvert.SerializeObject(courseData));
                     // classTime is split on '-', e.g. "18:00-18:45" gives start "18:00" and end
                     // "18:45".
-                    string[] sArray = courseData.classTime.Split('-');
+                    string[] classTimeParts = courseData.classTime.Split('-');
                     DateTime checkTime = System.DateTime.Now;
                     TimeSpan timeNow = new TimeSpan(checkTime.Ticks);
-                    checkTime = Convert.ToDateTime(courseData.lessonDate.ToString("yyyy-MM-dd") + " " + sArray[0]);
+                    checkTime = Convert.ToDateTime(courseData.lessonDate.ToString("yyyy-MM-dd") + " " + classTimeParts[0]);
                     TimeSpan timeStart = new TimeSpan(checkTime.Ticks);
-                    checkTime = Convert.ToDateTime(courseData.lessonDate.ToString("yyyy-MM-dd") + " " + sArray[0]);
+                    checkTime = Convert.ToDateTime(courseData.lessonDate.ToString("yyyy-MM-dd") + " " + classTimeParts[0]);
                     // The end time is the start plus duration seconds, e.g. 18:00 plus 2700 gives
                     // 18:45.
                     checkTime = checkTime.AddSeconds(courseData.duration);
-                    long day = checkTime.Ticks;
-               
-                    TimeSpan timeEnd = new TimeSpan(day);
+                    TimeSpan timeEnd = new TimeSpan(checkTime.Ticks);
                     // State index 0 means not started, 1 started, 2 ended; a time exactly at the
                     // start falls into ended.
                     if (timeNow < timeStart)
@@ -156,7 +154,7 @@ namespace melnera
                     }
 
                     // A replay lesson shows the replay title whatever its state.
-                    if (couseDetailType.couseType == 1)
+                    if (courseDetailType.courseType == 1)
                     {
                         btnStart.title = "课程回看";
                     }
@@ -167,13 +165,13 @@ namespace melnera
                         if (!string.IsNullOrEmpty(courseData.reportCreatedTime))
                     {
                         controllerShow.selectedIndex = 2;
-                        lebal.text = "生成于" + courseData.reportCreatedTime;
+                        reportLabel.text = "生成于" + courseData.reportCreatedTime;
                         Timers.inst.Remove(OnTimeRepeat);
                     }
                     else
                     {
                         controllerShow.selectedIndex = 1;
-                        lebal.text = "课后20分钟内生成";
+                        reportLabel.text = "课后20分钟内生成";
                     }
                     }
                     
@@ -213,12 +211,11 @@ namespace melnera
 
                     //课程开始时间 课程结束时间
 
-                    string[] timePeroid = sArray;
-                    if (timePeroid != null && timePeroid.Length > 1)
+                    if (classTimeParts != null && classTimeParts.Length > 1)
                     {
                         // Start and end times are set only when classTime held both parts.
-                        courseData.LessionStartTime = DateTimeUtility.GetStartTime(courseData.lessonDate, Array.ConvertAll<string, int>(timePeroid[0].Split(':'), int.Parse));
-                        courseData.LessionEndTime = DateTimeUtility.GetStartTime(courseData.lessonDate, Array.ConvertAll<string, int>(timePeroid[1].Split(':'), int.Parse));
+                        courseData.LessionStartTime = DateTimeUtility.GetStartTime(courseData.lessonDate, Array.ConvertAll<string, int>(classTimeParts[0].Split(':'), int.Parse));
+                        courseData.LessionEndTime = DateTimeUtility.GetStartTime(courseData.lessonDate, Array.ConvertAll<string, int>(classTimeParts[1].Split(':'), int.Parse));
                     }
 
                     Star.text = courseData.stars.ToString();
@@ -237,7 +234,7 @@ namespace melnera
                         object[] value = new object[]
                         {
                             courseData,
-                            couseDetailType.couseType
+                            courseDetailType.courseType
                         };
 
                         //不是回看才加时间校验
@@ -245,15 +242,15 @@ namespace melnera
                         {
                             // Year 1 means no time has been reported yet, so the device clock is
                             // used.
-                            if (dataTimeNow.Year.ToString() == "1")
+                            if (dateTimeNow.Year.ToString() == "1")
                             {
-                                dataTimeNow = System.DateTime.Now;
+                                dateTimeNow = System.DateTime.Now;
 
                             }
 
                             // Starting is refused ten or more minutes early; e.g. start 18:00 and
                             // now 17:49 gives 11 minutes.
-                            var totalMinute = (courseData.LessionStartTime - dataTimeNow).TotalMinutes;
+                            var totalMinute = (courseData.LessionStartTime - dateTimeNow).TotalMinutes;
                             if (totalMinute >= 10)
                             {
                                 GameEntry.FairyGUI.ShowMessage("LessonCourseTime");
@@ -274,7 +271,7 @@ namespace melnera
                         }
                         else //是回看
                         {
-                            if (couseDetailType.couseType == 1)
+                            if (courseDetailType.courseType == 1)
                             {
                                 //非旗舰机切换提示界面
                                 if (!GameEntry.Setting.GetBool("DeviceProSwitch"))
@@ -319,10 +316,10 @@ namespace melnera
 
                 GameEntry.app.OpenWebURL(openUrl);
             });
-            BtnBcak.onClick.Add(() =>
+            btnBack.onClick.Add(() =>
             {
                 GameEntry.FairyGUI.CloseAllViews();
-                GameEntry.FairyGUI.OpenView(UIView.HomePage, couseDetailType.couseType);
+                GameEntry.FairyGUI.OpenView(UIView.HomePage, courseDetailType.courseType);
 
             });
         }
@@ -337,9 +334,9 @@ namespace melnera
             string[] timeParts = time.text.Split('-')[0].Split(':');
 
             int.TryParse(timeParts[0], out int hour);
-            int.TryParse(timeParts[1], out int mintouse);
+            int.TryParse(timeParts[1], out int minute);
             int timeCurrentSecondSum = DateTime.Now.Hour * 3600;
-            int timeCurrentMinutSum = DateTime.Now.Minute * 60;
+            int timeCurrentMinuteSum = DateTime.Now.Minute * 60;
             int timecurrentSecond = DateTime.Now.Second;
         }
 
@@ -387,7 +384,7 @@ namespace melnera
             ui_MedalItem.onClick.Clear();
             btnStart.onClick.Clear();
             btnReport.onClick.Clear();
-            BtnBcak.onClick.Clear();
+            btnBack.onClick.Clear();
             base.RemoveEventListener();
         }
 
@@ -405,10 +402,10 @@ namespace melnera
         public static string CutByteString(string origStr, int length)
         {
             // UTF-16 little endian: two bytes per unit, low byte first.
-            byte[] by = Encoding.Unicode.GetBytes(origStr);
+            byte[] bytes = Encoding.Unicode.GetBytes(origStr);
             int count = 0;
             int len = 0;
-            while (count < by.GetLength(0) && len < length)
+            while (count < bytes.GetLength(0) && len < length)
             {
                 if (count % 2 == 0)
                 {
@@ -416,7 +413,7 @@ namespace melnera
                 }
                 else
                 {
-                    if (by[count] > 0)
+                    if (bytes[count] > 0)
                     {
                         len++;
                     }
@@ -427,7 +424,7 @@ namespace melnera
             // boundary.
             if (count % 2 == 1)
             {
-                if (by[count] > 0)
+                if (bytes[count] > 0)
                 {
                     count--;
                 }
@@ -436,7 +433,7 @@ namespace melnera
                     count++;
                 }
             }
-            return Encoding.Unicode.GetString(by, 0, count);
+            return Encoding.Unicode.GetString(bytes, 0, count);
         }
 
     }

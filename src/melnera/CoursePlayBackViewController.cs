@@ -133,13 +133,13 @@ namespace melnera
                     {
                         // Puts self entries first, so index 0 is taken as the user's own feed.
                         stuVideoDTOList.Sort(SortBySelf);
-                        int slefNodeIndex = 0;
+                        int selfNodeIndex = 0;
                         uILiveStreams[0].InitLiveStream(m_userId, responseData.id.ToString(), UILiveStream.Self.Self);
                         // Finds which later entry is the user's own; that slot gets user id "0"
                         // instead, since slot 0 already shows the user.
                         for (int i = 1; i < stuVideoDTOList.Count; i++)
                         {
-                            if (stuVideoDTOList[i] != null && m_userId.Equals(stuVideoDTOList[i].stuId.ToString())) { slefNodeIndex = i; }
+                            if (stuVideoDTOList[i] != null && m_userId.Equals(stuVideoDTOList[i].stuId.ToString())) { selfNodeIndex = i; }
                         }
 
                         // Entries past the four slots get no stream.
@@ -147,7 +147,7 @@ namespace melnera
                         {
                             if (stuVideoDTOList[i] != null)
                             {
-                                if (slefNodeIndex != i)
+                                if (selfNodeIndex != i)
                                     uILiveStreams[i].InitLiveStream(stuVideoDTOList[i].stuId.ToString(), responseData.id.ToString(), UILiveStream.Self.Other);
                                 else
                                     uILiveStreams[i].InitLiveStream(0.ToString(), responseData.id.ToString(), UILiveStream.Self.Other);
@@ -235,7 +235,7 @@ namespace melnera
             // Leaves the voice channel before switching orientation, then opens view 4 once the
             // switch is done.
             GameEntry.youMe.LeaveChanngel();
-            GameEntry.orientation.SwtichOrientation(true, ()=> { GameEntry.FairyGUI.OpenView(4,null); });
+            GameEntry.orientation.SwtichOrientation(true, ()=> { GameEntry.FairyGUI.OpenView(UIView.Login,null); });
             base.OnDestroy();
         }
     }

@@ -6,14 +6,14 @@ using UnityEngine;
 namespace melnera
 {
     /// <summary>
-    /// userData is expected as "openName,index" text, for example "27,1".
+    /// userData is expected as "openerViewId,index" text, for example "27,1".
     /// </summary>
     public class CourseReportViewController : ViewControllerBase
     {
-        private GButton ui_BtnBcak;
+        private GButton ui_BtnBack;
         private string strValue;
         private Controller valueCtl;
-        private int openName;
+        private int openerViewId;
         private int index;
 
         public override void OnInit(object userData)
@@ -21,7 +21,7 @@ namespace melnera
             base.OnInit(userData);
             // A null userData throws here.
             strValue = userData.ToString();
-            ui_BtnBcak = View.GetChild("backbtn").asButton;
+            ui_BtnBack = View.GetChild("backbtn").asButton;
             valueCtl = View.GetController("contentCtr");
             setValue();
         }
@@ -34,7 +34,7 @@ namespace melnera
                 // Needs at least two fields; failed parses leave the fields at 0.
                 if (strValueArr != null && strValueArr.Length > 1)
                 {
-                    int.TryParse(strValueArr[0],out openName);
+                    int.TryParse(strValueArr[0],out openerViewId);
                     int.TryParse(strValueArr[1], out index);
                     valueCtl.SetSelectedIndex(index);
                 }
@@ -45,7 +45,7 @@ namespace melnera
         protected override void AddEventListener()
         {
             base.AddEventListener();
-            ui_BtnBcak.onClick.Add(backOnclick);
+            ui_BtnBack.onClick.Add(backOnclick);
         }
 
         /// <summary>
@@ -53,16 +53,16 @@ namespace melnera
         /// </summary>
         protected override void RemoveEventListener()
         {
-            ui_BtnBcak.onClick.Remove(backOnclick);
+            ui_BtnBack.onClick.Remove(backOnclick);
         }
 
         private void backOnclick()
         {
-            GameEntry.FairyGUI.CloseView(25);
+            GameEntry.FairyGUI.CloseView(UIView.CourseReport);
             // Only an opener with id 27 is reopened when going back.
-            if (openName == 27)
+            if (openerViewId == UIView.Agreement)
             {
-                GameEntry.FairyGUI.OpenWindow(openName);
+                GameEntry.FairyGUI.OpenWindow(openerViewId);
             }
          
         }

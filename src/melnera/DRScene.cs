@@ -91,8 +91,8 @@ namespace melnera
             Procedure = "melnera." + columnStrings[index++];
             // Only exactly 1 gives true; 2 or any other number gives false. DRUIView instead
             // treats any non-zero value as true.
-            IsShowFloatChat = Convert.ToBoolean(int.Parse(columnStrings[index++]) == 1);
-            IsShowMainMenu = Convert.ToBoolean(int.Parse(columnStrings[index++]) == 1);
+            IsShowFloatChat = int.Parse(columnStrings[index++]) == 1;
+            IsShowMainMenu = int.Parse(columnStrings[index++]) == 1;
             BackgroundMusicId = int.Parse(columnStrings[index++]);
             MainViewId = int.Parse(columnStrings[index++]);
             

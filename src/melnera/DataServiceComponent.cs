@@ -18,8 +18,8 @@ namespace melnera
             string name = typeof(T).FullName;
             // Both branches give the same string, because appending string.Empty changes nothing.
             // The key is always the type's full name.
-            string Name = string.IsNullOrEmpty(base.name) ? name : Utility.Text.Format("{0}{1}", name, string.Empty);
-            return (T)InternalGetDataService(Name);
+            string key = string.IsNullOrEmpty(base.name) ? name : Utility.Text.Format("{0}{1}", name, string.Empty);
+            return (T)InternalGetDataService(key);
         }
 
         private IDataService InternalGetDataService(string name)

@@ -10,7 +10,7 @@ namespace melnera
         /// </summary>
         /// <param name="dateTime"></param>
         /// <returns></returns>
-        public static string CovertToTimeStr(DateTime dateTime)
+        public static string ConvertToTimeStr(DateTime dateTime)
         {
             // Month and day are zero-padded. For example, 5 August 2010 gives "2010-08-05".
             string d = dateTime.Day.ToString();
@@ -123,8 +123,7 @@ namespace melnera
             var dtStart = localZone.ToLocalTime(new DateTime(1970, 1, 1, 0, 0, 0, 0));
             var lTime = long.Parse(d + "0000");
             var toNow = new TimeSpan(lTime);
-            var dt = dtStart.Add(toNow);
-            return dt;
+            return dtStart.Add(toNow);
         }
 
         /// <summary>
@@ -206,29 +205,29 @@ namespace melnera
         /// 毫秒数转换 天:时:分
         /// </summary>
         /// <returns></returns>
-        public static string ConvertToDayHourMin(long milseconds)
+        public static string ConvertToDayHourMin(long milliseconds)
         {
             // Seconds are dropped. For example, 90,061,000 ms gives "01:01:01", meaning day, hour
             // and minute.
-            long day = milseconds / 1000 / 3600 / 24;
-            long monitorResetHour = milseconds % (1000 * 3600 * 24);
-            long hour = monitorResetHour / 1000 / 3600;
-            long monitorResetMinute = milseconds % (1000 * 3600 * 24) % (1000 * 3600);
-            long min = monitorResetMinute / 1000 / 60;
+            long day = milliseconds / 1000 / 3600 / 24;
+            long msInDay = milliseconds % (1000 * 3600 * 24);
+            long hour = msInDay / 1000 / 3600;
+            long msInHour = milliseconds % (1000 * 3600 * 24) % (1000 * 3600);
+            long min = msInHour / 1000 / 60;
             return string.Format("{0:00}:{1:00}:{2:00}", day, hour, min);
         }
         /// <summary>
         /// 时间戳转换时分秒
         /// </summary>
-        /// <param name="milseconds"></param>
+        /// <param name="milliseconds"></param>
         /// <returns></returns>
-        public static string ConvertToHourMinSecond(long milseconds)
+        public static string ConvertToHourMinSecond(long milliseconds)
         {
             //毫秒转换为DateTime
             var localZone = TimeZone.CurrentTimeZone;
             var dtStart = localZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0, 0));
             // Same conversion as MillisecondsToDateTime, shown on a 24-hour clock.
-            var lTime = long.Parse(milseconds + "0000");
+            var lTime = long.Parse(milliseconds + "0000");
             var toNow = new TimeSpan(lTime);
             DateTime dateTime = dtStart.Add(toNow);
             return dateTime.ToString("HH:mm:ss");

@@ -34,7 +34,7 @@ namespace melnera
             var packageName = dr.PackageName;
             // The Awake view switches to "AwakePackage" only when that package is already added;
             // otherwise it uses the table's package.
-            if (viewId==(int)UIView.Awake&&UIPackage.GetByName("AwakePackage")!=null)
+            if (viewId==UIView.Awake&&UIPackage.GetByName("AwakePackage")!=null)
             {
                 packageName = "AwakePackage";
             }

@@ -40,14 +40,14 @@ namespace melnera
         private CheckType m_CheckType;
         private Dictionary<CheckType, bool> m_CheckTypeDic;
         private NTexture m_NTexture;
-        private GTextField gText;
+        private GTextField ui_SelectTxt;
         private GTextField textResult;
         private object m_userData;
         private int m_LessonId;
         private GButton ui_stopSpeakBtn;
         private Controller m_speakState;
         private Controller isShow;
-        private bool b;
+        private bool m_IsSpeakerTesting;
         private GGraph SoundLeft;
         private GGraph SoundRight;
         private float Max;
@@ -86,7 +86,7 @@ namespace melnera
             ui_IgnoreBtn = View.GetChild("IgnoreBtn").asButton;
             ui_BeginBtn = View.GetChild("BeginBtn").asButton;
             ui_AgainBtn = View.GetChild("AgainBtn").asButton;
-            gText= View.GetChild("n100").asTextField;
+            ui_SelectTxt= View.GetChild("n100").asTextField;
             textResult = View.GetChild("n91").asTextField;
             if (m_LessonId != 0)
             {
@@ -98,7 +98,7 @@ namespace melnera
             {
                 isShow.SetSelectedIndex(1);
                 ui_UIRadio.visible = false;
-                gText.visible = false;
+                ui_SelectTxt.visible = false;
                 ui_BeginBtn.title = "知道了";
                 ui_ReTestBtn.SetXY(136, 399);
                 ReTestBtnNo.SetXY(465, 399);
@@ -208,7 +208,7 @@ namespace melnera
             }
             if (m_CheckType == CheckType.Cam)
             {
-                bool _result = true;
+                bool allPassed = true;
                 string resultText = "请家长检查{0},保证正常上课";
                 int sum = 0;
                 // Loops from Speak up to the count of dictionary entries, so the dictionary must
@@ -217,7 +217,7 @@ namespace melnera
                 {
                     if (!m_CheckTypeDic[(CheckType)checkType])
                     {
-                        _result = false;
+                        allPassed = false;
                         sum += checkType;
                     }
                 }
@@ -251,20 +251,20 @@ namespace melnera
                         break;
                 }
                 textResult.text = resultText;
-                m_CheckType = _result ? CheckType.Pass : CheckType.NoPass;
+                m_CheckType = allPassed ? CheckType.Pass : CheckType.NoPass;
                 m_DeviceCtr.SetSelectedIndex((int)m_CheckType);
                 // Index 2 marks a passed device and 1 a failed one; when all pass, every device
                 // shows 2.
-                SetDeviceItem(ui_Device_Speak, m_CheckTypeDic[CheckType.Speak] || _result ? 2 : 1);
-                SetDeviceItem(ui_Device_Mic, m_CheckTypeDic[CheckType.Mic] || _result ? 2 : 1);
-                SetDeviceItem(ui_Device_Cam, m_CheckTypeDic[CheckType.Cam] || _result ? 2 : 1);
+                SetDeviceItem(ui_Device_Speak, m_CheckTypeDic[CheckType.Speak] || allPassed ? 2 : 1);
+                SetDeviceItem(ui_Device_Mic, m_CheckTypeDic[CheckType.Mic] || allPassed ? 2 : 1);
+                SetDeviceItem(ui_Device_Cam, m_CheckTypeDic[CheckType.Cam] || allPassed ? 2 : 1);
                 return;
             }
             // Only Speak, Mic and Cam are entered as steps; after Cam the earlier return ends the
             // method.
-            if ((int)(m_CheckType + 1) <= 3)
+            if (m_CheckType + 1 <= CheckType.Cam)
             {
-                m_CheckType = (CheckType)(m_CheckType + 1);
+                m_CheckType = m_CheckType + 1;
                 m_DeviceCtr.SetSelectedIndex((int)m_CheckType);
                 int speak = 0, mic = 0, cam = 0;
                 if (m_CheckType == CheckType.Speak)
@@ -304,7 +304,7 @@ namespace melnera
                     int width = (int)ui_WebCam.width;
                     int height = (int)ui_WebCam.height;
                     int freshRate = 30;
-                    GameEntry.devicePro.StartWebCamDetection(width, height, freshRate, true, (texture, devcieName) =>
+                    GameEntry.devicePro.StartWebCamDetection(width, height, freshRate, true, (texture, deviceName) =>
                      {
                          // The NTexture is created once and then reloaded with each frame.
                          if (m_NTexture == null)
@@ -342,9 +342,10 @@ namespace melnera
         }
         private void OnSpeakAllBtn()
         {
-            // b toggles the speaker test; after 8 seconds the timer resets the state and b.
-            b = !b;
-            if (b)
+            // m_IsSpeakerTesting toggles the speaker test; after 8 seconds the timer resets the state
+            // and the flag.
+            m_IsSpeakerTesting = !m_IsSpeakerTesting;
+            if (m_IsSpeakerTesting)
             {
                 if (m_CheckType == CheckType.Speak)
                 {
@@ -361,13 +362,13 @@ namespace melnera
         }
         private void OnSpeakEnd(object o)
         {
-            m_speakState.SetSelectedIndex(0); b = false;
+            m_speakState.SetSelectedIndex(0); m_IsSpeakerTesting = false;
         }
         private void OnStopSpeakBtn()
         {
             // A stopped test's timer must not end the next one.
             Timers.inst.Remove(OnSpeakEnd);
-            b = false;
+            m_IsSpeakerTesting = false;
             if (m_CheckType == CheckType.Speak)
             {
                 m_speakState.SetSelectedIndex(0);
@@ -387,12 +388,12 @@ namespace melnera
             // params; otherwise it only closes.
             if (m_LessonId != 0)
             {
-                GameEntry.FairyGUI.CloseWindow(12);
-                GameEntry.FairyGUI.OpenView(26, m_userData);
+                GameEntry.FairyGUI.CloseWindow(UIView.DevicePro);
+                GameEntry.FairyGUI.OpenView(UIView.BeInClassWelCome, m_userData);
             }
             else
             {
-                GameEntry.FairyGUI.CloseWindow(12);
+                GameEntry.FairyGUI.CloseWindow(UIView.DevicePro);
             }
         }
 
@@ -400,31 +401,28 @@ namespace melnera
         {
             if (m_LessonId != 0)
             {
-                GameEntry.FairyGUI.CloseWindow(12);
-                GameEntry.FairyGUI.OpenView(26, m_userData);
+                GameEntry.FairyGUI.CloseWindow(UIView.DevicePro);
+                GameEntry.FairyGUI.OpenView(UIView.BeInClassWelCome, m_userData);
             }
             else
             {
-                GameEntry.FairyGUI.CloseWindow(12);
+                GameEntry.FairyGUI.CloseWindow(UIView.DevicePro);
             }
         }
 
         private void OnSelectBtn()
         {
-            bool bSelect = ui_UIRadio.Select;
             // Saved straight away, so the choice holds across launches.
-            GameEntry.Setting.SetBool("DeviceProSwitch", bSelect);
+            GameEntry.Setting.SetBool("DeviceProSwitch", ui_UIRadio.Select);
             GameEntry.Setting.Save();
         }
         private void SetDeviceItem(GComponent gComponent, int select)
         {
-            Controller device = gComponent.GetController("PassCtr");
-            device.SetSelectedIndex(select);
+            gComponent.GetController("PassCtr").SetSelectedIndex(select);
         }
         private void SetCheckItem(GComponent gComponent, int select)
         {
-            Controller checkCtr = gComponent.GetController("StatusCtr");
-            checkCtr.SetSelectedIndex(select);
+            gComponent.GetController("StatusCtr").SetSelectedIndex(select);
 
         }
         private void SetCheckItem(GComponent gComponent)

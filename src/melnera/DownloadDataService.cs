@@ -94,7 +94,7 @@ namespace melnera
     public class CourseDetialType
     {
         public int lessonId;
-        public int couseType;
+        public int courseType;
     }
 
     public class StuVideoDTOListItem

@@ -236,9 +236,9 @@ namespace melnera
                 return false;
             }
 
-            if (GameEntry.FairyGUI.HasViewController((int)UIView.Loading))
+            if (GameEntry.FairyGUI.HasViewController(UIView.Loading))
             {
-                var loadingView = GetView<LoadingViewController>(GameEntry.FairyGUI, (int)UIView.Loading);
+                var loadingView = GetView<LoadingViewController>(GameEntry.FairyGUI, UIView.Loading);
                 if (loadingView.IsShow())
                 {
                     return false;
@@ -274,7 +274,7 @@ namespace melnera
         /// <summary>
         /// 提示框
         /// </summary>
-        public static IPromp OpenPromp(this UnityGameFramework.Runtime.FairyGUIComponent component, int viewId = (int)UIView.Promp, PropmInfo propmInfo = null,
+        public static IPromp OpenPromp(this UnityGameFramework.Runtime.FairyGUIComponent component, int viewId = UIView.Promp, PropmInfo promptInfo = null,
             GameFrameworkAction sureCallback = null, GameFrameworkAction cancelCallback = null)
         {
             // The window is opened first so that its controller exists when it is fetched below.
@@ -282,9 +282,9 @@ namespace melnera
             // If the view's controller does not implement IPromp this is null, and InitPromp then
             // throws.
             IPromp promp = GameEntry.FairyGUI.GetViewController(viewId) as IPromp;
-            if (propmInfo != null)
+            if (promptInfo != null)
             {
-                promp.InitPromp(propmInfo, sureCallback, cancelCallback);
+                promp.InitPromp(promptInfo, sureCallback, cancelCallback);
             }
             return promp;
         }

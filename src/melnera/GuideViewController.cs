@@ -27,12 +27,12 @@ namespace melnera
             {
                 OnHide();
             });
-            GameEntry.webRequest.RegisterWebRequest(WebUrlDefine.WelCome, (success, reponseInfo, content) =>
+            GameEntry.webRequest.RegisterWebRequest(WebUrlDefine.WelCome, (success, responseInfo, responseId) =>
              {
                  if (success)
                  {
                      // data in the response is used as the address of the picture to download.
-                     GameEntry.webRequest.DownLoadTexture(reponseInfo.data.ToString(), LoadTexture);
+                     GameEntry.webRequest.DownLoadTexture(responseInfo.data.ToString(), LoadTexture);
                  }
              });
         }

@@ -62,7 +62,7 @@ namespace melnera
         private List<CourseInfo> courseInfoNowList;
         private List<CourseInfo> courseInfoNowListState;
 
-        private Controller m_CourseStaus;
+        private Controller m_CourseStatus;
 
         private GTextField ui_reviewCount;
 
@@ -73,26 +73,26 @@ namespace melnera
         private bool isCourse;
         private bool isRecourse;
         private GTextField ui_coursevalue;
-        private DateTime NowDataTime;
-        private DateTime dataTimeNow;
-        private Controller classTipsStaus;
+        private DateTime NowDateTime;
+        private DateTime dateTimeNow;
+        private Controller classTipsStatus;
         public GTextField classTipTime;
-        private GButton ui_BtnIngore;
+        private GButton ui_BtnIgnore;
         private GButton ui_BtnStart;
         private int m_ReFreshTime = 1;
         private string TimeDiff = string.Empty;
         private GTextField courseName;
         private int lessonId;
         private DateTime cutoffTime;
-        public bool bAction = false;
-        public bool bTime = false;
+        public bool isStartClicked = false;
+        public bool isInClassTime = false;
         private bool isToday;
-        private float currCouseLocation;
+        private float currCourseLocation;
         private float currReviewLocation;
 
         private int reviewCount;
         private int reCount;
-        private int sessonType;
+        private int sessionType;
         private CourseDetailsData courseData = new CourseDetailsData();
 
         /// <summary>
@@ -120,22 +120,22 @@ namespace melnera
             ui_ReviewCourseLst.itemRenderer = OnRenderReviewListItem;
             ui_ReviewCourseLst.SetVirtual();
 
-            classTipsStaus = View.GetController("classTipsCon");
+            classTipsStatus = View.GetController("classTipsCon");
 
-            GComponent classTipsTf = View.GetChild("classTips").asCom;
-            courseName = classTipsTf.GetChild("CourseName").asTextField;
-            classTipTime = classTipsTf.GetChild("Date").asTextField;
-            ui_BtnIngore = classTipsTf.GetChild("BtnIngore").asButton;
-            ui_BtnStart = classTipsTf.GetChild("BtnStart").asButton;
+            GComponent classTips = View.GetChild("classTips").asCom;
+            courseName = classTips.GetChild("CourseName").asTextField;
+            classTipTime = classTips.GetChild("Date").asTextField;
+            ui_BtnIgnore = classTips.GetChild("BtnIngore").asButton;
+            ui_BtnStart = classTips.GetChild("BtnStart").asButton;
 
             ui_SetBtn = View.GetChild("SetBtn").asButton;
 
             m_ReviewCtr = View.GetController("ReviewCtr");
 
-            m_CourseStaus = View.GetController("CourseStaus");
+            m_CourseStatus = View.GetController("CourseStaus");
             // Starts in the has-content state, so nothing shows as empty until the first response
             // decides it.
-            m_CourseStaus.SetSelectedIndex(1);
+            m_CourseStatus.SetSelectedIndex(1);
 
             ui_SignUpBtn = View.GetChild("SignUpBtn").asButton;
             ui_ReviewBtn = View.GetChild("ReviewBtn").asButton;
@@ -181,8 +181,8 @@ namespace melnera
 
             ui_SignUpBtn.onClick.Add(OnSignUpBtnClick);
 
-            ui_BtnIngore.onClick.Add(() => {
-                classTipsStaus.selectedIndex = 0;
+            ui_BtnIgnore.onClick.Add(() => {
+                classTipsStatus.selectedIndex = 0;
             });
 
             ui_BtnStart.onClick.Add(BeginClassBtnClick);
@@ -193,11 +193,11 @@ namespace melnera
 
             webRequest.RegisterWebRequest(WebUrlDefine.ReviewCourseLst, RegistRequestCourseLst);
 
-            // CourseDetails is requested only by the Start button, which sets bAction first, so
+            // CourseDetails is requested only by the Start button, which sets isStartClicked first, so
             // responses that arrive before any click are ignored.
             GameEntry.webRequest.RegisterWebRequest(WebUrlDefine.CourseDetails, (bool isSuccess, ResponseInfo responseInfo, string reqId) =>
             {
-                if(bAction)
+                if(isStartClicked)
                 {
                     if (isSuccess)
                     {
@@ -215,9 +215,9 @@ namespace melnera
                         // window or as a full view; DownloadImg makes the same choice.
                         bool isPro = GameEntry.Setting.GetBool("DeviceProSwitch");
                         if (!isPro)
-                            GameEntry.FairyGUI.OpenWindow((int)UIView.DevicePro, new WindowParams { Params = userData });
+                            GameEntry.FairyGUI.OpenWindow(UIView.DevicePro, new WindowParams { Params = userData });
                         else
-                            GameEntry.FairyGUI.OpenView((int)UIView.BeInClassWelCome, userData);
+                            GameEntry.FairyGUI.OpenView(UIView.BeInClassWelCome, userData);
                     }
                 }
             });
@@ -229,23 +229,23 @@ namespace melnera
         /// </summary>
         private void OnServiceTimeRequest(DateTime dateTime)
         {
-            // courseInfoNowList[0] must exist; bTime is only set by ClassTips, which is only
+            // courseInfoNowList[0] must exist; isInClassTime is only set by ClassTips, which is only
             // called after the today list holds a real lesson.
-            if (bTime && !string.IsNullOrEmpty(courseInfoNowList[0].CourseHourTime))
+            if (isInClassTime && !string.IsNullOrEmpty(courseInfoNowList[0].CourseHourTime))
             {
                 string classStartTime = courseInfoNowList[0].CourseHourTime.Split('-')[0];
                 TimeSpan dateTimeSpan = new TimeSpan(dateTime.Ticks);
                 // The lesson date comes from the listed lesson itself.
-                DateTime dateTime1 = Convert.ToDateTime(courseInfoNowList[0].CourseDateTime + " " + classStartTime);//根据课程 时间
-                string timeDiff = DateDiff(new TimeSpan(dateTime1.Ticks), dateTimeSpan);
-                // dateTime2 is parsed from a time of day alone, so it carries the current date;
+                DateTime classStart = Convert.ToDateTime(courseInfoNowList[0].CourseDateTime + " " + classStartTime);//根据课程 时间
+                string timeDiff = DateDiff(new TimeSpan(classStart.Ticks), dateTimeSpan);
+                // classEnd is parsed from a time of day alone, so it carries the current date;
                 // the comparison is therefore a same-day check.
-                DateTime dateTime2 = Convert.ToDateTime(classStartTime);
-                dateTime2 = dateTime2.AddSeconds(courseInfoNowList[0].duration);
-                TimeSpan timeSpan = new TimeSpan(dateTime2.Ticks);
+                DateTime classEnd = Convert.ToDateTime(classStartTime);
+                classEnd = classEnd.AddSeconds(courseInfoNowList[0].duration);
+                TimeSpan timeSpan = new TimeSpan(classEnd.Ticks);
                 if (dateTimeSpan > timeSpan)
                 {
-                    classTipsStaus.selectedIndex = 0;
+                    classTipsStatus.selectedIndex = 0;
                 }
                 else
                 {
@@ -262,9 +262,9 @@ namespace melnera
                 bool isPro = GameEntry.Setting.GetBool("DeviceProSwitch");
                 Debug.Log("首页检测" + isPro);
                 if (!isPro)
-                    GameEntry.FairyGUI.OpenWindow((int)UIView.DevicePro, new WindowParams { Params = userData });
+                    GameEntry.FairyGUI.OpenWindow(UIView.DevicePro, new WindowParams { Params = userData });
                 else
-                    GameEntry.FairyGUI.OpenView((int)UIView.BeInClassWelCome, userData);
+                    GameEntry.FairyGUI.OpenView(UIView.BeInClassWelCome, userData);
             });
         }
 
@@ -281,7 +281,7 @@ namespace melnera
 
             ui_SignUpBtn.onClick.Remove(OnSignUpBtnClick);
 
-            ui_BtnIngore.onClick.Clear();
+            ui_BtnIgnore.onClick.Clear();
 
             ui_BtnStart.onClick.Remove(BeginClassBtnClick);
 
@@ -297,7 +297,7 @@ namespace melnera
 
         private void BeginClassBtnClick()
         {
-            bAction = true;
+            isStartClicked = true;
             GameEntry.webRequest.Get(WebUrlDefine.CourseDetails, new { stuId = m_RoleDataService.loginData.identityId, lessonId });
         }
 
@@ -309,15 +309,15 @@ namespace melnera
         {
             if (!string.IsNullOrEmpty(TimeDiff))
             {
-                DateTime cuttOffTime = Convert.ToDateTime(TimeDiff);//截取时间
-                cuttOffTime = cuttOffTime.AddSeconds(m_ReFreshTime++);
-                if(DateTime.Compare(cuttOffTime, cutoffTime) > 0)
+                DateTime tickTime = Convert.ToDateTime(TimeDiff);//截取时间
+                tickTime = tickTime.AddSeconds(m_ReFreshTime++);
+                if(DateTime.Compare(tickTime, cutoffTime) > 0)
                 {
-                    classTipsStaus.selectedIndex = 0;
+                    classTipsStatus.selectedIndex = 0;
                 }
                 else
                 {
-                    classTipTime.text = string.Format("{0:T}", cuttOffTime);
+                    classTipTime.text = string.Format("{0:T}", tickTime);
                 }
             }
             
@@ -463,24 +463,24 @@ namespace melnera
         }
 
         /// <summary>
-        /// The empty state for courses hides the sign-up button and sets sessonType 1. For reviews
-        /// it shows a button that leads back to the course tab and sets sessonType 2.
-        /// OnSignUpBtnClick acts on sessonType.
+        /// The empty state for courses hides the sign-up button and sets sessionType 1. For reviews
+        /// it shows a button that leads back to the course tab and sets sessionType 2.
+        /// OnSignUpBtnClick acts on sessionType.
         /// </summary>
         private void setNoCourse(CourseLstType type)
         {
-            m_CourseStaus.SetSelectedIndex(0);
+            m_CourseStatus.SetSelectedIndex(0);
             switch (type)
             {
                 case CourseLstType.CourseLst:
                     ui_SignUpBtn.visible = false;
-                    sessonType = 1;
+                    sessionType = 1;
                     ui_coursevalue.text = GameEntry.Localization.GetString(StringId.RegisterSessionValue);
                     ui_SignUpBtn.text = GameEntry.Localization.GetString(StringId.RegisterSession);
 
                     break;
                 case CourseLstType.ReviewLst:
-                    sessonType = 2;
+                    sessionType = 2;
                     ui_SignUpBtn.visible = true;
                     ui_coursevalue.text = GameEntry.Localization.GetString(StringId.NowSessionValue);
                     ui_SignUpBtn.text = GameEntry.Localization.GetString(StringId.NowSession);
@@ -498,7 +498,7 @@ namespace melnera
         private void OnStarItemClick()
         {
             GameEntry.Sound.PlaySound(20200003, "UISound", false, null, null);
-            GameEntry.FairyGUI.OpenWindow((int)UIView.Star);
+            GameEntry.FairyGUI.OpenWindow(UIView.Star);
         }
 
         private void onOpenCourseOrReview(int type)
@@ -588,12 +588,12 @@ namespace melnera
 
             m_CourseInfoLst.Add(courseInfo);
             m_CourseInfoLst = courseInfoNowList.Concat(m_CourseInfoLst).ToList();
-            m_CourseStaus.SetSelectedIndex(m_CourseInfoLst.Count == 0 ? 0 : 1);
+            m_CourseStatus.SetSelectedIndex(m_CourseInfoLst.Count == 0 ? 0 : 1);
 
 
             ui_CourseLst.numItems = m_CourseInfoLst.Count;
             // Dragging is turned off for three items or fewer, which fit without scrolling;
-            // setCouseValue and setReviewValue use the same threshold.
+            // setCourseValue and setReviewValue use the same threshold.
             if(m_CourseInfoLst.Count <= 3)
             {
                 ui_CourseLst.scrollPane.touchEffect = false;
@@ -649,7 +649,7 @@ namespace melnera
 
                         // Day difference between the lesson date and today; 1 marks the lesson
                         // "Tomorrow". A date with fewer than three '-' parts would throw here.
-                        int dayValue = getSubstring(courseInfo.CourseDateTime, toStringTime);
+                        int dayValue = getDayDifference(courseInfo.CourseDateTime, toStringTime);
                         if (courseInfo.CourseDateTime.Equals(toStringTime))
                         {
                             if (string.IsNullOrEmpty(courseInfo.CourseHourTime))
@@ -706,10 +706,10 @@ namespace melnera
                     // in-class banner.
                     if (courseInfoNowList.Count > 0 && courseInfoNowList[0].Id > 0)
                     {
-                        var courseId = courseInfoNowList[0];
+                        var firstCourse = courseInfoNowList[0];
                         ClassTips(courseInfoNowList[0]);
-                        courseId.valueTitle = GameEntry.Localization.GetString(StringId.DTodayCourse);
-                        courseInfoNowList[0] = courseId;
+                        firstCourse.valueTitle = GameEntry.Localization.GetString(StringId.DTodayCourse);
+                        courseInfoNowList[0] = firstCourse;
                     }
                     else if (courseInfoNowList.Count == 0)
                     {
@@ -728,9 +728,9 @@ namespace melnera
                     }
                     if (m_CourseInfoLst.Count > 0 && m_CourseInfoLst[0].Id > 0)
                     {
-                        var courseId = m_CourseInfoLst[0];
-                        courseId.valueTitle = GameEntry.Localization.GetString(StringId.DWeekCourse);
-                        m_CourseInfoLst[0] = courseId;
+                        var firstCourse = m_CourseInfoLst[0];
+                        firstCourse.valueTitle = GameEntry.Localization.GetString(StringId.DWeekCourse);
+                        m_CourseInfoLst[0] = firstCourse;
                     }
                     else if (m_CourseInfoLst.Count == 0)
                     {
@@ -746,9 +746,9 @@ namespace melnera
                     m_CourseInfoLst = courseInfoNowList.Concat(m_CourseInfoLst).ToList();
                     // The empty state depends on the raw response count, so placeholder cards
                     // alone still count as having content.
-                    m_CourseStaus.SetSelectedIndex(m_CourseDataLst.Count == 0 ? 0 : 1);
+                    m_CourseStatus.SetSelectedIndex(m_CourseDataLst.Count == 0 ? 0 : 1);
 
-                    setCouseValue();
+                    setCourseValue();
                     break;
                 case CourseLstType.ReviewLst:
                     m_ReviewCourseLst.Clear();
@@ -779,7 +779,7 @@ namespace melnera
                         m_ReviewCourseLst.Add(courseInfo);
 
                     }
-                    m_CourseStaus.SetSelectedIndex(m_ReviewCourseLst.Count == 0 ? 0 : 1);
+                    m_CourseStatus.SetSelectedIndex(m_ReviewCourseLst.Count == 0 ? 0 : 1);
 
                     if (m_ReviewCourseLst.Count > 0)
                     {
@@ -851,11 +851,11 @@ namespace melnera
         private void OnCourseToRefresh()
         {
 
-            if (ui_CourseLst.scrollPane.scrollingPosX == 0 || ui_CourseLst.scrollPane.scrollingPosX < currCouseLocation || ui_CourseLst.numItems >= m_CurrCourseInfoLst.Count)
+            if (ui_CourseLst.scrollPane.scrollingPosX == 0 || ui_CourseLst.scrollPane.scrollingPosX < currCourseLocation || ui_CourseLst.numItems >= m_CurrCourseInfoLst.Count)
             {
                 return;
             }
-            GameEntry.FairyGUI.GetView<LoadingViewController>((int)UIView.Loading).ShowSimulatelLoading(1);
+            GameEntry.FairyGUI.GetView<LoadingViewController>(UIView.Loading).ShowSimulatedLoading(1);
 
             int num = m_CurrCourseInfoLst.Count - ui_CourseLst.numItems;//每次剩余
             // n counts full pages of four and m the rest; with 6 left, this load adds 4 and the
@@ -874,7 +874,7 @@ namespace melnera
                 }
 
                 ui_CourseLst.ScrollToView(ui_CourseLst.numItems - 1);
-                currCouseLocation = ui_CourseLst.scrollPane.posX;
+                currCourseLocation = ui_CourseLst.scrollPane.posX;
             });
         }
         #endregion
@@ -888,7 +888,7 @@ namespace melnera
             {
                 return;
             }
-            GameEntry.FairyGUI.GetView<LoadingViewController>((int)UIView.Loading).ShowSimulatelLoading(1);
+            GameEntry.FairyGUI.GetView<LoadingViewController>(UIView.Loading).ShowSimulatedLoading(1);
             int num = m_ReviewCourseLst.Count - ui_ReviewCourseLst.numItems;//每次剩余
             int n = num / 4;
             int m = num % 4;
@@ -908,9 +908,9 @@ namespace melnera
         #endregion
 
 
-        private void setCouseValue()
+        private void setCourseValue()
         {
-            currCouseLocation = 0;
+            currCourseLocation = 0;
 
             ui_CourseLst.numItems = m_CourseInfoLst.Count;
             m_CurrCourseInfoLst = m_CourseInfoLst;
@@ -930,9 +930,9 @@ namespace melnera
             currReviewLocation = 0;
             if (m_ReviewCourseLst.Count > 0 && m_ReviewCourseLst[0].CourseNo > 0)
             {
-                var courseId = m_ReviewCourseLst[0];
-                courseId.valueTitle = GameEntry.Localization.GetString(StringId.MonthResourse);
-                m_ReviewCourseLst[0] = courseId;
+                var firstCourse = m_ReviewCourseLst[0];
+                firstCourse.valueTitle = GameEntry.Localization.GetString(StringId.MonthResourse);
+                m_ReviewCourseLst[0] = firstCourse;
             }
             ui_ReviewCourseLst.numItems = m_ReviewCourseLst.Count;
             if (m_ReviewCourseLst.Count > 3)
@@ -976,20 +976,20 @@ namespace melnera
         /// Returns time1 minus time2 in whole days for "yyyy-MM-dd" strings, e.g. "2024-03-06"
         /// minus "2024-03-05" gives 1; an empty time2 gives 0.
         /// </summary>
-        private int getSubstring(string time1, string time2)
+        private int getDayDifference(string time1, string time2)
         {
             TimeSpan ts;
             string[] time1Date = time1.Split('-');
-            int.TryParse(time1Date[0].ToString(), out int yearDate);
-            int.TryParse(time1Date[1].ToString(), out int monthDate);
-            int.TryParse(time1Date[2].ToString(), out int dayDate);
+            int.TryParse(time1Date[0], out int yearDate);
+            int.TryParse(time1Date[1], out int monthDate);
+            int.TryParse(time1Date[2], out int dayDate);
 
             if (!string.IsNullOrEmpty(time2))
             {
                 string[] time2Date = time2.Split('-');
-                int.TryParse(time2Date[0].ToString(), out int yearDate2);
-                int.TryParse(time2Date[1].ToString(), out int monthDate2);
-                int.TryParse(time2Date[2].ToString(), out int dayDate2);
+                int.TryParse(time2Date[0], out int yearDate2);
+                int.TryParse(time2Date[1], out int monthDate2);
+                int.TryParse(time2Date[2], out int dayDate2);
                 DateTime d1 = new DateTime(yearDate, monthDate, dayDate);
                 DateTime d2 = new DateTime(yearDate2, monthDate2, dayDate2);
                 ts = d1.Subtract(d2);
@@ -1038,17 +1038,17 @@ namespace melnera
 
         private void OnSetBtnClick()
         {
-            GameEntry.FairyGUI.OpenView((int)UIView.Setting);
+            GameEntry.FairyGUI.OpenView(UIView.Setting);
         }
 
         private void OnSignUpBtnClick()
         {
-            if (sessonType == 1)
+            if (sessionType == 1)
             {
                 GameEntry.app.OpenWeiXinRoutine(GameEntry.BuiltinData.BuildInfo.WeiXinRoutine);
-                GameEntry.FairyGUI.OpenWindow((int)UIView.GoToWechat);
+                GameEntry.FairyGUI.OpenWindow(UIView.GoToWechat);
             }
-            else if(sessonType == 2)
+            else if(sessionType == 2)
             {
                 m_ReviewCtr.SetSelectedIndex(0);
                 this.OnReviewChange();
@@ -1064,24 +1064,24 @@ namespace melnera
             string[] timeList = courseInfo.CourseHourTime.Split('-');
             lessonId = courseInfo.lessonId;
             TimeSpan dateTimeNow;
-            TimeSpan dateTime1;
-            TimeSpan dateTime2;
+            TimeSpan classStartSpan;
+            TimeSpan classEndSpan;
             // The window is checked against the local device clock, while list sorting and
             // diffTimeList use the server time from GetDateTime.
-            DateTime Now = DateTime.Now;
-            dateTimeNow = new TimeSpan(Now.Ticks);
+            DateTime time = DateTime.Now;
+            dateTimeNow = new TimeSpan(time.Ticks);
 
-            Now = Convert.ToDateTime(courseInfo.CourseDateTime + " " + timeList[0]);
-            dateTime1 = new TimeSpan(Now.Ticks);
+            time = Convert.ToDateTime(courseInfo.CourseDateTime + " " + timeList[0]);
+            classStartSpan = new TimeSpan(time.Ticks);
 
-            Now = Convert.ToDateTime(courseInfo.CourseDateTime + " " + timeList[0]);
-            Now = Now.AddSeconds(courseInfo.duration);
-            dateTime2 = new TimeSpan(Now.Ticks);
+            time = Convert.ToDateTime(courseInfo.CourseDateTime + " " + timeList[0]);
+            time = time.AddSeconds(courseInfo.duration);
+            classEndSpan = new TimeSpan(time.Ticks);
 
-            if (dateTimeNow > dateTime1 && dateTimeNow < dateTime2)
+            if (dateTimeNow > classStartSpan && dateTimeNow < classEndSpan)
             {
-                classTipsStaus.selectedIndex = 1;
-                bTime = true;
+                classTipsStatus.selectedIndex = 1;
+                isInClassTime = true;
                 string Name = courseInfo.lessonName + " " + courseInfo.LessonTitle;
                 // The title is capped at 28 width units; longer titles are cut with CutByteString
                 // and end in "...".
@@ -1097,8 +1097,8 @@ namespace melnera
             }
             else
             {
-                bTime = false;
-                classTipsStaus.selectedIndex = 0;
+                isInClassTime = false;
+                classTipsStatus.selectedIndex = 0;
             }
         }
 

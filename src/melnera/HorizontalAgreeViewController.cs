@@ -4,16 +4,16 @@ namespace melnera
 {
     public partial class HorizontalAgreeViewController : ViewControllerBase
     {
-        GButton ui_BtnBcak;
+        GButton ui_BtnBack;
         private string strValue;
         Controller valueCtl;
-        private int openName;
+        private int openerViewId;
         private int index;
         public override void OnInit(object userData)
         {
             base.OnInit(userData);
             strValue = userData.ToString();
-            ui_BtnBcak = View.GetChild("backbtn").asButton;
+            ui_BtnBack = View.GetChild("backbtn").asButton;
             valueCtl = View.GetController("contentCtr");
             setValue();
         }
@@ -25,7 +25,7 @@ namespace melnera
                 string[] strValues = strValue.Split(',');
                 if (strValues != null && strValues.Length > 1)
                 {
-                    int.TryParse(strValues[0], out openName);
+                    int.TryParse(strValues[0], out openerViewId);
                     int.TryParse(strValues[1], out index);
                     valueCtl.SetSelectedIndex(index);
                 }
@@ -35,27 +35,27 @@ namespace melnera
         protected override void AddEventListener()
         {
             base.AddEventListener();
-            ui_BtnBcak.onClick.Add(backOnclick);
+            ui_BtnBack.onClick.Add(backOnclick);
         }
         protected override void RemoveEventListener()
         {
-            ui_BtnBcak.onClick.Remove(backOnclick);
+            ui_BtnBack.onClick.Remove(backOnclick);
         }
 
         //返回
         void backOnclick()
         {
             GameEntry.FairyGUI.CloseView(UIView.HorizontalAgree, true);
-            if (!GameEntry.FairyGUI.HasViewController(openName))
+            if (!GameEntry.FairyGUI.HasViewController(openerViewId))
             {
                 // 窗口要用窗口参数打开
-                if (GameEntry.DataTable.GetDataTable<DRUIView>().GetDataRow(openName).IsWindow)
+                if (GameEntry.DataTable.GetDataTable<DRUIView>().GetDataRow(openerViewId).IsWindow)
                 {
-                    GameEntry.FairyGUI.OpenWindow(openName);
+                    GameEntry.FairyGUI.OpenWindow(openerViewId);
                 }
                 else
                 {
-                    GameEntry.FairyGUI.OpenView(openName, null, true);
+                    GameEntry.FairyGUI.OpenView(openerViewId, null, true);
                 }
             }
         }

@@ -14,7 +14,7 @@ namespace melnera
         /// <summary>
         /// Both callbacks are optional and default to null.
         /// </summary>
-        void InitPromp(PropmInfo propmInfo, GameFrameworkAction sureCallback = null, GameFrameworkAction cancelCallback = null);
+        void InitPromp(PropmInfo promptInfo, GameFrameworkAction sureCallback = null, GameFrameworkAction cancelCallback = null);
         int viewId { get; }
         PropmInfo CreateInfo(string titleName, string content, string cancelBtnName, string sureBtnName);
         /// <summary>

@@ -122,7 +122,7 @@ namespace melnera
         /// </summary>
         /// <param name="time"></param>
         /// <param name="str"></param>
-        public void ShowSimulatelLoading(int time, string str = "")
+        public void ShowSimulatedLoading(int time, string str = "")
         {
             if (m_TipState == TipState.RepeatLogin)
             {
@@ -180,14 +180,14 @@ namespace melnera
                     var myRecord = content.stuVideoDTOList.Find(o => o.self == 1);
 
                     //否则，UI已经打开了，直接把数据赋给界面就可以了
-                    var beInClass = GameEntry.FairyGUI.GetView<BeInClassMainViewController>((int)UIView.BeInClassMain);
+                    var beInClass = GameEntry.FairyGUI.GetView<BeInClassMainViewController>(UIView.BeInClassMain);
                     if (beInClass != null)
                     {
                         beInClass.SetDefaultStar(myRecord.stars);
                     }
                     else
                     {
-                        GameEntry.DataService.GetDataService<BeInClassDataService>().couseStar = myRecord.stars;
+                        GameEntry.DataService.GetDataService<BeInClassDataService>().courseStar = myRecord.stars;
                     }
                 }
             }
@@ -279,8 +279,7 @@ namespace melnera
             // that popup.
             if (m_isShow)
             {
-                var isHasPopup = !GameEntry.FairyGUI.HasViewController(UIView.KDTSPopup);
-                View.visible = isHasPopup;
+                View.visible = !GameEntry.FairyGUI.HasViewController(UIView.KDTSPopup);
             }
         }
     }

@@ -16,7 +16,7 @@ namespace melnera
         GButton m_AgreementBtn;
         GButton m_YingSiBtn;
         Controller m_CheckCodeCtr;
-        bool iscode=false;
+        bool isCodeSent=false;
 
 
         private int m_SplashCount;
@@ -44,12 +44,11 @@ namespace melnera
 
             m_CheckCodeCtr = View.GetController("CheckCodeCtr");
             //取消游么扫码登陆
-            var b = false;
-            View.GetChild("YouMeBtn").asButton.visible = b;
-            // Index 1 is the state for requesting a code. RefrashTime switches to index 0 while
+            View.GetChild("YouMeBtn").asButton.visible = false;
+            // Index 1 is the state for requesting a code. RefreshTime switches to index 0 while
             // the countdown runs.
             m_CheckCodeCtr.SetSelectedIndex(1);
-            iscode = false;
+            isCodeSent = false;
             m_PhoneInput.SetInputType(UITextInput.InputType.Phone);
             m_CheckInput.SetInputType(UITextInput.InputType.CheckCode);
 
@@ -220,11 +219,11 @@ namespace melnera
         /// Starts a 60 second resend countdown on the code input and switches the controller to the
         /// countdown state.
         /// </summary>
-        public void RefrashTime()
+        public void RefreshTime()
         {
             m_CheckInput.SetTextTime(60);
             m_CheckCodeCtr.SetSelectedIndex(0);
-            iscode = true;
+            isCodeSent = true;
         }
 
 
@@ -234,22 +233,20 @@ namespace melnera
         /// </summary>
         private void OnAgreementBtn()
         {
-            string str = string.Concat(4, ",", 0);
-            GameEntry.FairyGUI.OpenView(UIView.HorizontalAgree, str);
+            GameEntry.FairyGUI.OpenView(UIView.HorizontalAgree, string.Concat(UIView.Login, ",", (int)DocumentType.Agreement));
         }
 
         private void OnAgreePrivacyBtn()
         {
             //水平文件悬浮层
-            string str = string.Concat(4, ",", 1);
-            GameEntry.FairyGUI.OpenView(UIView.HorizontalAgree, str);
+            GameEntry.FairyGUI.OpenView(UIView.HorizontalAgree, string.Concat(UIView.Login, ",", (int)DocumentType.Privacy));
         }
 
         private void CheckPhoneRequest(bool success, ResponseInfo response, string responseId)
         {
             if (success)
             {
-                RefrashTime();
+                RefreshTime();
                 GameEntry.FairyGUI.ShowMessage("CheckPhoneSuccess");
                 GameEntry.FairyGUI.CloseView(UIView.CheckCode, true);
             }

@@ -52,7 +52,7 @@ namespace melnera
                 }
 
                 MediaPlayer mp = m_MediaPlayers[i];
-                Texture lastTxture = m_LastTextures[i];
+                Texture lastTexture = m_LastTextures[i];
                 NTexture nTexture = m_NTextures[i];
 
                 if (mp != null && mp.TextureProducer != null)
@@ -65,7 +65,7 @@ namespace melnera
 
                     // Rewraps only when a different Texture object appears, so an unchanged source
                     // costs nothing per frame.
-                    if (texture != null && texture != lastTxture)
+                    if (texture != null && texture != lastTexture)
                     {
                         m_LastTextures[i] = texture;
                         // One NTexture per slot is created once and then reloaded, so the loader

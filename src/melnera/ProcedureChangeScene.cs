@@ -112,7 +112,7 @@ namespace melnera
                     // For the logo scene, the loading view opens only when UserData is null. No
                     // controller is kept, so no progress is shown. UserData is then reset so the
                     // next logo switch checks a fresh value.
-                    GameEntry.FairyGUI.OpenView((int)UIView.SceneLoading);
+                    GameEntry.FairyGUI.OpenView(UIView.SceneLoading);
                 }
 
                 // 重置置空后续触发逻辑
@@ -121,10 +121,10 @@ namespace melnera
             else
             {
                 // 打开场景切换界面
-                GameEntry.FairyGUI.OpenView((int)UIView.SceneLoading, targetSceneId);
+                GameEntry.FairyGUI.OpenView(UIView.SceneLoading, targetSceneId);
                 // The controller is kept for RefreshProgress. If the view does not return a
                 // SceneLoadingViewController, this is null and progress updates are skipped.
-                m_SceneLoadingVC = GameEntry.FairyGUI.GetViewController((int)UIView.SceneLoading) as SceneLoadingViewController;
+                m_SceneLoadingVC = GameEntry.FairyGUI.GetViewController(UIView.SceneLoading) as SceneLoadingViewController;
             }
             
             // 预加载场景资源
@@ -142,7 +142,7 @@ namespace melnera
             {
                 // Passing this as userData lets the handlers below ignore scene load events
                 // started by anyone else.
-                GameEntry.Scene.LoadScene(sceneAssetName, 0, this);
+                GameEntry.Scene.LoadScene(sceneAssetName, Constant.AssetPriority.SceneAsset, this);
             }
 
             TimeTest("转场初始化");
@@ -159,7 +159,7 @@ namespace melnera
             
             // The loading view is closed before the target procedure starts, so the loading view
             // is not left open over the new scene.
-            GameEntry.FairyGUI.CloseView((int)UIView.SceneLoading);
+            GameEntry.FairyGUI.CloseView(UIView.SceneLoading);
             m_SceneLoadingVC = null;
             OpenUI();
             // The row's Procedure value is a namespace-qualified name without an assembly, so

@@ -96,7 +96,7 @@ namespace melnera
             {
                 CheckVersionWindowController.Instance().Start();
                 CheckVersionWindowController.Instance().SetContent(versionInfo.LatestGameVersion, versionInfo.UpdateContent);
-                CheckVersionWindowController.Instance().OnClick(() =>
+                CheckVersionWindowController.Instance().SetCallbacks(() =>
                 {
                     GameEntry.app.OpenWebURL(versionInfo.GameUpdateUrl);
                     UnityGameFramework.Runtime.GameEntry.Shutdown(ShutdownType.Quit);

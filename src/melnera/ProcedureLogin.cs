@@ -12,7 +12,7 @@ namespace melnera
             base.OnEnter(procedureOwner);
             if (string.IsNullOrEmpty(GameEntry.Setting.GetString("Token")))
             {
-                GameEntry.FairyGUI.OpenView(4);
+                GameEntry.FairyGUI.OpenView(UIView.Login);
             }
             else
             {
@@ -20,7 +20,7 @@ namespace melnera
                 // The handler is registered before the request is posted so the response has a
                 // receiver.
                 GameEntry.webRequest.RegisterWebRequest(WebUrlDefine.PhoneLogin, PhoneLogin);
-                GameEntry.webRequest.PostJson(WebUrlDefine.PhoneLogin, UtilityExtension.Pack(phone, 1));
+                GameEntry.webRequest.PostJson(WebUrlDefine.PhoneLogin, UtilityExtension.Pack(phone, (int)CSIdentifier.IdentifierStudent));
             }
             // Registered in both branches. The card request is only sent from PhoneLogin after a
             // successful login.
@@ -48,7 +48,7 @@ namespace melnera
                 {
                     GameEntry.FairyGUI.CloseAllViews();
                     GameEntry.FairyGUI.CloseAllWindows();
-                    GameEntry.FairyGUI.OpenView(32, cardsInfos);
+                    GameEntry.FairyGUI.OpenView(UIView.SelectCourse, cardsInfos);
                     return;
                 }
             }
@@ -57,8 +57,8 @@ namespace melnera
             GameEntry.orientation.SwtichOrientation(false, () => {
                 GameEntry.FairyGUI.CloseAllViews();
                 GameEntry.FairyGUI.CloseAllWindows();
-                GameEntry.FairyGUI.CloseView(29); // 销毁登录FairyGUI缓存
-                GameEntry.FairyGUI.OpenView(8); // 打开选课界面
+                GameEntry.FairyGUI.CloseView(UIView.Loading); // 销毁登录FairyGUI缓存
+                GameEntry.FairyGUI.OpenView(UIView.HomePage); // 打开选课界面
             });
         }
 
@@ -74,7 +74,7 @@ namespace melnera
             }
             else
             {
-                GameEntry.FairyGUI.OpenView(4);
+                GameEntry.FairyGUI.OpenView(UIView.Login);
             }
         }
     }

@@ -86,7 +86,7 @@ namespace melnera
 			}
 			if (SplashViewController.Instance().IsClose)
 			{
-				SplashViewController.Instance().Destory();
+				SplashViewController.Instance().Destroy();
 				ChangeState<ProcedureLogin>(procedureOwner);
 			}
 		}

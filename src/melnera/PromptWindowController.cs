@@ -28,7 +28,7 @@ namespace melnera
         public string content;
         public string cancelBtnName;
         public string sureBtnName;
-        public PropmType propmType;
+        public PropmType promptType;
     }
 
     /// <summary>
@@ -117,16 +117,16 @@ namespace melnera
         /// <summary>
         /// 初始化弹窗
         /// </summary>
-        public void InitPromp(PropmInfo propmInfo, GameFrameworkAction sureCallback = null, GameFrameworkAction cancelCallback = null)
+        public void InitPromp(PropmInfo promptInfo, GameFrameworkAction sureCallback = null, GameFrameworkAction cancelCallback = null)
         {
             // Both titles are filled because the Type controller decides which layout is shown.
-            m_TitleTxt.text = propmInfo.titleName;
-            m_CommonTitle.text = propmInfo.titleName;
-            m_ContentTxt.text = propmInfo.content;
-            m_CancelBtn.text = propmInfo.cancelBtnName;
-            m_TypeCtr.SetSelectedIndex((int)propmInfo.propmType);
+            m_TitleTxt.text = promptInfo.titleName;
+            m_CommonTitle.text = promptInfo.titleName;
+            m_ContentTxt.text = promptInfo.content;
+            m_CancelBtn.text = promptInfo.cancelBtnName;
+            m_TypeCtr.SetSelectedIndex((int)promptInfo.promptType);
             // IgnoreBtn gets the sure label but is wired to the cancel callback.
-            m_IgnoreBtn.text = propmInfo.sureBtnName;
+            m_IgnoreBtn.text = promptInfo.sureBtnName;
             m_SureCallback = sureCallback;
             m_CancelCallback = cancelCallback;
         }

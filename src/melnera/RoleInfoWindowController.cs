@@ -23,7 +23,7 @@ namespace melnera
         private Controller m_headCtr;
         private GButton m_addBtn;
         private GLoader m_headLoader;
-        private Texture2D m_headTextrue;
+        private Texture2D m_headTexture;
         private RoleDataService m_RoleDataService;
         private Controller m_BoyCtr;
         private Controller m_GirlCtr;
@@ -85,7 +85,7 @@ namespace melnera
             m_addBtn.onClick.Add(OnHeadBtnClick);
             m_BoyBtn.onClick.Add(OnBoyBtnClick);
             m_GirlBtn.onClick.Add(OnGirlBtnClick);
-            m_IgnoreBtn.onClick.Add(OnIgnorBtnClick);
+            m_IgnoreBtn.onClick.Add(OnIgnoreBtnClick);
             m_GoOnBtn.onClick.Add(OnGotoBtnClick);
         }
 
@@ -100,7 +100,7 @@ namespace melnera
             m_addBtn.onClick.Remove(OnHeadBtnClick);
             m_BoyBtn.onClick.Remove(OnBoyBtnClick);
             m_GirlBtn.onClick.Remove(OnGirlBtnClick);
-            m_IgnoreBtn.onClick.Remove(OnIgnorBtnClick);
+            m_IgnoreBtn.onClick.Remove(OnIgnoreBtnClick);
             m_GoOnBtn.onClick.Remove(OnGotoBtnClick);
         }
         private void RegistRequestSetHead(bool success, ResponseInfo responseInfo, string responseId)
@@ -144,9 +144,9 @@ namespace melnera
             GameEntry.photo.StartPickImage(false, delegate (Texture2D texture, string path) {
                 m_headLoader.texture = new NTexture(texture);
                 m_headCtr.selectedIndex = 1;
-                m_headTextrue = texture;
+                m_headTexture = texture;
                 // The picked texture is encoded as PNG and posted as a form field named "file".
-                byte[] bytes = m_headTextrue.EncodeToPNG();
+                byte[] bytes = m_headTexture.EncodeToPNG();
                 WWWForm form = new WWWForm();
                 form.AddBinaryData("file", bytes);
                 webRequest.PostForm(WebUrlDefine.RoleSetHead, form);
@@ -155,7 +155,7 @@ namespace melnera
         /// <summary>
         /// Skip sends no profile and only requests the card list.
         /// </summary>
-        private void OnIgnorBtnClick()
+        private void OnIgnoreBtnClick()
         {
             GameEntry.webRequest.Get(WebUrlDefine.GetCardsInfo, UtilityExtension.Pack(m_RoleDataService.loginData.identityId));
         }

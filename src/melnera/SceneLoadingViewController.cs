@@ -13,7 +13,7 @@ namespace melnera
         #region Fields
         GSlider ui_LoadingPG;
         GComponent ui_TopImg;
-        GComponent ui_ButtonImg;
+        GComponent ui_BottomImg;
         Controller ui_StateCtrl;
         GComponent ui_CenterComp;
 
@@ -36,11 +36,11 @@ namespace melnera
             // at the midpoint, so together they cover the screen.
             ui_TopImg.width = GRoot.inst.width;
             ui_TopImg.height = GRoot.inst.height / 2;
-            ui_ButtonImg = View.GetChild("Comp_Bottom").asCom;
-            ui_ButtonImg.width = GRoot.inst.width;
-            ui_ButtonImg.height = GRoot.inst.height / 2;
+            ui_BottomImg = View.GetChild("Comp_Bottom").asCom;
+            ui_BottomImg.width = GRoot.inst.width;
+            ui_BottomImg.height = GRoot.inst.height / 2;
             ui_TopImg.y = 0;
-            ui_ButtonImg.y = GRoot.inst.height / 2;
+            ui_BottomImg.y = GRoot.inst.height / 2;
             ui_CenterComp = View.GetChild("Comp_Center").asCom;
             ui_CenterComp.visible = true;
 
@@ -106,7 +106,7 @@ namespace melnera
         {
             ui_LoadingPG = null;
             ui_TopImg = null;
-            ui_ButtonImg = null;
+            ui_BottomImg = null;
             ui_StateCtrl = null;
             ui_CenterComp = null;
             base.OnDestroy();
@@ -118,7 +118,7 @@ namespace melnera
             ui_TopImg.TweenMoveY(0, 1).SetEase(EaseType.SineOut);
             // The callback runs only after the bottom tween ends; both tweens take 1 second, so
             // the doors have met by then.
-            ui_ButtonImg.TweenMoveY(GRoot.inst.height / 2, 1).SetEase(EaseType.SineOut).OnComplete(()=> {
+            ui_BottomImg.TweenMoveY(GRoot.inst.height / 2, 1).SetEase(EaseType.SineOut).OnComplete(()=> {
 				if (completeCallback != null)
                 {
                     completeCallback();
@@ -134,7 +134,7 @@ namespace melnera
             // Opening moves the top panel up by its own height and the bottom panel to the root
             // height, off both edges.
             ui_TopImg.TweenMoveY(-ui_TopImg.height, 1).SetEase(EaseType.SineOut);
-            ui_ButtonImg.TweenMoveY(GRoot.inst.height, 1).SetEase(EaseType.SineOut).OnComplete(()=>
+            ui_BottomImg.TweenMoveY(GRoot.inst.height, 1).SetEase(EaseType.SineOut).OnComplete(()=>
             {
                 if (completeCallback != null)
                 {
@@ -142,7 +142,7 @@ namespace melnera
                 }
                 // The view closes itself once the open animation finishes and the callback has
                 // run.
-                GameEntry.FairyGUI.CloseView(2, true);
+                GameEntry.FairyGUI.CloseView(UIView.SceneLoading, true);
             });
 
         }

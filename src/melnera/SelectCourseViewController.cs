@@ -43,7 +43,7 @@ namespace melnera
         GButton ui_SaveBtn;
         GList ui_SelectLvLst;
         GGroup ui_LevelSelectGroup;
-        GGroup ui_CouseLvGroup;
+        GGroup ui_CourseLvGroup;
         #endregion
         private SelectType m_SelectType = SelectType.None;
         /// <summary>
@@ -55,7 +55,7 @@ namespace melnera
         /// <summary>
         /// Indexed by position in the level list, so only the first three levels get an age label.
         /// </summary>
-        string[] lessonAgeIno = new string[] { "3-6", "6-9", "9-12" };
+        string[] lessonAgeInfo = new string[] { "3-6", "6-9", "9-12" };
         private List<CardsInfo> m_CardsInfoLst;
         private int m_CurSelectIndex = 0;
 
@@ -91,8 +91,8 @@ namespace melnera
             ui_LevelSelectGroup = View.GetChild("LevelSelectGroup").asGroup;
             ui_LevelSelectGroup.visible = false;
 
-            ui_CouseLvGroup = View.GetChild("CouseLvGroup").asGroup;
-            ui_CouseLvGroup.visible = false;
+            ui_CourseLvGroup = View.GetChild("CouseLvGroup").asGroup;
+            ui_CourseLvGroup.visible = false;
             ui_SelectStuAgeLst.itemRenderer = this.OnStuAgeRenderer;
             ui_SelectSchAgeLst.itemRenderer = this.OnSchAgeRenderer;
 
@@ -156,22 +156,22 @@ namespace melnera
                 m_MessageCount++;
                 if(m_MessageCount == m_AgeItems.Count)
                 {
-                    if (!GameEntry.FairyGUI.HasViewController(29))
+                    if (!GameEntry.FairyGUI.HasViewController(UIView.Loading))
                     {
-                        GameEntry.FairyGUI.OpenView(29);
+                        GameEntry.FairyGUI.OpenView(UIView.Loading);
                     }
                     // A 5-second simulated load runs; when its timer fires, orientation switches
                     // and the views are replaced by view 8.
                     int time = 5;
-                    GameEntry.FairyGUI.GetView<LoadingViewController>(29).ShowSimulatelLoading(time);
+                    GameEntry.FairyGUI.GetView<LoadingViewController>(UIView.Loading).ShowSimulatedLoading(time);
                     Timers.inst.Add(time, 1, delegate (object o)
                     {
-                        GameEntry.orientation.SwtichOrientation(false, new UtilityModuleAction(()=> { 
+                        GameEntry.orientation.SwtichOrientation(false, ()=> { 
                             GameEntry.FairyGUI.CloseAllViews();
                             GameEntry.FairyGUI.CloseAllWindows();
-                            GameEntry.FairyGUI.CloseView(29, true);
-                            GameEntry.FairyGUI.OpenView(8);
-                        }));
+                            GameEntry.FairyGUI.CloseView(UIView.Loading, true);
+                            GameEntry.FairyGUI.OpenView(UIView.HomePage);
+                        });
                     });
                 }
             }
@@ -225,7 +225,7 @@ namespace melnera
             int stuAge = m_StuAge[index];
             // The new age is stored without changing the previous select type; m_SelectType is
             // updated afterwards.
-            CalCouseLevel(stuAge, -1, SelectType.None);
+            CalCourseLevel(stuAge, -1, SelectType.None);
             m_SelectType = SelectType.StuAge;
             for (int i = 0; i < m_SchAge.Length; i++)
             {
@@ -256,7 +256,7 @@ namespace melnera
             ui_SelectSchAgeLst.SetSelect(comp);
             int index = ui_SelectSchAgeLst.CurSelecteIndex;
             int schAge = m_SchAge[index];
-            CalCouseLevel(-1, schAge, m_SelectType);
+            CalCourseLevel(-1, schAge, m_SelectType);
             m_SelectType = SelectType.SchAge;
             bool light = false;
             for (int i = 0; i < m_StuAge.Length; i++)
@@ -293,7 +293,7 @@ namespace melnera
             // the card changes.
             LessonLv lessonLv = m_CardsInfoLst[m_CurCardIndex].courseList[index];
             ui_LevelInfo.SetVar("value", lessonLv.orderfield.ToString()).FlushVars();
-            ui_AgeInfo.SetVar("value", index < lessonAgeIno.Length ? lessonAgeIno[index] : string.Empty).FlushVars();
+            ui_AgeInfo.SetVar("value", index < lessonAgeInfo.Length ? lessonAgeInfo[index] : string.Empty).FlushVars();
         }
 
         void OnSelectLvItemClick(EventContext context)
@@ -312,8 +312,7 @@ namespace melnera
         /// </summary>
         void StartStudy()
         {
-            bool flag = CheckIfTip();
-            if (!flag)
+            if (!CheckIfTip())
             {
                 QuestSelectCourse();
             }
@@ -325,8 +324,7 @@ namespace melnera
         /// </summary>
         void GoOn()
         {
-            bool flag = CheckIfTip();
-            if (flag)
+            if (CheckIfTip())
             {
                 return;
             }
@@ -427,7 +425,7 @@ namespace melnera
         /// Arguments of -1 or None keep the stored value, so each list click updates only its own
         /// field.
         /// </summary>
-        void CalCouseLevel(int stuAge = -1, int schAge = -1, SelectType selectType = SelectType.None)
+        void CalCourseLevel(int stuAge = -1, int schAge = -1, SelectType selectType = SelectType.None)
         {
             AgeItem age = m_AgeItems[m_CurCardIndex];
             if (stuAge != -1)
@@ -470,7 +468,7 @@ namespace melnera
                 }
                 age.courseLv = courseLv < 0 ? 0 : courseLv;
                 ui_SelectLvInfo.SetVar("value", age.courseLv.ToString()).FlushVars();
-                ui_CouseLvGroup.visible = true;
+                ui_CourseLvGroup.visible = true;
             }
         }
 
@@ -482,12 +480,12 @@ namespace melnera
             if (stuAge != -1 && age.stuAge == stuAge)
             {
                 age.stuAge = -1;
-                ui_CouseLvGroup.visible = false;
+                ui_CourseLvGroup.visible = false;
             }
             if (schAge != -1 && age.schAge == schAge)
             {
                 age.schAge = -1;
-                ui_CouseLvGroup.visible = false;
+                ui_CourseLvGroup.visible = false;
             }
         }
 
@@ -499,16 +497,16 @@ namespace melnera
         {
             // Cards after the current one; for 3 cards at index 0 it is 2, and at 0 the Start
             // button replaces Go On.
-            int remainNnm = m_AgeItems.Count - m_CurCardIndex - 1;
-            ui_RemainCourse.visible = remainNnm > 0;
-            ui_RemainCourse.SetVar("count", remainNnm.ToString()).FlushVars();
+            int remainNum = m_AgeItems.Count - m_CurCardIndex - 1;
+            ui_RemainCourse.visible = remainNum > 0;
+            ui_RemainCourse.SetVar("count", remainNum.ToString()).FlushVars();
             ui_Content.SetVar("type", m_CardsInfoLst[m_CurCardIndex].productName).FlushVars();
-            ui_StartBtn.visible = remainNnm == 0;
-            ui_GoOnBtn.visible = remainNnm > 0;
+            ui_StartBtn.visible = remainNum == 0;
+            ui_GoOnBtn.visible = remainNum > 0;
             ui_BackBtn.visible = m_CurCardIndex > 0;
 
             AgeItem curAge = m_AgeItems[m_CurCardIndex];
-            ui_CouseLvGroup.visible = curAge.stuAge != -1 && curAge.schAge != -1;
+            ui_CourseLvGroup.visible = curAge.stuAge != -1 && curAge.schAge != -1;
             m_SelectType = curAge.selectType;
             ui_SelectLvInfo.SetVar("value", curAge.courseLv.ToString()).FlushVars();
 

@@ -64,7 +64,7 @@ namespace melnera
             ui_AgreePrivacyBut.onClick.Add(OnAgreePrivacyBtn);
             // Volume is applied only when the grip is released, not on every drag step.
             ui_MusicSlider.onGripTouchEnd.Add(OnMusicSlider);
-            ui_UIMusicSlider.onGripTouchEnd.Add(OnUIOnMusicSlider);
+            ui_UIMusicSlider.onGripTouchEnd.Add(OnUIMusicSlider);
         }
         protected override void RemoveEventListener()
         {
@@ -78,7 +78,7 @@ namespace melnera
             ui_AgreementBtn.onClick.Remove(OnAgreementBtn);
             ui_AgreePrivacyBut.onClick.Remove(OnAgreePrivacyBtn);
             ui_MusicSlider.onGripTouchEnd.Remove(OnMusicSlider);
-            ui_UIMusicSlider.onGripTouchEnd.Remove(OnUIOnMusicSlider);
+            ui_UIMusicSlider.onGripTouchEnd.Remove(OnUIMusicSlider);
         }
         private void OnCloseBtn()
         {
@@ -151,7 +151,7 @@ namespace melnera
             var value = (float)ui_MusicSlider.value / 100;
             GameEntry.Sound.SetVolume("Music", value);
         }
-        private void OnUIOnMusicSlider()
+        private void OnUIMusicSlider()
         {
             var value = (float)ui_UIMusicSlider.value / 100;
             // The one interface slider drives the UISound and Sound groups and the FairyGUI click

@@ -34,7 +34,7 @@ namespace melnera
         /// <summary>
         /// Asset loaded by PlayBgMusic, held so that StopBgMusic can unload it.
         /// </summary>
-        private static System.Object m_object;
+        private static System.Object m_BgMusicAsset;
 
         #region 背景音乐
 
@@ -61,7 +61,7 @@ namespace melnera
             playSoundParams.VolumeInSoundGroup = 1f;
             playSoundParams.FadeInSeconds = FadeVolumeDuration;
             playSoundParams.SpatialBlend = 0f;
-            s_MusicSerialId = soundComponent.PlaySound(AssetUtility.GetSoundAsset(musicId, "Music"), "Music", 20, playSoundParams, null, userData);
+            s_MusicSerialId = soundComponent.PlaySound(AssetUtility.GetSoundAsset(musicId, "Music"), "Music", Constant.AssetPriority.MusicAsset, playSoundParams, null, userData);
             return s_MusicSerialId;
         }
 
@@ -110,7 +110,7 @@ namespace melnera
 
         #region 音效
 
-        public static int PlaySound(this SoundComponent soundComponent, int soundId, string soundFloder = "Sound", bool isLoop = false, Entity bindingEntity = null, object userData = null)
+        public static int PlaySound(this SoundComponent soundComponent, int soundId, string soundFolder = "Sound", bool isLoop = false, Entity bindingEntity = null, object userData = null)
         {
             // An id of 0 means no sound: nothing plays and 0 is returned.
             if (soundId == 0)
@@ -124,7 +124,7 @@ namespace melnera
             // UISound and CGSound folders get high priority, all others the lowest. For the group,
             // only the "Sound" folder uses the Sound group, and every other folder, CGSound
             // included, plays in UISound.
-            if (soundFloder == "UISound" || soundFloder == "CGSound")
+            if (soundFolder == "UISound" || soundFolder == "CGSound")
             {
                 playSoundParams.Priority = (int)ESoundPriority.High;
             }
@@ -132,7 +132,7 @@ namespace melnera
             {
                 playSoundParams.Priority = (int)ESoundPriority.Last;
             }
-            return soundComponent.PlaySound(AssetUtility.GetSoundAsset(soundId, soundFloder), soundFloder == "Sound" ? "Sound" : "UISound", 30, playSoundParams);
+            return soundComponent.PlaySound(AssetUtility.GetSoundAsset(soundId, soundFolder), soundFolder == "Sound" ? "Sound" : "UISound", Constant.AssetPriority.SoundAsset, playSoundParams);
         }
         #endregion
 
@@ -290,11 +290,11 @@ namespace melnera
 
                 GameEntry.Resource.LoadAsset(musicAssetName, new LoadAssetCallbacks((assetName, asset, duration, userData) =>
                 {
-                    m_object = asset;
+                    m_BgMusicAsset = asset;
                     if (m_SoundAgentHelper != null)
                     {
                         m_SoundAgentHelper.SetSoundAsset(asset as AudioClip);
-                        m_SoundAgentHelper.Play(1);
+                        m_SoundAgentHelper.Play(FadeVolumeDuration);
                     }
                 }));
             }
@@ -303,15 +303,15 @@ namespace melnera
         public static void StopBgMusic(this SoundComponent soundComponent)
         {
             // Releases the clip from the last PlayBgMusic load before stopping the agent.
-            if (m_object != null)
+            if (m_BgMusicAsset != null)
             {
-                GameEntry.Resource.UnloadAsset(m_object);
-                m_object = null;
+                GameEntry.Resource.UnloadAsset(m_BgMusicAsset);
+                m_BgMusicAsset = null;
             }
 
             if (m_SoundAgentHelper != null)
             {
-                m_SoundAgentHelper.Stop(1);
+                m_SoundAgentHelper.Stop(FadeVolumeDuration);
             }
         }
 

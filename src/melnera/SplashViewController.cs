@@ -11,14 +11,14 @@ namespace melnera
     public class SplashViewController : ViewControllerBase
     {
         /// <summary>
-        /// Holds one instance at a time; Destory clears it so the next Instance call builds a fresh
+        /// Holds one instance at a time; Destroy clears it so the next Instance call builds a fresh
         /// one.
         /// </summary>
         private static SplashViewController m_Instance;
 
         private GComponent m_View;
         private GButton commBut;
-        private GTextField gText;
+        private GTextField countText;
 
         public bool IsClose = false;
 
@@ -44,7 +44,7 @@ namespace melnera
 
             commBut = m_View.GetChild("commBut").asButton;
             commBut.onClick.Add(_onTiaoguoClick);
-            gText = commBut.GetChild("minText").asTextField;
+            countText = commBut.GetChild("minText").asTextField;
 
             // Fires SplashEnd once a second, m_RepeatCount times, so a count of 2 shows 1 and then
             // 0.
@@ -61,7 +61,7 @@ namespace melnera
             IsClose = true;
         }
 
-        public void Destory()
+        public void Destroy()
         {
             m_View.Dispose();
             m_View = null;
@@ -73,15 +73,14 @@ namespace melnera
 
             // The package assets are unloaded before the package is removed, so a later Start has
             // to add the package again.
-            UIPackage pkg = UIPackage.GetByName("SplashPackage");
-            pkg.UnloadAssets();
+            UIPackage.GetByName("SplashPackage").UnloadAssets();
             UIPackage.RemovePackage("SplashPackage");
         }
 
         private void SplashEnd(object o)
         {
             m_RepeatCount = m_RepeatCount - 1;
-            gText.SetVar("value", m_RepeatCount.ToString()).FlushVars();
+            countText.SetVar("value", m_RepeatCount.ToString()).FlushVars();
             // IsClose turns true on the first tick, not only when the count reaches zero.
             IsClose = true;
         }

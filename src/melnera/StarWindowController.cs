@@ -11,7 +11,7 @@ namespace melnera
     /// </summary>
     public class StarWindowController : WindowControllerBase
     {
-        private GGroup group;
+        private GGroup m_EmptyGroup;
         private GButton ui_CloseBtn;
         private GList ui_ContentLst;
         private List<StarInfo> m_ContentLstSum = new List<StarInfo>();
@@ -20,8 +20,8 @@ namespace melnera
         /// <summary>
         /// Page size sent with each request.
         /// </summary>
-        readonly int curNums = 3;
-        private int m_curentPage;
+        readonly int pageSize = 3;
+        private int m_currentPage;
         private bool m_requestIng;
         private UIListRefresh m_UIListRefresh;
 
@@ -30,8 +30,8 @@ namespace melnera
         public override void OnInit(object userData)
         {
             base.OnInit(userData);
-            group = View.GetChild("GroupStar").asGroup;
-            group.visible = false;
+            m_EmptyGroup = View.GetChild("GroupStar").asGroup;
+            m_EmptyGroup.visible = false;
             ui_CloseBtn = View.GetChild("CloseBtn").asButton;
             ui_ContentLst = View.GetChild("ContentLst").asList;
             ui_ContentLst.itemRenderer = RenderListItem;
@@ -41,7 +41,7 @@ namespace melnera
 
             webRequest = GameEntry.webRequest;
 
-            SendMessage();
+            RequestNextPage();
         }
         private void OnPullDownToRefresh()
         {
@@ -52,7 +52,7 @@ namespace melnera
             base.AddEventListener();
             ui_ContentLst.scrollPane.onPullUpRelease.Add(OnPullUpToRefresh);
             ui_CloseBtn.onClick.Add(CloseStarBtn);
-            webRequest.RegisterWebRequest(WebUrlDefine.StarInfo, RegistRequestStuInfo);
+            webRequest.RegisterWebRequest(WebUrlDefine.StarInfo, RegistRequestStarInfo);
         }
         protected override void RemoveEventListener()
         {
@@ -70,13 +70,13 @@ namespace melnera
         }
         private void OnPullUpToRefresh()
         {
-            SendMessage();
+            RequestNextPage();
 
             m_UIListRefresh = ui_ContentLst.scrollPane.footer as UIListRefresh;
             ui_ContentLst.scrollPane.LockFooter(m_UIListRefresh.sourceHeight);
             m_UIListRefresh.SetIsRefresh(true);
         }
-        private void SendMessage()
+        private void RequestNextPage()
         {
 
             // Only one request is in flight at a time; the flag is cleared when its reply or
@@ -93,12 +93,12 @@ namespace melnera
             if (m_cSStarInfo == null)
             {
                 m_cSStarInfo = new CSStarInfo();
-                m_cSStarInfo.size = curNums;
+                m_cSStarInfo.size = pageSize;
                 m_cSStarInfo.stuId = GameEntry.DataService.GetDataService<RoleDataService>().loginData.identityId;
             }
 
 
-            m_cSStarInfo.page = m_curentPage;
+            m_cSStarInfo.page = m_currentPage;
 
 
 
@@ -108,9 +108,9 @@ namespace melnera
 
             // The page counter moves on when the request is sent, so pages go 0, 1, 2 in order of
             // pulls.
-            m_curentPage = m_curentPage + 1;
+            m_currentPage = m_currentPage + 1;
         }
-        private void RegistRequestStuInfo(bool success, ResponseInfo responseInfo, string responseId)
+        private void RegistRequestStarInfo(bool success, ResponseInfo responseInfo, string responseId)
         {
             if (success)
             {
@@ -120,7 +120,7 @@ namespace melnera
                 m_ContentLst = listdata.content.OrderByDescending(x => x.createdTime).ToList();
                 if (m_ContentLst.Count != 0)
                 {
-                    group.visible = false;
+                    m_EmptyGroup.visible = false;
                     m_ContentLstSum.AddRange(m_ContentLst);
                     ui_ContentLst.numItems = m_ContentLstSum.Count;
                 }
@@ -130,7 +130,7 @@ namespace melnera
                     // later page leaves the loaded rows in place.
                     if (m_ContentLstSum.Count == 0)
                     {
-                        group.visible = true;
+                        m_EmptyGroup.visible = true;
                         ui_ContentLst.numItems = 0;
                     }
                 }
@@ -138,7 +138,7 @@ namespace melnera
             else
             {
                 // The failed page is asked for again on the next pull.
-                m_curentPage = m_curentPage - 1;
+                m_currentPage = m_currentPage - 1;
             }
 
             m_requestIng = false;
@@ -163,17 +163,17 @@ namespace melnera
             GTextField contentTxt = item.GetChild("Content").asTextField;
             GTextField starTxt = item.GetChild("starTxt").asTextField;
             GTextField pointTxt = item.GetChild("pointTxt").asTextField;
-            var dataTime = DateTimeUtility.ConvertMillisecondsToDateTime(dataSource.createdTime);
+            var dateTime = DateTimeUtility.ConvertMillisecondsToDateTime(dataSource.createdTime);
 
 
             // Month, day, minute and second are padded to two digits, so 5 becomes "05"; the hour
             // is not padded.
-            yearTxt.SetVar("year", dataTime.Year.ToString())
-                        .SetVar("month", dataTime.Month > 9 ? dataTime.Month.ToString() : "0" + dataTime.Month.ToString())
-                        .SetVar("day", dataTime.Day > 9 ? dataTime.Day.ToString() : "0" + dataTime.Day.ToString()).FlushVars();
-            hourTxt.SetVar("hour", dataTime.Hour.ToString())
-                .SetVar("minter", dataTime.Minute > 9 ? dataTime.Minute.ToString() : "0" + dataTime.Minute.ToString())
-                .SetVar("second", dataTime.Second > 9 ? dataTime.Second.ToString() : "0" + dataTime.Second.ToString()).FlushVars();
+            yearTxt.SetVar("year", dateTime.Year.ToString())
+                        .SetVar("month", dateTime.Month > 9 ? dateTime.Month.ToString() : "0" + dateTime.Month.ToString())
+                        .SetVar("day", dateTime.Day > 9 ? dateTime.Day.ToString() : "0" + dateTime.Day.ToString()).FlushVars();
+            hourTxt.SetVar("hour", dateTime.Hour.ToString())
+                .SetVar("minter", dateTime.Minute > 9 ? dateTime.Minute.ToString() : "0" + dateTime.Minute.ToString())
+                .SetVar("second", dateTime.Second > 9 ? dateTime.Second.ToString() : "0" + dateTime.Second.ToString()).FlushVars();
             contentTxt.text = dataSource.content;
             starTxt.text = "+" + dataSource.stars;
             pointTxt.visible = false;

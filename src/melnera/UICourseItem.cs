@@ -13,7 +13,7 @@ namespace melnera
 
 		private GTextField ui_CourseName;
 		private GTextField ui_CourseNumber;
-		private GTextField ui_Lever;
+		private GTextField ui_Level;
 		private UIHead    ui_Head;
 		private GTextField ui_TeacherName;
 		private GTextField ui_TeacherAge;
@@ -27,35 +27,35 @@ namespace melnera
 		private Controller m_IsWeekCtr;//是否整周
 		private CourseInfo m_CourseInfo;
 
-		private GComponent loaderimage; //裁剪
-		private GTextField ui_counrseName;
+		private GComponent imageShade; //裁剪
+		private GTextField ui_courseText;
 		private Controller m_bgState;
 		private int        courseType=0;//课程类型
 		private int reviewCount; //课程复习次数
-		private Controller NoCouseState;
+		private Controller NoCourseState;
 
 
 		public override void ConstructFromXML(FairyGUI.Utils.XML cxml)
 		{
 			base.ConstructFromXML(cxml);
 
-			loaderimage = GetChild("Imageshade").asCom;
-			ui_ico = loaderimage.GetChild("loaderImage").asLoader;
+			imageShade = GetChild("Imageshade").asCom;
+			ui_ico = imageShade.GetChild("loaderImage").asLoader;
 			ui_titleImage = GetChild("titleImage").asLoader;
 			ui_TodayTitleImage = GetChild("todaytitleImage").asImage;
 			ui_CourseName = GetChild("courseName").asTextField;
 			ui_CourseNumber = GetChild("CourseNumber").asTextField;
-			ui_Lever=GetChild("Level").asTextField;
+			ui_Level=GetChild("Level").asTextField;
 			ui_Head = GetChild("Head") as UIHead;
 			ui_TeacherName = GetChild("TeacherName").asTextField;
-			ui_counrseName = GetChild("coursetext").asTextField; //课程名称
+			ui_courseText = GetChild("coursetext").asTextField; //课程名称
 			ui_YearTxt = GetChild("dataTime").asTextField;
 			ui_HourTxt = GetChild("HourTxt").asTextField;
 			ui_IntoBtn = GetChild("IntoBtn").asCom;
 			m_CourseStatusCtr = GetController("CourseStatusCtr");
 			m_IsWeekCtr = GetController("IsWeek");
 			m_bgState=GetController("bgState");
-			NoCouseState=GetController("NocouseState");
+			NoCourseState=GetController("NocouseState");
 
 			// The card starts in background state 0 until ShowInfo chooses a state.
 			m_bgState.SetSelectedIndex(0);
@@ -63,12 +63,12 @@ namespace melnera
 
 		}
 
-		private void overclick()
+		private void OnItemRollOver()
 		{
 			this.scale = new Vector2(1.03f,1.03f);
 		}
 
-		private void outClick()
+		private void OnItemRollOut()
 		{
 			this.scale = new Vector2(1f,1f);
 		}
@@ -85,7 +85,7 @@ namespace melnera
 			courseType = coursetype;
 			if (info.courseId<=0)
 			{
-				setCouseState(info);
+				setCourseState(info);
 				this.ui_ico.url = UIPackage.GetItemURL("HomePagePackage","bgload");
 				onRollOver.Clear();
 				onRollOut.Clear();
@@ -101,55 +101,55 @@ namespace melnera
 				{
 					if (str == "Today")
 					{
-						this.onRollOver.Set(overclick);
-						onRollOut.Set(outClick);
+						this.onRollOver.Set(OnItemRollOver);
+						onRollOut.Set(OnItemRollOut);
 						onClick.Set(() =>
 						{
 							SoundExtension.PlaySound(GameEntry.Sound,20200003,"UISound");
-							var couseTypeEvent = new CourseDetialType();
-							couseTypeEvent.lessonId = m_CourseInfo.lessonId;
-							couseTypeEvent.couseType =courseType;
-							GameEntry.FairyGUI.CloseView((int) UIView.HomePage);
-							GameEntry.FairyGUI.OpenView((int)UIView.CourseDetial,couseTypeEvent);
+							var courseDetailType = new CourseDetialType();
+							courseDetailType.lessonId = m_CourseInfo.lessonId;
+							courseDetailType.courseType =courseType;
+							GameEntry.FairyGUI.CloseView(UIView.HomePage);
+							GameEntry.FairyGUI.OpenView(UIView.CourseDetial,courseDetailType);
 						});
 					}
 					else
 					{
-						this.onRollOver.Set(overclick);
-						onRollOut.Set(outClick);
+						this.onRollOver.Set(OnItemRollOver);
+						onRollOut.Set(OnItemRollOut);
 						onClick.Set(() =>
 						{
 							SoundExtension.PlaySound(GameEntry.Sound,20200003,"UISound");
-							var couseTypeEvent = new CourseDetialType();
-							couseTypeEvent.lessonId = m_CourseInfo.lessonId;
-							couseTypeEvent.couseType =courseType;
-							GameEntry.FairyGUI.CloseView((int) UIView.HomePage);
-							GameEntry.FairyGUI.OpenView((int)UIView.CourseDetial,couseTypeEvent);
+							var courseDetailType = new CourseDetialType();
+							courseDetailType.lessonId = m_CourseInfo.lessonId;
+							courseDetailType.courseType =courseType;
+							GameEntry.FairyGUI.CloseView(UIView.HomePage);
+							GameEntry.FairyGUI.OpenView(UIView.CourseDetial,courseDetailType);
 						});
 					}
 				}
 				else
 				{
-					this.onRollOver.Set(overclick);
-					onRollOut.Set(outClick);
+					this.onRollOver.Set(OnItemRollOver);
+					onRollOut.Set(OnItemRollOut);
 					onClick.Set(() =>
 					{
 						SoundExtension.PlaySound(GameEntry.Sound,20200003,"UISound");
-						var couseTypeEvent = new CourseDetialType();
-						couseTypeEvent.lessonId = m_CourseInfo.lessonId;
-						couseTypeEvent.couseType =courseType;
-						GameEntry.FairyGUI.CloseView((int) UIView.HomePage);
-						GameEntry.FairyGUI.OpenView((int)UIView.CourseDetial,couseTypeEvent);
+						var courseDetailType = new CourseDetialType();
+						courseDetailType.lessonId = m_CourseInfo.lessonId;
+						courseDetailType.courseType =courseType;
+						GameEntry.FairyGUI.CloseView(UIView.HomePage);
+						GameEntry.FairyGUI.OpenView(UIView.CourseDetial,courseDetailType);
 					});
 				}
 
 				if (!string.IsNullOrEmpty(info.valueTitle))
 				{
-					this.ui_counrseName.text = info.valueTitle;
+					this.ui_courseText.text = info.valueTitle;
 				}
 				else
 				{
-					this.ui_counrseName.text = string.Empty;
+					this.ui_courseText.text = string.Empty;
 				}
 
 				if (courseType==0)
@@ -196,7 +196,7 @@ namespace melnera
 				
 				this.ui_TeacherName.text = info.TeacherName;
 				// The level value gets a leading space, so level 3 is shown as " 3".
-				this.ui_Lever.SetVar("level", " "+info.level).FlushVars();
+				this.ui_Level.SetVar("level", " "+info.level).FlushVars();
 				if (!string.IsNullOrEmpty(info.lessonType))
 				{
 					// The title image name is "titleimag" followed by the lesson type, for example
@@ -231,16 +231,16 @@ namespace melnera
 			m_CourseStatusCtr.SetSelectedIndex(index);
 		}
 
-		private void setCouseState(CourseInfo coursestruct)
+		private void setCourseState(CourseInfo coursestruct)
 		{
 			m_bgState.SetSelectedIndex(0);
 			if (!string.IsNullOrEmpty(coursestruct.valueTitle))
 			{
-				this.ui_counrseName.text = coursestruct.valueTitle;
+				this.ui_courseText.text = coursestruct.valueTitle;
 			}
 			else
 			{
-				this.ui_counrseName.text = string.Empty;
+				this.ui_courseText.text = string.Empty;
 			}
 
 			// courseId 0 selects IsWeek state 1, -1 selects state 2, and any other value selects

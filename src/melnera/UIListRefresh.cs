@@ -29,7 +29,7 @@ namespace melnera
 
 		public void SetIsRefresh(bool isRefresh)
 		{
-			ui_Status.selectedIndex = isRefresh ? 2 : 1;
+			ui_Status.selectedIndex = isRefresh ? (int)EListStatus.Loading : (int)EListStatus.Loaded;
 		}
 
 		public void SetStatus(EListStatus status)

@@ -12,7 +12,7 @@ namespace melnera
     public class UILiveStream : GComponent
     {
         /// <summary>
-        /// The numeric order matters: SetLiveStaus writes the enum value straight into LiveCtr as
+        /// The numeric order matters: SetLiveStatus writes the enum value straight into LiveCtr as
         /// its page index.
         /// </summary>
         public enum LiveStaus {OffLine,Live,Masking,NoPicture }
@@ -39,9 +39,9 @@ namespace melnera
 
         int m_LiveSwitchIndex;
 
-        int m_LiveVidionIndex;
+        int m_LiveVoiceIndex;
 
-        LiveStaus m_LiveStaus;
+        LiveStaus m_LiveStatus;
 
         Self m_Self;
 
@@ -50,7 +50,7 @@ namespace melnera
         /// </summary>
         Dictionary<string, Self> dictionary = new Dictionary<string, Self>();
 
-        Rect m_webCameRect;
+        Rect m_webCamRect;
 
         NTexture m_NTexture;
         NTexture m_NativeTexture;
@@ -70,30 +70,30 @@ namespace melnera
             m_LiveCtr = GetController("LiveCtr");
             m_SelfCtr = GetController("Self");
             m_LiveSwitchIndex = 0;
-            m_LiveVidionIndex = 0;
-            m_LiveStaus = LiveStaus.OffLine;
+            m_LiveVoiceIndex = 0;
+            m_LiveStatus = LiveStaus.OffLine;
             this.ui_WebCam.SetPivot(0.5f, 0.5f);
             this.ui_NativeCam.SetPivot(0.5f, 0.5f);
             // Captured from the loader size at construction, so later resizing of the loader does
             // not update it.
-            this.m_webCameRect = new Rect(0f, 0f, this.ui_WebCam.width, this.ui_WebCam.height);
+            this.m_webCamRect = new Rect(0f, 0f, this.ui_WebCam.width, this.ui_WebCam.height);
             this.m_userId = string.Empty;
             this.SetStar(0, 0);
             // NotSet means the member-change and texture callbacks leave the voice listening state
             // untouched until a button sets it.
             m_CurListenOtherVoice  = ListenOtherVoice.NotSet;
 
-            // Resetting i restarts the auto-hide countdown kept by OnTimeRepeat.
+            // Resetting m_IdleSeconds restarts the auto-hide countdown kept by OnTimeRepeat.
             m_openBtn.onClick.Add(() =>
             {
-                i = 0;
+                m_IdleSeconds = 0;
                 m_isShow.selectedIndex = 1;
             });
 
             m_voiceBtn.onClick.Add(() =>
             {
-                i = 0;
-                // Each click flips between muted and listening; LiveVidionIndex 1 marks the
+                m_IdleSeconds = 0;
+                // Each click flips between muted and listening; LiveVoiceIndex 1 marks the
                 // classmate as muted so a member-join event will not overwrite the listening
                 // state.
                 Bvoice = !Bvoice;
@@ -104,7 +104,7 @@ namespace melnera
                     GameEntry.youMe.SetListenOtherVoice(m_userId, false);
                     m_voiceBtn.asCom.GetController("c1").selectedIndex = 1;
                     m_voiceBtn.asCom.GetController("content").selectedIndex = 1;
-                    m_LiveVidionIndex = 1;
+                    m_LiveVoiceIndex = 1;
                 }
                 else
                 {
@@ -112,7 +112,7 @@ namespace melnera
                     GameEntry.youMe.SetListenOtherVoice(m_userId, true);
                     m_voiceBtn.asCom.GetController("c1").selectedIndex = 0;
                     m_voiceBtn.asCom.GetController("content").selectedIndex = 0;
-                    m_LiveVidionIndex = 0;
+                    m_LiveVoiceIndex = 0;
                 }
                 
                 m_isShow.selectedIndex = 0;
@@ -120,19 +120,19 @@ namespace melnera
 
             m_vidioBtn.onClick.Add(() =>
             {
-                i = 0;
+                m_IdleSeconds = 0;
                 // Only the turning-off path is handled here; turning back on is done by the n31
-                // button, which flips Bvidio again.
-                Bvidio = !Bvidio;
-                if (Bvidio)
+                // button, which flips Bvideo again.
+                Bvideo = !Bvideo;
+                if (Bvideo)
                 {
                     GameEntry.youMe.SetListenOtherVoice(m_userId, false);//不监听声音
                     m_voiceBtn.asCom.GetController("c1").selectedIndex = 1;
                     m_voiceBtn.asCom.GetController("content").selectedIndex = 1;
                     m_LiveSwitchIndex = 1;
-                    m_LiveVidionIndex = 1;
+                    m_LiveVoiceIndex = 1;
 
-                    this.SetLiveStaus(LiveStaus.Masking);
+                    this.SetLiveStatus(LiveStaus.Masking);
                     GetController("isVidio").selectedIndex = 1;
                     m_SelfCtr.SetSelectedIndex(0);
 
@@ -151,12 +151,12 @@ namespace melnera
                 m_voiceBtn.asCom.GetController("c1").selectedIndex = Bvoice ? 1 : 0;
                 m_voiceBtn.asCom.GetController("content").selectedIndex = Bvoice ? 1 : 0;
                 m_LiveSwitchIndex = 0;
-                m_LiveVidionIndex = Bvoice ? 1 : 0;
-                // Flips rather than clears Bvidio, so it stays in step only if this button is
+                m_LiveVoiceIndex = Bvoice ? 1 : 0;
+                // Flips rather than clears Bvideo, so it stays in step only if this button is
                 // reached after the video-off path.
-                Bvidio = !Bvidio;
+                Bvideo = !Bvideo;
                 m_SelfCtr.SetSelectedIndex(1);
-                this.SetLiveStaus(LiveStaus.Live);
+                this.SetLiveStatus(LiveStaus.Live);
                 GameEntry.youMe.ResumeVideoRender(m_userId, m_Self == Self.Self);
                 GetController("isVidio").selectedIndex = 0;
             });
@@ -174,8 +174,8 @@ namespace melnera
         /// </summary>
         void OnTimeRepeat(object o)
         {
-            i++;
-            if (i > 3)
+            m_IdleSeconds++;
+            if (m_IdleSeconds > 3)
             {
                 m_isShow.selectedIndex = 0;
             }
@@ -206,12 +206,12 @@ namespace melnera
             int height = (int)this.ui_WebCam.height;
             int iFps = 30;
             GameEntry.webCam.InitWebCam(width, height, iFps, true);
-            GameEntry.webCam.StartWebCam(delegate (WebCamTexture texture, string devcieName)
+            GameEntry.webCam.StartWebCam(delegate (WebCamTexture texture, string deviceName)
             {
                 isShow = true;
-                if (m_LiveStaus != LiveStaus.Live)
+                if (m_LiveStatus != LiveStaus.Live)
                 {
-                    SetLiveStaus(LiveStaus.Live);
+                    SetLiveStatus(LiveStaus.Live);
                 }
 
                 if (this.m_NativeTexture == null)
@@ -236,8 +236,7 @@ namespace melnera
         /// </summary>
         public void InitLiveStream(string userId, string roomId, Self self)
         {
-            bool isEmpty = string.IsNullOrEmpty(m_userId);
-            if (isEmpty == false)
+            if (!string.IsNullOrEmpty(m_userId))
             {
                 return;
             }
@@ -248,8 +247,8 @@ namespace melnera
 
             // Frees the local preview texture only when it was live; the next preview frame makes a
             // new one.
-            bool isLige = (this.m_LiveStaus == LiveStaus.Live) && (this.m_NativeTexture != null);
-            if (isLige)
+            bool isLive = (this.m_LiveStatus == LiveStaus.Live) && (this.m_NativeTexture != null);
+            if (isLive)
             {
                 this.m_NativeTexture.Dispose();
                 this.m_NativeTexture = null;
@@ -278,7 +277,7 @@ namespace melnera
             {
                 if (b)
                 {
-                    if(m_LiveVidionIndex == 0)
+                    if(m_LiveVoiceIndex == 0)
                     {
                         if (m_CurListenOtherVoice == ListenOtherVoice.Listen)
                         {
@@ -288,19 +287,19 @@ namespace melnera
                         {
                             GameEntry.youMe.SetListenOtherVoice(m_userId, false);
                         }
-                        this.SetLiveStaus(LiveStaus.NoPicture);
+                        this.SetLiveStatus(LiveStaus.NoPicture);
                     }
                 }
                 else
                 {
-                    this.SetLiveStaus(LiveStaus.OffLine);
+                    this.SetLiveStatus(LiveStaus.OffLine);
                     m_isShow.selectedIndex = 0;
                     GetController("isVidio").selectedIndex = 0;
                     m_SelfCtr.SetSelectedIndex(0);
                     Bself = false;
-                    Bvidio = false;
+                    Bvideo = false;
                     m_LiveSwitchIndex = 0;
-                    m_LiveVidionIndex = 0;
+                    m_LiveVoiceIndex = 0;
                     m_voiceBtn.asCom.GetController("c1").selectedIndex = 0;
                     m_voiceBtn.asCom.GetController("content").selectedIndex = 0;
                 }
@@ -331,9 +330,9 @@ namespace melnera
                     this.ui_WebCam.texture = this.m_NTexture;
                     // The first frame after going offline or NoPicture marks the tile Live and
                     // reapplies the listening choice.
-                    if (this.m_LiveStaus != LiveStaus.Live)
+                    if (this.m_LiveStatus != LiveStaus.Live)
                     {
-                        this.SetLiveStaus(LiveStaus.Live);
+                        this.SetLiveStatus(LiveStaus.Live);
                         if(m_CurListenOtherVoice == ListenOtherVoice.Listen)
                         {
                             GameEntry.youMe.SetListenOtherVoice(m_userId, true);
@@ -348,12 +347,12 @@ namespace melnera
         }
 
         bool Bself = false;
-        bool Bvidio = false;
+        bool Bvideo = false;
         bool Bvoice = false;
         /// <summary>
         /// Seconds since the last button press, counted by OnTimeRepeat.
         /// </summary>
-        int i = 0;
+        int m_IdleSeconds = 0;
 
         /// <summary>
         /// Passes 240 and 320 as the video and audio limits to the voice service.
@@ -365,10 +364,10 @@ namespace melnera
             GameEntry.youMe.JoinChannel(userId, roomId, maxVideo, maxAudio);
         }
 
-        void SetLiveStaus(LiveStaus liveStaus)
+        void SetLiveStatus(LiveStaus liveStatus)
         {
-            this.m_LiveStaus = liveStaus;
-            this.m_LiveCtr.SetSelectedIndex((int)liveStaus);
+            this.m_LiveStatus = liveStatus;
+            this.m_LiveCtr.SetSelectedIndex((int)liveStatus);
         }
 
         void OnLiveSwitchChange()
@@ -411,7 +410,7 @@ namespace melnera
         /// </summary>
         public void StopCapture()
         {
-            SetLiveStaus(LiveStaus.OffLine);
+            SetLiveStatus(LiveStaus.OffLine);
             m_SelfCtr.SetSelectedIndex(0);
             GetController("isVidio").selectedIndex = 0;
             m_isShow.selectedIndex = 0;
@@ -425,7 +424,7 @@ namespace melnera
             GameEntry.youMe.UnBindApplicationPase(this.OnApplicationPause);
         }
 
-        private void OnApplicationPause(bool focus)
+        private void OnApplicationPause(bool pause)
         {
         }
 

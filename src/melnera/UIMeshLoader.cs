@@ -29,10 +29,10 @@ namespace melnera
             m_loadAssetCallbacks = new LoadAssetCallbacks(OnLoadAssetSuccess, OnLoadAssetFailure);
         }
 
-        public void LoadAsset(string assetPath, Vector3 positon, Vector3 rotation, Vector3 scale)
+        public void LoadAsset(string assetPath, Vector3 position, Vector3 rotation, Vector3 scale)
         {
             this.m_AssetPath = assetPath;
-            this.m_Position = positon;
+            this.m_Position = position;
             this.m_Rotation = rotation;
             this.m_Scale = scale;
 
@@ -50,10 +50,10 @@ namespace melnera
                 return;
             }
 
-            string serialId = userData as string;
+            string requestedPath = userData as string;
             // Drops a result whose path no longer matches the latest request, for example when a
             // second model was asked for before the first arrived.
-            if (!string.IsNullOrEmpty(m_AssetPath) && !m_AssetPath.Equals(serialId))
+            if (!string.IsNullOrEmpty(m_AssetPath) && !m_AssetPath.Equals(requestedPath))
             {
                 GameEntry.Resource.UnloadAsset(asset);
                 return;
@@ -140,7 +140,7 @@ namespace melnera
             }
         }
 
-        public T GetComponet<T>()
+        public T GetComponent<T>()
         {
             // Returns the default value when no model is shown yet.
             T component = default(T);

@@ -25,7 +25,7 @@ namespace melnera
         public GTextInput textInput;
         GButton crossBtn;
 
-        private bool isChange;
+        private bool hasText;
         private string defaultTxt;
 
         Controller controller;
@@ -64,10 +64,10 @@ namespace melnera
             textTimeCtr = GetController("TextTimeCtr");
             underline = GetChild("n4").asGraph;
 
-            ui_valueCoss = GetChild("visbleCross").asGroup;
+            ui_valueCross = GetChild("visbleCross").asGroup;
             lineColor = underline.color;
             crossBtn.visible = false;
-            isChange = false;
+            hasText = false;
             textInput.color = defaultColor;
             textInput.onFocusIn.Set(() =>
             {
@@ -87,33 +87,33 @@ namespace melnera
            });
             textInput.onChanged.Set(() =>
             {
-                this.isChange = !string.IsNullOrEmpty(this.textInput.text) ;
+                this.hasText = !string.IsNullOrEmpty(this.textInput.text) ;
                 this.SetColor();
-                this.crossBtn.visible = this.isChange;
+                this.crossBtn.visible = this.hasText;
 
                 // The submit handler is re-registered on every change; Set replaces it, so only
                 // one stays.
                 textInput.onSubmit.Set(() =>
                 {
-                    this.isChange = !string.IsNullOrEmpty(this.textInput.text) ;
+                    this.hasText = !string.IsNullOrEmpty(this.textInput.text) ;
                     this.SetColor();
-                    this.crossBtn.visible = this.isChange;
+                    this.crossBtn.visible = this.hasText;
                 }
                 );
             }
             );
             crossBtn.onClick.Set(() =>
             {
-                this.isChange = false;
-                this.crossBtn.visible = this.isChange;
+                this.hasText = false;
+                this.crossBtn.visible = this.hasText;
                 this.textInput.text = string.Empty;
                 this.SetColor();
             }
             );
 
             // Leaves the group hidden; only the final assignment takes effect.
-            ui_valueCoss.visible = true;
-            ui_valueCoss.visible = false;
+            ui_valueCross.visible = true;
+            ui_valueCross.visible = false;
         }
         //输入的文本
         public string Text 
@@ -122,7 +122,7 @@ namespace melnera
             set {  this.textInput.text = value;  }
         }
 
-        GGroup ui_valueCoss;
+        GGroup ui_valueCross;
 
         public bool TimeOut
         {
@@ -142,10 +142,10 @@ namespace melnera
             textTime.SetVar("value", m_timeCount.ToString()).FlushVars();
 
             // Repeats Second times, matching the ticks needed to reach zero.
-            Timers.inst.Add(1, Second, timeSplash);
+            Timers.inst.Add(1, Second, OnCountdownTick);
         }
 
-        void timeSplash(object o)
+        void OnCountdownTick(object o)
         {
 
             textTime.SetVar("value", m_timeCount.ToString()).FlushVars();
@@ -154,20 +154,20 @@ namespace melnera
             {
                 m_timeOut = true;
                 textTimeCtr.SetSelectedIndex(0);
-                Timers.inst.Remove(timeSplash);
+                Timers.inst.Remove(OnCountdownTick);
             }
         }
 
         public override void Dispose()
         {
             m_timeOut = false;
-            Timers.inst.Remove(timeSplash);
+            Timers.inst.Remove(OnCountdownTick);
             base.Dispose();
         }
 
         public void SetColor()
         {
-            if (this.isChange)
+            if (this.hasText)
             {
                 this.textInput.color = this.changeColor;
             }
@@ -221,18 +221,18 @@ namespace melnera
             {
 
                 //数字
-                case 0:
+                case (int)InputType.Phone:
                     rex = "^[0-9]*$";
                     break;
                 //数字加字母
-                case 1:
+                case (int)InputType.CheckCode:
                     rex = "^[A-Za-z0-9]+$";
                     break;
-                case 2:
+                case (int)InputType.NameInput:
                     //中文加数字
                     rex = "^[一-龥A-Za-z0-9]+$";
                     break;
-                case 3:
+                case (int)InputType.ImageCode:
                     //数字加字母
                     rex = "^[A-Za-z0-9]+$";
                     break;

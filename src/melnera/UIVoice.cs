@@ -39,7 +39,7 @@ namespace melnera
             m_IsClose = false;
         }
 
-        public void Fun()
+        public void PlayVoiceAnimation()
         {
             leftTransition.Play();
             rightTransition.Play();
@@ -86,18 +86,18 @@ namespace melnera
         
 
         /// <summary>
-        /// Records for num seconds; action gets the bytes once, unless the view was disposed first.
+        /// Records for the given seconds; action gets the bytes once, unless the view was disposed first.
         /// </summary>
-        public void StartRecording(int num, Action<byte[]> action)
+        public void StartRecording(int seconds, Action<byte[]> action)
         {
 
-            GTween.To(0, 1, num).SetTarget(imgTime, TweenPropType.FillAmout);
+            GTween.To(0, 1, seconds).SetTarget(imgTime, TweenPropType.FillAmout);
 
-            GameEntry.devicePro.StartMicrophoneDetection(num);
+            GameEntry.devicePro.StartMicrophoneDetection(seconds);
 
             m_MicEnd = false;
 
-            Timers.inst.Add(num, 1, (o)=> {
+            Timers.inst.Add(seconds, 1, (o)=> {
                 if (!m_IsClose)
                 {
                     GameEntry.devicePro.GetMicrophoneData(

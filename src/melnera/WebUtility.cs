@@ -68,9 +68,7 @@ namespace melnera
         /// </summary>
         public static WWWForm GetNoticeForm()
         {
-            WWWForm noticeForm = new WWWForm();
-
-            return noticeForm;
+            return new WWWForm();
         }    
     }
 }

@@ -168,10 +168,10 @@ namespace melnera
 
         public void SetModelCloseImageTipsVisible(bool isVisible)
         {
-            var frameObj = View.GetChild("ModelCloseImageTips");
-            if (frameObj!=null)
+            var tipsObj = View.GetChild("ModelCloseImageTips");
+            if (tipsObj!=null)
             {
-                frameObj.visible = isVisible;
+                tipsObj.visible = isVisible;
             }
         }
 
