@@ -60,7 +60,7 @@ namespace UtilityModule
         /// <summary>
         /// 没有连接网络
         /// </summary>
-        public const int NOT_CONETCT = 404;
+        public const int NOT_CONNECT = 404;
     }
 
     /// <summary>

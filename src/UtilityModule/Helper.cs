@@ -6,7 +6,7 @@ namespace UtilityModule
     //模块运行时助手：协程
     public interface IModuleHelper
     {
-        void Coroutine(System.Collections.IEnumerator aciton);
+        void Coroutine(System.Collections.IEnumerator routine);
     }
 
     //Json序列化助手

@@ -27,7 +27,7 @@ namespace UtilityModule
     public interface IInternalNetCamUtility : INetCamUtility
     {
         void SetHelper(IModuleHelper helper);
-        void FiedUpdate();
+        void FixedUpdate();
     }
 
     public interface IInternalWebRequestUtility : IWebRequestUtility

@@ -28,7 +28,7 @@ namespace UtilityModule
         /// Exposes the WebCamTexture itself, so frames can be read without the start callback.
         /// </summary>
         WebCamTexture webCam { get; }
-        bool camStaring { get; }
+        bool camStarted { get; }
 
     }
 }

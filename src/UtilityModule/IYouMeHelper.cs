@@ -6,7 +6,7 @@ namespace UtilityModule
     public interface IYouMeHelper
     {
         //离开频道时调用
-        void LeaveChanngel();
+        void LeaveChannelAll();
         //必用
         void JoinChannel(string selfUserID, string roomID, int width, int height);
 

@@ -9,7 +9,7 @@ namespace UtilityModule
         /// <summary>
         /// Same argument order as IYouMeHelper.JoinChannel: user, room, width, height.
         /// </summary>
-        void JoinChannel(string selfUserID, string roomId, int widht, int height);
+        void JoinChannel(string selfUserID, string roomId, int width, int height);
 
         //必用 渲染视频外连下载
         void BindVideoTexture(string userId, UtilityModuleAction<Texture2D> UtilityModuleAction);
@@ -26,7 +26,7 @@ namespace UtilityModule
         //继续走画面渲染
         void ResumeVideoRender(string userId, bool self = false);
         //离开频道
-        void LeaveChanngel();
+        void LeaveChannelAll();
         //不用 主播下线处理
         [Obsolete]
         void ReceiveShutDown(string userId, UtilityModuleAction shutdownCallBack);
@@ -57,10 +57,10 @@ namespace UtilityModule
         //关扬声器 必用
         void SetSpeakerMute(bool bMute);
         //收听消息
-        void BindApplicationPase(UtilityModuleAction<bool> ApplicationPause);
+        void BindApplicationPause(UtilityModuleAction<bool> ApplicationPause);
 
         //解听
-        void UnBindApplicationPase(UtilityModuleAction<bool> ApplicationPause);
+        void UnBindApplicationPause(UtilityModuleAction<bool> ApplicationPause);
 
         /// <summary>
         /// Also declared on IYouMeHelper with the same signature.

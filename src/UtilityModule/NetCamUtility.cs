@@ -14,8 +14,8 @@ namespace UtilityModule
         /// <summary>
         /// 外部是否正在输出画面
         /// </summary>
-        bool m_CamStaring;
-        RenderTexture m_RenderTexutre;
+        bool m_CamStarted;
+        RenderTexture m_RenderTexture;
         Texture2D m_TextureRemote;
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace UtilityModule
         /// </summary>
         internal override void Start()
         {
-            m_CamStaring = false;
+            m_CamStarted = false;
         }
 
         internal override void Update()
@@ -54,7 +54,7 @@ namespace UtilityModule
 
         public override void Destroy()
         {
-            m_CamStaring = false;
+            m_CamStarted = false;
             UnityEngine.Object.Destroy(m_TextureRemote);
             UnityEngine.Object.Destroy(m_TextureLocal);
             UnityEngine.Object.Destroy(m_RenderTextureLocal);
@@ -124,9 +124,9 @@ namespace UtilityModule
         /// Call this once per frame or per tick. It does nothing unless capture is on, so
         /// InitNetCam must have run before the flag can turn true.
         /// </summary>
-        public void FiedUpdate()
+        public void FixedUpdate()
         {
-            if (m_CamStaring == false)
+            if (m_CamStarted == false)
                 return;
             m_VideoRefreshTimer = Time.time;
             // Starts a coroutine for each call, so each call yields one captured frame at the end
@@ -189,7 +189,7 @@ namespace UtilityModule
         /// </summary>
         public void InitNetCam(IWebCamUtility webCamUtility, GameObject go)
         {
-            m_CamStaring = webCamUtility.camStaring;
+            m_CamStarted = webCamUtility.camStarted;
             m_WebCamUtility = webCamUtility;
             m_WebCamWidth = 720;
             m_WebCamHeight = 720;
@@ -248,7 +248,7 @@ namespace UtilityModule
 
         public WebCamTexture webCam { get; }
 
-        public bool camStaring { get; }
+        public bool camStarted { get; }
 
         public void InitWebCam(int width, int height, int fps, bool isFrontFacing)
         {
@@ -264,20 +264,20 @@ namespace UtilityModule
         /// </summary>
         public void StartWebCam(UtilityModuleAction<WebCamTexture, string> nativeAssetCall)
         {
-            m_CamStaring = true;
-            if (m_WebCamUtility.camStaring) { return; }
+            m_CamStarted = true;
+            if (m_WebCamUtility.camStarted) { return; }
             m_WebCamUtility.StartWebCam(nativeAssetCall);
         }
 
         public void ChangeWebCam(bool isFrontFacing, UtilityModuleAction<WebCamTexture, string> nativeAssetCall)
         {
-            m_CamStaring = true;
+            m_CamStarted = true;
             m_WebCamUtility.ChangeWebCam(isFrontFacing, nativeAssetCall);
         }
 
         public void StopWebCam()
         {
-            m_CamStaring = false;
+            m_CamStarted = false;
             m_WebCamUtility.StopWebCam();
         }
     }

@@ -11,7 +11,7 @@ namespace UtilityModule
 
         UtilityModuleAction m_UtilityModuleAction;
 
-        bool m_isPortriait;
+        bool m_isPortrait;
 
 
         bool m_Change;
@@ -25,7 +25,7 @@ namespace UtilityModule
         /// </summary>
         internal override void Start()
         {
-            m_isPortriait = Screen.width < Screen.height;
+            m_isPortrait = Screen.width < Screen.height;
             m_Change = false;
         }
 
@@ -36,8 +36,8 @@ namespace UtilityModule
             // screen neither test is true, so it never completes.
             if (m_Change)
             {
-                if ((m_isPortriait && Screen.width < Screen.height) ||
-                (!m_isPortriait && Screen.width > Screen.height))
+                if ((m_isPortrait && Screen.width < Screen.height) ||
+                (!m_isPortrait && Screen.width > Screen.height))
                 {
                     m_Change = false;
                     // The helper change and the callback run once per request, because m_Change is
@@ -52,7 +52,7 @@ namespace UtilityModule
         public override void Destroy()
         {
             m_orientationHelper = null;
-            m_isPortriait = true;
+            m_isPortrait = true;
             m_Change = false;
         }
 
@@ -65,25 +65,25 @@ namespace UtilityModule
         /// <summary>
         /// 当前设备是否是竖屏
         /// </summary>
-        public bool isPortriait => m_isPortriait;
+        public bool isPortrait => m_isPortrait;
 
-        public void SetPortriait(bool isPortriait)
+        public void SetPortrait(bool isPortrait)
         {
-            m_isPortriait = isPortriait;
+            m_isPortrait = isPortrait;
         }
 
         /// <summary>
         /// Asking for the orientation the screen already has skips closing views and rotating. It
         /// still completes on the next Update and calls back.
         /// </summary>
-        public void SwtichOrientation(bool isPortriait, UtilityModuleAction UtilityModuleAction, bool isCloseAllView = true)
+        public void SwitchOrientation(bool isPortrait, UtilityModuleAction UtilityModuleAction, bool isCloseAllView = true)
         {
-            if (m_isPortriait != isPortriait)
+            if (m_isPortrait != isPortrait)
             {
                 // Views are closed before rotating only when the orientation really changes.
-                if (isCloseAllView) { m_orientationHelper.ClossAllView(); }
-                m_isPortriait = isPortriait;
-                Screen.orientation = isPortriait ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeLeft;
+                if (isCloseAllView) { m_orientationHelper.CloseAllView(); }
+                m_isPortrait = isPortrait;
+                Screen.orientation = isPortrait ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeLeft;
             }
             m_Change = true;
             m_Success = false;
@@ -95,13 +95,13 @@ namespace UtilityModule
     public interface IOrientationUtility
     {
         bool Success { get; }
-        bool isPortriait { get; }
-        void SetPortriait(bool isPortriait);
+        bool isPortrait { get; }
+        void SetPortrait(bool isPortrait);
         /// <summary>
         /// m_UtilityModuleAction defaults to null and isCloseAllView to true, so a call that passes
         /// only the orientation has no callback and closes all views.
         /// </summary>
-        void SwtichOrientation(bool isPortriait, UtilityModuleAction m_UtilityModuleAction = null, bool isCloseAllView = true);
+        void SwitchOrientation(bool isPortrait, UtilityModuleAction m_UtilityModuleAction = null, bool isCloseAllView = true);
     }
 
     //横竖屏切换辅助接口
@@ -110,6 +110,6 @@ namespace UtilityModule
         //切换方向时的处理
         void ApplyChange();
         //关闭没需要展示的界面，根据当前方向
-        void ClossAllView();
+        void CloseAllView();
     }
 }

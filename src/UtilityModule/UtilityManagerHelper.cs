@@ -19,9 +19,9 @@ namespace UtilityModule
         /// </summary>
         internal static void Destroy()
         {
-            foreach (UtilityModule additionModule in s_UtilityModules)
+            foreach (UtilityModule module in s_UtilityModules)
             {
-                additionModule.Destroy();
+                module.Destroy();
             }
             s_UtilityModules.Clear();
         }

@@ -6,7 +6,7 @@ namespace UtilityModule
     internal class WebCamUtility : UtilityModule, IWebCamUtility, IInternalWebCamUtility
     {
         #region 
-        bool m_camStaring;
+        bool m_camStarted;
 
         int m_width;
         int m_height;
@@ -29,7 +29,7 @@ namespace UtilityModule
         }
         public override void Destroy()
         {
-            m_camStaring = false;
+            m_camStarted = false;
             if (m_WebCamTexture != null)
             {
                 m_WebCamTexture.Stop();
@@ -48,7 +48,7 @@ namespace UtilityModule
 
         public WebCamTexture webCam => m_WebCamTexture;
 
-        public bool camStaring => m_camStaring;
+        public bool camStarted => m_camStarted;
 
         /// <summary>
         /// Only stores the settings and marks the camera as stopped. The device opens in
@@ -56,7 +56,7 @@ namespace UtilityModule
         /// </summary>
         public void InitWebCam(int width, int height, int fps, bool isFrontFacing)
         {
-            m_camStaring = false;
+            m_camStarted = false;
             m_width = width;
             m_height = height;
             m_fps = fps;
@@ -65,12 +65,12 @@ namespace UtilityModule
 
         public void StartWebCam(UtilityModuleAction<WebCamTexture, string> nativeAssetCall)
         {
-            m_camStaring = true;
+            m_camStarted = true;
             m_moduleHelper.Coroutine(StartWebCam(m_width, m_height, m_fps, m_isFrontFacing, nativeAssetCall));
         }
         public void StopWebCam()
         {
-            m_camStaring = false;
+            m_camStarted = false;
             if (m_WebCamTexture != null)
             {
                 m_WebCamTexture.Stop();
@@ -78,7 +78,7 @@ namespace UtilityModule
         }
 
         /// <summary>
-        /// Restarts with the new facing but keeps the stored size and fps. It leaves m_camStaring
+        /// Restarts with the new facing but keeps the stored size and fps. It leaves m_camStarted
         /// unchanged.
         /// </summary>
         public void ChangeWebCam(bool isFrontFacing, UtilityModuleAction<WebCamTexture, string> nativeAssetCall)

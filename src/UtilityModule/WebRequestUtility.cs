@@ -28,12 +28,12 @@ namespace UtilityModule
         /// Texture callbacks waiting on a download in flight; only the first caller for a
         /// responseId starts the request.
         /// </summary>
-        private Dictionary<string, List<UtilityModuleAction<Texture2D>>> m_webDownLoadTextrueDic;
+        private Dictionary<string, List<UtilityModuleAction<Texture2D>>> m_webDownLoadTextureDic;
         /// <summary>
         /// Downloaded textures with a reference count; the texture is destroyed when the count
         /// returns to zero in UnLoadTexture.
         /// </summary>
-        private Dictionary<string, CacheInfo> m_TextueCacheDic;
+        private Dictionary<string, CacheInfo> m_TextureCacheDic;
 
 
         /// <summary>
@@ -44,15 +44,15 @@ namespace UtilityModule
         List<UtilityModuleAction<DateTime>> m_webDateTimeLst;
         private DateTime m_CurDateTime;
 
-        private readonly string m_JsonContent = "application/json";
+        private readonly string m_JsonContentType = "application/json";
         internal override void Start()
         {
             m_Event = GameEntry.GetComponent<EventComponent>();
             m_WebRequest = GameEntry.GetComponent<WebRequestComponent>();
             m_webRequestDic = new Dictionary<string, List<UtilityModuleAction<bool, ResponseInfo, string>>>();
             m_webRequestDownLoadDic = new Dictionary<string, UtilityModuleAction<WebRequestSuccessEventArgs>>();
-            m_webDownLoadTextrueDic = new Dictionary<string, List<UtilityModuleAction<Texture2D>>>();
-            m_TextueCacheDic = new Dictionary<string, CacheInfo>();
+            m_webDownLoadTextureDic = new Dictionary<string, List<UtilityModuleAction<Texture2D>>>();
+            m_TextureCacheDic = new Dictionary<string, CacheInfo>();
 
             m_webDateTimeLst = new List<UtilityModuleAction<DateTime>>();
             m_LoadingSignDic = new Dictionary<int, List<string>>();
@@ -77,7 +77,7 @@ namespace UtilityModule
             base.Update();
             // Reachability is sampled about once a second; the properties below read this cached
             // value, not the live one.
-            m_deltaTime += Time.deltaTime * 1;
+            m_deltaTime += Time.deltaTime;
             if (m_deltaTime >= 1)
             {
                 m_deltaTime = 0;
@@ -254,7 +254,7 @@ namespace UtilityModule
         public int PostJson(string responseId, object JsonObj)
         {
             string url = $"{m_webUrl.GetWebUrl()}{responseId}";
-            return m_WebRequest.PostJosn(url, responseId, JsonObj, m_JsonContent, Token);
+            return m_WebRequest.PostJosn(url, responseId, JsonObj, m_JsonContentType, Token);
         }
         /// <summary>
         /// 通过表单提交
@@ -357,9 +357,9 @@ namespace UtilityModule
             }
             // The cache is keyed by the unexpanded responseId, which matches the key the response
             // comes back with.
-            if (m_TextueCacheDic.ContainsKey(responseId))
+            if (m_TextureCacheDic.ContainsKey(responseId))
             {
-                CacheInfo cacheInfo = m_TextueCacheDic[responseId];
+                CacheInfo cacheInfo = m_TextureCacheDic[responseId];
                 cacheInfo.count++;
                 // A cache hit calls back synchronously and adds a reference the caller must
                 // release with UnLoadTexture.
@@ -380,7 +380,7 @@ namespace UtilityModule
         /// <param name="texture2D"></param>
         public void UnLoadTexture(Texture2D texture2D)
         {
-            foreach (var item in m_TextueCacheDic)
+            foreach (var item in m_TextureCacheDic)
             {
                 CacheInfo cacheInfo = item.Value;
                 if (cacheInfo.texture == texture2D)
@@ -392,7 +392,7 @@ namespace UtilityModule
                     {
                         UnityEngine.Object.Destroy(cacheInfo.texture);
                         cacheInfo.texture = null;
-                        m_TextueCacheDic.Remove(item.Key);
+                        m_TextureCacheDic.Remove(item.Key);
                         break;
                     }
                 }
@@ -403,14 +403,14 @@ namespace UtilityModule
         {
             bool firstRequest = false;
             List<UtilityModuleAction<Texture2D>> list;
-            if (m_webDownLoadTextrueDic.ContainsKey(responseId))
+            if (m_webDownLoadTextureDic.ContainsKey(responseId))
             {
-                list = m_webDownLoadTextrueDic[responseId];
+                list = m_webDownLoadTextureDic[responseId];
             }
             else
             {
                 list = new List<UtilityModuleAction<Texture2D>>();
-                m_webDownLoadTextrueDic[responseId] = list;
+                m_webDownLoadTextureDic[responseId] = list;
                 firstRequest = true;
             }
             list.Add(UtilityModuleAction);
@@ -471,23 +471,23 @@ namespace UtilityModule
         }
         public void UnRegisterDownLoadTexture(string responseId)
         {
-            if (m_webDownLoadTextrueDic.ContainsKey(responseId))
+            if (m_webDownLoadTextureDic.ContainsKey(responseId))
             {
-                m_webDownLoadTextrueDic.Remove(responseId);
+                m_webDownLoadTextureDic.Remove(responseId);
             }
         }
         /// <summary>
         /// Response routing order: JSON listeners first, then external or download handlers, then
         /// texture waiters.
         /// </summary>
-        private void OnWebRequestHandle(object sender, GameEventArgs handler)
+        private void OnWebRequestHandle(object sender, GameEventArgs e)
         {
-            if (handler is WebRequestStartEventArgs)
+            if (e is WebRequestStartEventArgs)
             {
             }
-            else if (handler is WebRequestSuccessEventArgs)
+            else if (e is WebRequestSuccessEventArgs)
             {
-                WebRequestSuccessEventArgs ar = handler as WebRequestSuccessEventArgs;
+                WebRequestSuccessEventArgs ar = e as WebRequestSuccessEventArgs;
                 string url = ar.GetWebResponseUrl();
                 if (string.IsNullOrEmpty(url))
                 {
@@ -501,9 +501,9 @@ namespace UtilityModule
                     {
                         m_webRequestDownLoadDic[url](ar);
                     }
-                    else if (m_webDownLoadTextrueDic.ContainsKey(url))
+                    else if (m_webDownLoadTextureDic.ContainsKey(url))
                     {
-                        var lst = m_webDownLoadTextrueDic[url];
+                        var lst = m_webDownLoadTextureDic[url];
                         // The 1x1 size is a placeholder; LoadImage resizes the texture to fit the
                         // decoded image.
                         Texture2D texture = new Texture2D(1, 1);
@@ -512,14 +512,14 @@ namespace UtilityModule
                         CacheInfo cacheInfo = null;
                         // If a cache entry already exists, its texture reference is overwritten
                         // and the count keeps growing.
-                        if (m_TextueCacheDic.ContainsKey(url))
+                        if (m_TextureCacheDic.ContainsKey(url))
                         {
-                            cacheInfo = m_TextueCacheDic[url];
+                            cacheInfo = m_TextureCacheDic[url];
                         }
                         else
                         {
                             cacheInfo = new CacheInfo();
-                            m_TextueCacheDic.Add(url, cacheInfo);
+                            m_TextureCacheDic.Add(url, cacheInfo);
                         }
                         cacheInfo.texture = texture;
                         for (int i = 0; i < lst.Count; i++)
@@ -531,9 +531,9 @@ namespace UtilityModule
                             lst[i] = null;
                         }
                         lst.Clear();
-                        m_webDownLoadTextrueDic.Remove(url);
+                        m_webDownLoadTextureDic.Remove(url);
                     }
-                    ShowLoadingSign(url, true, 20000);
+                    ShowLoadingSign(url, true, MessageCode.API_Success_Code);
                 }
                 else
                 {
@@ -543,14 +543,14 @@ namespace UtilityModule
                     var lst = m_webRequestDic[url].ToArray();
                     // 20000 is the only success code. 40003 is handled by the loading state and
                     // gets no message popup.
-                    bool success = (resp.code == 20000);
+                    bool success = (resp.code == MessageCode.API_Success_Code);
                     //成功之后隐藏相关的Loading
                     ShowLoadingSign(url, success, resp.code);
                     for (int i = 0; i < lst.Length; i++)
                     {
                         lst[i](success, resp, url);
                     }
-                    if (!success && resp.code != 40003)
+                    if (!success && resp.code != MessageCode.CHECK_TOKEN_OUT_ERROR)
                     {
                         m_webHelper.ShowMessage(resp.message);
                     }
@@ -560,9 +560,9 @@ namespace UtilityModule
                 ar.Clear();
                 ar = null;
             }
-            else if (handler is WebRequestFailureEventArgs)
+            else if (e is WebRequestFailureEventArgs)
             {
-                WebRequestFailureEventArgs ar = handler as WebRequestFailureEventArgs;
+                WebRequestFailureEventArgs ar = e as WebRequestFailureEventArgs;
                 // WebExternalCache
                 foreach (var item in m_webRequestDownLoadDic)
                 {
@@ -573,11 +573,11 @@ namespace UtilityModule
                     }
                 }
                 // A failed image download frees its key, so a later download of it asks again.
-                foreach (var item in m_webDownLoadTextrueDic)
+                foreach (var item in m_webDownLoadTextureDic)
                 {
                     if (IsFailureOf(ar.WebRequestUri, item.Key))
                     {
-                        m_webDownLoadTextrueDic.Remove(item.Key);
+                        m_webDownLoadTextureDic.Remove(item.Key);
                         break;
                     }
                 }
@@ -602,12 +602,12 @@ namespace UtilityModule
                 {
                     if (m_LoadingSignDic.Count == 0)
                     {
-                        m_webHelper.ShowMessage(404);
+                        m_webHelper.ShowMessage(MessageCode.NOT_CONNECT);
                     }
                 }
                 // Every failure resets the loading indicator as a whole, not only the request that
                 // failed.
-                ShowLoadingSign(failed, false, 404);
+                ShowLoadingSign(failed, false, MessageCode.NOT_CONNECT);
                 ar.Clear();
                 ar = null;
             }
@@ -632,18 +632,18 @@ namespace UtilityModule
             //获得{} key
             if (key.EndsWith("}") && key.Contains("{"))
             {
-                int lefIndex = -1;
+                int leftIndex = -1;
                 for (int i = key.Length - 1; i > 0; i--)
                 {
                     if (key.Substring(i, 1).Equals("{"))
                     {
-                        lefIndex = i;
+                        leftIndex = i;
                         break;
                     }
                 }
-                if (lefIndex > -1)
+                if (leftIndex > -1)
                 {
-                    expStr = key.Substring(0, lefIndex);
+                    expStr = key.Substring(0, leftIndex);
                 }
             }
             return expStr;
@@ -658,7 +658,7 @@ namespace UtilityModule
         {
             // 40003 and 40004 clear every pending sign and show state 4, whatever the value of
             // success.
-            if (code == 40003 || code == 40004)
+            if (code == MessageCode.CHECK_TOKEN_OUT_ERROR || code == MessageCode.CHECK_TOKEN_ERROR)
             {
                 m_LoadingSignDic.Clear();
                 m_webHelper.ShowLoading();

@@ -10,13 +10,13 @@ namespace UtilityModule
     class YouMeUtility : UtilityModule, IYouMeUtility, IDestroy, IInternalYouMeUtility
     {
         private IYouMeHelper m_YouMeHelper;
-        private Dictionary<string, UtilityModuleAction<Texture2D>> m_renderTextureDic;
+        private Dictionary<string, UtilityModuleAction<Texture2D>> m_videoTextureDic;
         private Dictionary<string, UtilityModuleAction<bool>> m_MemberChangeDic;
 
         private List<UtilityModuleAction<bool>> m_ApplicationPauseLst;
         internal override void Start()
         {
-            m_renderTextureDic = new Dictionary<string, UtilityModuleAction<Texture2D>>();
+            m_videoTextureDic = new Dictionary<string, UtilityModuleAction<Texture2D>>();
             m_MemberChangeDic = new Dictionary<string, UtilityModuleAction<bool>>();
             m_ApplicationPauseLst = new List<UtilityModuleAction<bool>>();
         }
@@ -27,13 +27,13 @@ namespace UtilityModule
             // method throws because the collections are null.
             if (m_YouMeHelper != null)
             {
-                m_YouMeHelper.LeaveChanngel();
+                m_YouMeHelper.LeaveChannelAll();
                 m_YouMeHelper = null;
             }
-            if (m_renderTextureDic != null)
+            if (m_videoTextureDic != null)
             {
-                m_renderTextureDic.Clear();
-                m_renderTextureDic = null;
+                m_videoTextureDic.Clear();
+                m_videoTextureDic = null;
             }
             if (m_MemberChangeDic != null)
             {
@@ -49,17 +49,17 @@ namespace UtilityModule
         public void UpdateVideoRender(string userId, Texture2D texture2d)
         {
             // Frames for users with no bound callback are dropped silently.
-            if (m_renderTextureDic.ContainsKey(userId))
+            if (m_videoTextureDic.ContainsKey(userId))
             {
-                m_renderTextureDic[userId](texture2d);
+                m_videoTextureDic[userId](texture2d);
             }
         }
         // 更改程序资源状态
-        public void SetApplicationPause(bool b)
+        public void SetApplicationPause(bool pauseStatus)
         {
             for (int i = 0; i < m_ApplicationPauseLst.Count; i++)
             {
-                m_ApplicationPauseLst[i](b);
+                m_ApplicationPauseLst[i](pauseStatus);
             }
         }
         // 成员改变更新
@@ -96,18 +96,18 @@ namespace UtilityModule
         // 绑定视频源
         public void BindVideoTexture(string userId, UtilityModuleAction<Texture2D> UtilityModuleAction)
         {
-            m_renderTextureDic.ContainsKey(userId);
+            m_videoTextureDic.ContainsKey(userId);
             // Binding again for the same user replaces the earlier callback, so each user has one
             // receiver.
-            m_renderTextureDic[userId] = UtilityModuleAction;
+            m_videoTextureDic[userId] = UtilityModuleAction;
         }
         // 解绑UI端的视频源
         public void UnBindVideoTexture(string userId)
         {
             if (string.IsNullOrEmpty(userId)) return;
-            if (m_renderTextureDic.ContainsKey(userId))
+            if (m_videoTextureDic.ContainsKey(userId))
             {
-                m_renderTextureDic.Remove(userId);
+                m_videoTextureDic.Remove(userId);
             }
             // The helper is told to unbind even when no UI callback was bound.
             m_YouMeHelper.UnBindVideoRender(userId);
@@ -161,9 +161,9 @@ namespace UtilityModule
             m_YouMeHelper.SetVolume(uiVolume);
         }
         // 退出
-        public void LeaveChanngel()
+        public void LeaveChannelAll()
         {
-            m_YouMeHelper.LeaveChanngel();
+            m_YouMeHelper.LeaveChannelAll();
         }
         // 停止录音
         public void StopCapture()
@@ -181,7 +181,7 @@ namespace UtilityModule
             m_YouMeHelper.SetSpeakerMute(bMute);
         }
         // 绑定对资源状态的监听
-        public void BindApplicationPase(UtilityModuleAction<bool> ApplicationPause)
+        public void BindApplicationPause(UtilityModuleAction<bool> ApplicationPause)
         {
             // Removing and adding again moves an existing listener to the end, so it is notified
             // last.
@@ -192,7 +192,7 @@ namespace UtilityModule
             m_ApplicationPauseLst.Add(ApplicationPause);
         }
         // 解绑对资源的监听
-        public void UnBindApplicationPase(UtilityModuleAction<bool> ApplicationPause)
+        public void UnBindApplicationPause(UtilityModuleAction<bool> ApplicationPause)
         {
             if (m_ApplicationPauseLst.Contains(ApplicationPause))
             {

@@ -6,10 +6,10 @@ namespace UtilityModuleRuntime
 {
     public class DefaultModuleHelper : MonoBehaviour, IModuleHelper
     {
-        public void Coroutine(IEnumerator aciton)
+        public void Coroutine(IEnumerator routine)
         {
             // These coroutines stop if this component's GameObject is disabled or destroyed.
-            StartCoroutine(aciton);
+            StartCoroutine(routine);
 		}
     }
 }

@@ -66,7 +66,7 @@ namespace UtilityModuleRuntime
 			// Only netCam gets the fixed-step call, and it is skipped while null.
 			if (UtilityModule.UtilityManager.netCam != null)
 			{
-				UtilityModule.UtilityManager.netCam.FiedUpdate();
+				UtilityModule.UtilityManager.netCam.FixedUpdate();
 			}
 		}
 		/// <summary>

@@ -17,7 +17,7 @@ namespace UtilityModuleRuntime
             GRoot.inst.SetSize(Screen.width, Screen.height);
         }
 
-        public void ClossAllView()
+        public void CloseAllView()
         {
             GameEntry.FairyGUI.CloseAllViews();
             GameEntry.FairyGUI.CloseAllWindows();

@@ -26,7 +26,7 @@ namespace UtilityModuleRuntime
 
         public void LoginAgain()
         {
-            GameEntry.orientation.SwtichOrientation(true, () =>
+            GameEntry.orientation.SwitchOrientation(true, () =>
             {
                 UtilityManager.webRequest.UpdateToken(string.Empty);
                 GameEntry.FairyGUI.CloseAllViews();

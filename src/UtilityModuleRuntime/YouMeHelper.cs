@@ -354,7 +354,7 @@ namespace UtilityModuleRuntime
         }
 
 
-        public void LeaveChanngel()
+        public void LeaveChannelAll()
         {
             // The SDK leave is sent only in these two states; otherwise only the local state
             // changes.

@@ -2558,7 +2558,7 @@ namespace melnera
             {
                 ui_LiveStreams[index].StopCapture();
             }
-            GameEntry.youMe.LeaveChanngel();
+            GameEntry.youMe.LeaveChannelAll();
         }
 
         private void InitBgMusic()
@@ -2728,7 +2728,7 @@ namespace melnera
             base.OnDestroy();
             if (m_CourseType == CourseType.Normoal)
             {
-                GameEntry.youMe.LeaveChanngel();
+                GameEntry.youMe.LeaveChannelAll();
             }
             ui_PPTScreen.Dispose();
             ui_TeacherScreen.Dispose();

@@ -234,8 +234,8 @@ namespace melnera
         {
             // Leaves the voice channel before switching orientation, then opens view 4 once the
             // switch is done.
-            GameEntry.youMe.LeaveChanngel();
-            GameEntry.orientation.SwtichOrientation(true, ()=> { GameEntry.FairyGUI.OpenView(UIView.Login,null); });
+            GameEntry.youMe.LeaveChannelAll();
+            GameEntry.orientation.SwitchOrientation(true, ()=> { GameEntry.FairyGUI.OpenView(UIView.Login,null); });
             base.OnDestroy();
         }
     }

@@ -88,7 +88,7 @@ namespace melnera
 
             if (m_TipState == TipState.RepeatLogin)
             {
-                GameEntry.orientation.SwtichOrientation(true, () =>
+                GameEntry.orientation.SwitchOrientation(true, () =>
                 {
                     GameEntry.webRequest.UpdateToken(string.Empty);
                     GameEntry.FairyGUI.CloseAllViews();
@@ -102,7 +102,7 @@ namespace melnera
                     return;
                 }
 
-                GameEntry.orientation.SwtichOrientation(false, () =>
+                GameEntry.orientation.SwitchOrientation(false, () =>
                 {
                     GameEntry.FairyGUI.CloseAllViews();
                     if (WebUrlDefine.StartLesson.Equals(url))

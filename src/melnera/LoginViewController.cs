@@ -71,7 +71,7 @@ namespace melnera
 
             View.GetChild("YouMeBtn").asButton.onClick.Set(() =>
             {
-                GameEntry.orientation.SwtichOrientation(false, () =>
+                GameEntry.orientation.SwitchOrientation(false, () =>
                 {
                     Close();
                     GameEntry.FairyGUI.OpenView(UIView.ScanCodeLogin);

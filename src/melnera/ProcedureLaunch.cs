@@ -25,7 +25,7 @@ namespace melnera
             // 初始化数据
             GameEntry.BuiltinData.InitDefaultDictionary();
             // 横屏旋转
-            GameEntry.orientation.SwtichOrientation(true);
+            GameEntry.orientation.SwitchOrientation(true);
             // 设置默认字体
             FairyGUI.UIConfig.defaultFont = "Yuanti SC";
         }

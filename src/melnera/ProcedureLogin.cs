@@ -54,7 +54,7 @@ namespace melnera
             }
 
             // Views are swapped inside the orientation callback, after the switch has finished.
-            GameEntry.orientation.SwtichOrientation(false, () => {
+            GameEntry.orientation.SwitchOrientation(false, () => {
                 GameEntry.FairyGUI.CloseAllViews();
                 GameEntry.FairyGUI.CloseAllWindows();
                 GameEntry.FairyGUI.CloseView(UIView.Loading); // 销毁登录FairyGUI缓存

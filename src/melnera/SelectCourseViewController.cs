@@ -166,7 +166,7 @@ namespace melnera
                     GameEntry.FairyGUI.GetView<LoadingViewController>(UIView.Loading).ShowSimulatedLoading(time);
                     Timers.inst.Add(time, 1, delegate (object o)
                     {
-                        GameEntry.orientation.SwtichOrientation(false, ()=> { 
+                        GameEntry.orientation.SwitchOrientation(false, ()=> { 
                             GameEntry.FairyGUI.CloseAllViews();
                             GameEntry.FairyGUI.CloseAllWindows();
                             GameEntry.FairyGUI.CloseView(UIView.Loading, true);

@@ -100,7 +100,7 @@ namespace melnera
             GameEntry.FairyGUI.CloseAllViews();
             // The orientation switch runs first and the token is cleared inside its callback, so
             // the login view opens only after the switch has finished.
-            GameEntry.orientation.SwtichOrientation(true, () =>
+            GameEntry.orientation.SwitchOrientation(true, () =>
             {
                 //退出登录请求
                 GameEntry.webRequest.UpdateToken(string.Empty);

@@ -164,7 +164,7 @@ namespace melnera
             // Ticks once a second forever (repeat 0); removed in Dispose.
             Timers.inst.Add(1, 0, OnTimeRepeat);
 
-            GameEntry.youMe.BindApplicationPase(OnApplicationPause);
+            GameEntry.youMe.BindApplicationPause(OnApplicationPause);
             
         }
 
@@ -185,7 +185,7 @@ namespace melnera
         {
             // Landscape needs the opposite sign to keep the stream upright, e.g. 90 in portrait
             // becomes -90.
-            this.ui_WebCam.rotation = GameEntry.orientation.isPortriait ? f : -f;
+            this.ui_WebCam.rotation = GameEntry.orientation.isPortrait ? f : -f;
         }
 
         public void SetStar(int starNum, int rank)
@@ -421,7 +421,7 @@ namespace melnera
                 GameEntry.youMe.UnReceiveMemberChange(this.m_userId);
             }
 
-            GameEntry.youMe.UnBindApplicationPase(this.OnApplicationPause);
+            GameEntry.youMe.UnBindApplicationPause(this.OnApplicationPause);
         }
 
         private void OnApplicationPause(bool pause)

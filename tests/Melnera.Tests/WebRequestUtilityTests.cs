@@ -154,14 +154,14 @@ namespace Melnera.Tests
         public void EachSwitchIsInProgressUntilTheScreenHasTurned()
         {
             IOrientationUtility orientation = melnera.GameEntry.orientation;
-            bool portrait = orientation.isPortriait;
+            bool portrait = orientation.isPortrait;
             foreach (bool turnTo in new[] { !portrait, portrait })
             {
-                orientation.SwtichOrientation(turnTo, null, false);
+                orientation.SwitchOrientation(turnTo, null, false);
 
                 Assert.False(orientation.Success);
                 Assert.True(UtilityLayer.FramesUntil(() => orientation.Success));
-                Assert.Equal(turnTo, orientation.isPortriait);
+                Assert.Equal(turnTo, orientation.isPortrait);
             }
         }
     }
