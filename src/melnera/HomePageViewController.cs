@@ -1063,13 +1063,13 @@ namespace melnera
             // value would throw in Convert.ToDateTime.
             string[] timeList = courseInfo.CourseHourTime.Split('-');
             lessonId = courseInfo.lessonId;
-            TimeSpan dateTimeNow;
+            TimeSpan nowSpan;
             TimeSpan classStartSpan;
             TimeSpan classEndSpan;
             // The window is checked against the local device clock, while list sorting and
             // diffTimeList use the server time from GetDateTime.
             DateTime time = DateTime.Now;
-            dateTimeNow = new TimeSpan(time.Ticks);
+            nowSpan = new TimeSpan(time.Ticks);
 
             time = Convert.ToDateTime(courseInfo.CourseDateTime + " " + timeList[0]);
             classStartSpan = new TimeSpan(time.Ticks);
@@ -1078,7 +1078,7 @@ namespace melnera
             time = time.AddSeconds(courseInfo.duration);
             classEndSpan = new TimeSpan(time.Ticks);
 
-            if (dateTimeNow > classStartSpan && dateTimeNow < classEndSpan)
+            if (nowSpan > classStartSpan && nowSpan < classEndSpan)
             {
                 classTipsStatus.selectedIndex = 1;
                 isInClassTime = true;
