@@ -89,19 +89,19 @@ namespace UtilityModuleRuntime
 			UtilityModule.UtilityManager.webCam.SetHelper(moduleHelper);
             UtilityModule.UtilityManager.netCam.SetHelper(moduleHelper);
 			// webrequesthelper 回调 协程 ui
-			UtilityModule.IWebRequestHelper layer = UtilityModule.Helper.CreateHelper<UtilityModule.IWebRequestHelper>(m_WebRequestHelper);
-			UtilityModule.UtilityManager.webRequest.InitWebRequest(UtilityModule.UtilityManager.webUrl, layer);
+			UtilityModule.IWebRequestHelper webRequestHelper = UtilityModule.Helper.CreateHelper<UtilityModule.IWebRequestHelper>(m_WebRequestHelper);
+			UtilityModule.UtilityManager.webRequest.InitWebRequest(UtilityModule.UtilityManager.webUrl, webRequestHelper);
 			//陀螺仪角度矫正
 			UtilityModule.IOrientationHelper orientationHelper = UtilityModule.Helper.CreateHelper<UtilityModule.IOrientationHelper>(m_OrientationHelper);
 			UtilityModule.UtilityManager.orientation.SetOrientationHelper(orientationHelper);
 
 			//设备控制
-			UtilityModule.IDeviceProHelper pE = UtilityModule.Helper.CreateHelper(m_DeviceProHelper, DeviceHelper);
-			UtilityModule.UtilityManager.devicePro.SetDeviceProHelper(pE);
+			UtilityModule.IDeviceProHelper deviceProHelper = UtilityModule.Helper.CreateHelper(m_DeviceProHelper, DeviceHelper);
+			UtilityModule.UtilityManager.devicePro.SetDeviceProHelper(deviceProHelper);
 			//将Json解析器添加到框架中
 			UtilityModule.Json.SetJsonHelper(UtilityModule.Helper.CreateHelper<UtilityModule.IJsonHelper>(m_NewtonJsonHelperName));
 
-			//悠米助手
+			//游密助手
 
 			UtilityModule.IYouMeHelper youMeHelper = UtilityModule.Helper.CreateHelper(m_YouMeHelper, this.YouMeHelper);
 			UtilityModule.UtilityManager.youMe.SetYouMeHelper(youMeHelper);

@@ -83,9 +83,9 @@ namespace UtilityModuleRuntime
             // takes N frames.
             if (m_callbackList.Count > 0)
             {
-                Action tmp = m_callbackList[0];
+                Action callback = m_callbackList[0];
                 m_callbackList.RemoveAt(0);
-                tmp();
+                callback();
             }
         }
 
@@ -358,7 +358,7 @@ namespace UtilityModuleRuntime
         {
             // The SDK leave is sent only in these two states; otherwise only the local state
             // changes.
-            if (0 == m_ChannelState || YouMe.ChannelState.CHANNEL_STATE_JOINED == m_ChannelState)
+            if (YouMe.ChannelState.CHANNEL_STATE_JOINING == m_ChannelState || YouMe.ChannelState.CHANNEL_STATE_JOINED == m_ChannelState)
             {
                 YouMeVoiceAPI.GetInstance().LeaveChannelAll();
                 // A join confirmation still on its way is then ignored.
