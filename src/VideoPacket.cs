@@ -13,9 +13,9 @@ class VideoPacket
 
 	public VideoPacket() { }
 
-	public VideoPacket(int inX, int inY, byte[] videoData, double timestamp) {
-		this.width = inX;
-		this.height = inY;
+	public VideoPacket(int width, int height, byte[] videoData, double timestamp) {
+		this.width = width;
+		this.height = height;
 		this.data = videoData;
 		this.timestamp = timestamp;
 	}
